@@ -1,0 +1,52 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ChainScript : PhysicalObject2DScript {
+	[HideInInspector]
+	public int id;
+	[HideInInspector]
+	public HingeJoint thisHingeJoint;
+	
+	public ChainScript() {
+	}
+	
+	public override void Awake() {
+		base.Awake();
+		SetAnchorPoint(0.5f, 0.5f);
+		CreateJoint();
+	}
+	
+	public override void SetWorldAnchorPoint(Vector2 anchorPoint) {
+		Vector2 value = (Vector2) thisTransform.InverseTransformPoint(anchorPoint);
+		thisHingeJoint.anchor = new Vector2(value.x, value.y);
+	}
+	
+	public override void CreateJoint() {
+		if (!thisHingeJoint) {
+			thisHingeJoint = gameObject.AddComponent(typeof(HingeJoint)) as HingeJoint;
+			thisHingeJoint.axis = Vector3.forward;
+			thisHingeJoint.useSpring = true;
+			float spring = 1E-05f;
+			JointSpring value = thisHingeJoint.spring;
+			value.spring = spring;
+			thisHingeJoint.spring = value;
+			float damper = 0.0f;
+			JointSpring value2 = thisHingeJoint.spring;
+			value2.damper = damper;
+			thisHingeJoint.spring = value2;
+		}
+	}
+	
+	public override void RemoveJoint() {
+		Destroy(thisHingeJoint);
+		thisHingeJoint = null;
+	}
+	
+	public override void RemoveAdvanceHingeJoint() {
+		Component[] comps = gameObject.GetComponents(typeof(HingeJoint));
+		foreach (Component component in comps) {
+			if (component != thisHingeJoint)
+				Destroy(component);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public enum DoorwaySprite
+{
+	Door,
+	Plate,
+	Star,
+	HookUp,
+	HookDown,
+	Handle
+}

@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public enum FontName
+{
+	SymbolNormal,
+	SymbolSmall,
+	FigureNormal,
+	FigureSmall,
+	FigureBrown,
+	FigureKafel,
+	FigureGray,
+	FigureRed
+}

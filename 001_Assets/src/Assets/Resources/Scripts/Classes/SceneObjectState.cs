@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public enum SceneObjectState
+{
+	Init,
+	Update,
+	End
+}

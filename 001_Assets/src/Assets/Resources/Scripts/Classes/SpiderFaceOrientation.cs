@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public enum SpiderFaceOrientation
+{
+	ToRope,
+	FromRope,
+	Down,
+	ToFly
+}

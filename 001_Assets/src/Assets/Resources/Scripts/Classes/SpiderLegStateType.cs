@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum SpiderLegState
+{
+	Default,
+	StretchToPoint,
+	StretchByRope,
+	HangingOnRope,
+	KeepInPoint
+}

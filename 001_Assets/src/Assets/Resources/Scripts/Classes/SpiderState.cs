@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public enum SpiderState {
+	Idle,
+	Climb,
+	Hang,
+	Fall,
+	ElectricShock,
+	MoveToPoint,
+	Sleep,
+	Sticked,
+	HeadStars
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public enum GameState
+{
+	Init,
+	Zoom,
+	Play,
+	Anim,
+	Result,
+	WaitForRestart
+}

@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public enum MenuPhase 
+{
+	Default,
+	ShowSplash,
+	MainMenu,
+	ShowCredits,
+	SelectLevel,
+	Option
+}
