@@ -474,9 +474,10 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 OnShowMenu ();
             }
             if (SaveProgress.isNeedApplySettings) {
+                SaveProgress.loadProgress ();
                 Global.lastLevelsId = SaveProgress.curentProgress.loadedRoom;
                 Global.lastLevelId = SaveProgress.curentProgress.loadedLevel;
-                if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.InTheMainMenu) {
+                if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.MainMenu) {
                     if (!Global.showedLogo) {
                         Texture2D logoTexture = TextureFactory.GetInstance ().FindOrCreateTexture ("Zalrizo-splash", "Texture/Splash/");
                         zalrizoLogo = CreateSprite (0.5f, 0.5f, 1f, 1f, 1f, 1f, 0.5f, 0.5f, 0f, 255, sgId, false);
@@ -489,11 +490,11 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         ShowSplash ();
                     }
                     lastSpiderDoor = 0;
-                } else if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.InOneOfEpisodes) {
+                } else if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.LevelSelect) {
                     Global.showedLogo = true;
                     ShowLevels (SaveProgress.curentProgress.loadedRoom);
                     OnShowMenu ();
-                } else if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.InGame) {
+                } else if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.LoadedLevel) {
                     Texture2D loadLogoTexture = TextureFactory.GetInstance ().FindOrCreateTexture ("loading_screen_android", "Texture/");
                     Sprite2DScript loadLogo = null;
                     loadLogo = CreateSprite (0.5f, 0.5f, 1f, 1f, 1f, 1f, 0.5f, 0.5f, 0f, 255, lgId, false);
@@ -512,17 +513,17 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void OnLoadLevel ()
+    public virtual void OnLoadLevel ()
     {
         ropes.transform.parent = null;
     }
 
-    public override void OnShowMenu ()
+    public virtual void OnShowMenu ()
     {
         soundManager.ChangeMusicTo ("menu_music", 2.0f);
     }
 
-    public override void SetSpider (Vector2 ropePosition, int state)
+    public virtual void SetSpider (Vector2 ropePosition, int state)
     {
         RopeScript rope = ropes.GetNextRope ();
         rope.isGUIObject = false;
@@ -562,7 +563,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             spider.ChangeState (SpiderState.Climb);
     }
 
-    public override void ShowSplash ()
+    public virtual void ShowSplash ()
     {
         phase = 1;
         SetVisibleGroup (sgId, true, false, true);
@@ -570,7 +571,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         cam.GetComponent<Camera> ().backgroundColor = Color.white;
     }
 
-    public override void ShowCredits ()
+    public virtual void ShowCredits ()
     {
         phase = 3;
         SetVisibleGroup (kgId, true, false, false);
@@ -581,11 +582,11 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         creditsButton.SetVisible (false);
     }
 
-    public override void ShowMainMenu ()
+    public virtual void ShowMainMenu ()
     {
         SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
         SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
-        SaveProgress.curentProgress.state = SaveProgress.SaveStates.InTheMainMenu;
+        SaveProgress.curentProgress.state = SaveProgress.SaveStates.MainMenu;
         SaveProgress.saveCurentProgress (false);
         phase = 2;
         MoreGamesButton.startButtonAnimation ();
@@ -594,17 +595,17 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         if (lastLoadState == 0) {
             showFirstSection = GetNearSectionId () == 0;
             if (showFirstSection)
-                BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone1);
+                BurstlySDK.ShowView (BurstlyZoneId.BannerID1);
             else
-                BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone2);
+                BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
         } else if (lastLoadState == 1) {
             if (!backFromOption) {
                 QuiMoveCameraToSection (Global.lastLevelsId);
                 showFirstSection = GetNearSectionId () == 0;
                 if (showFirstSection)
-                    BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone1);
+                    BurstlySDK.ShowView (BurstlyZoneId.BannerID1);
                 else
-                    BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone2);
+                    BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
             }
         } else if (lastLoadState == 2) {
             showFirstSection = true;
@@ -632,7 +633,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         Global.mainMenuSceneLoadState = 1;
     }
 
-    public override void ShowOption ()
+    public virtual void ShowOption ()
     {
         phase = 5;
         SetVisibleGroup (ogId, true, false, false);
@@ -644,15 +645,15 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             creditsButton.SetVisible (false);
     }
 
-    public override void ShowLevels (int levelsId)
+    public virtual void ShowLevels (int levelsId)
     {
         phase = 4;
         Global.lastLevelsId = levelsId;
         SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
         SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
-        SaveProgress.curentProgress.state = SaveProgress.SaveStates.InOneOfEpisodes;
+        SaveProgress.curentProgress.state = SaveProgress.SaveStates.LevelSelect;
         SaveProgress.saveCurentProgress (false);
-        BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone3);
+        BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
         RoomInfo roomInfo = null;
         if (statistic) {
             roomInfo = statistic.rooms [levelsId - 1];
@@ -724,12 +725,12 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         levelPanel.ApplyRoomInfo (roomInfo);
     }
 
-    public override void ShowGame ()
+    public virtual void ShowGame ()
     {
         SetVisibleGroup (ggId1, true, false, true);
     }
     //------------------------------------------------------------------------------
-    public override void UpdateInterface ()
+    public virtual void UpdateInterface ()
     {
         if (statistic) {
             door1.SetOpenDoor (statistic.rooms [0].opened);
@@ -748,7 +749,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override DoorwayScript CreateDoorway (int buttonId, int roomId, float px, float py, float csx, float csy, string doorwayTex)
+    public virtual DoorwayScript CreateDoorway (int buttonId, int roomId, float px, float py, float csx, float csy, string doorwayTex)
     {
         DoorwayScript door = (DoorwayScript)CreateGUIObject (typeof(DoorwayScript), px, py, csx, csy, 0, 0, 0, 7, 1);
         door.SetTexture (doorwayTex, "Texture/MainMenu/");
@@ -758,7 +759,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         return door;
     }
 
-    public override int GetNearSectionId ()
+    public virtual int GetNearSectionId ()
     {
         return (int)Mathf.Abs (Mathf.Round ((slideShift) / worldSectionWidth));
     }
@@ -784,7 +785,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         clickArgs.Add (button);
     }
 
-    public override void PullHandleOrEnterInRoom (DoorwayScript doorwayScript)
+    public virtual void PullHandleOrEnterInRoom (DoorwayScript doorwayScript)
     {
         if (doorwayScript) {
             if (doorwayScript.open) {
@@ -799,7 +800,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void AnimateOpenRoom (int roomId)
+    public virtual void AnimateOpenRoom (int roomId)
     {
         showAnimateOpen = true;
         openDoorDelay = 0;
@@ -837,7 +838,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         currentDoor.PullHandle ();
     }
 
-    public override void ResetStatistic ()
+    public virtual void ResetStatistic ()
     {
         statistic.ResetStatistic ();
         statistic.SaveStatistic ();
@@ -845,12 +846,12 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         Debug.Log ("ResetStatistic");
     }
 
-    public override void ExitProgram ()
+    public virtual void ExitProgram ()
     {
         Application.Quit ();
     }
 
-    public override void ProcessButton (int buttonId)
+    public virtual void ProcessButton (int buttonId)
     {
         if ((phase == 2) && (buttonId > 3)) {
         } else {
@@ -927,7 +928,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         OnLoadLevel ();
                         if ((Global.lastLevelId < 6) && (Global.lastLevelsId == 1)) {
                         } else
-                            BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone4);
+                            BurstlySDK.ShowView (BurstlyZoneId.InterstitialID4);
                         Application.LoadLevel (ScenesList.GameScene);
                     }
                 }
@@ -1001,7 +1002,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void QuiMoveCameraToSection (int sectionId)
+    public virtual void QuiMoveCameraToSection (int sectionId)
     {
         if (sectionId < roomCount) {
             switch (sectionId) {
@@ -1009,21 +1010,21 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 {
                     slideShift = 0;
                     if (!showFirstSection)
-                        BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone1);
+                        BurstlySDK.ShowView (BurstlyZoneId.BannerID1);
                     break;
                 }
             case 1:
                 {
                     slideShift = -(sectionId * worldScreenWidth);
                     if (showFirstSection)
-                        BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone2);
+                        BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
                     break;
                 }
             default:
                 {
                     slideShift = -(worldScreenWidth) - (sectionId - 1) * worldSectionWidth;
                     if (showFirstSection)
-                        BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone2);
+                        BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
                 }
                 break;
             }
@@ -1031,7 +1032,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void MoveCameraToSection (int sectionId)
+    public virtual void MoveCameraToSection (int sectionId)
     {
         if (sectionId < roomCount) {
             moveToTime = 0.5f;
@@ -1057,7 +1058,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void TryToSelectDoor (int sectionId, DoorwayScript door)
+    public virtual void TryToSelectDoor (int sectionId, DoorwayScript door)
     {
         if (IsSelectedDoorNearCurrent (sectionId))
             PullHandleOrEnterInRoom (door);
@@ -1066,7 +1067,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override bool IsSelectedDoorNearCurrent (int sectionId)
+    public virtual bool IsSelectedDoorNearCurrent (int sectionId)
     {
         float otherPoint;
         switch (sectionId) {
@@ -1121,7 +1122,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void UpdateCurrentSection ()
+    public virtual void UpdateCurrentSection ()
     {
         int sectionId = GetNearSectionId ();
         if (sectionId == 0)
@@ -1133,7 +1134,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void OnStayAtRoom (int roomId)
+    public virtual void OnStayAtRoom (int roomId)
     {
         int roomIndex = roomId - 1;
         float doorId = roomId;
@@ -1152,13 +1153,13 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             if (roomId == 0) {
                 SetSpider (new Vector2 (-worldScreenWidth * 0.4f, Screen2D.orthographicSize), state);
                 if (!showFirstSection) {
-                    BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone1);
+                    BurstlySDK.ShowView (BurstlyZoneId.BannerID1);
                     showFirstSection = true;
                 }
             } else {
                 SetSpider (new Vector2 (worldScreenWidth * 0.5f + doorId * worldSectionWidth + worldSectionWidth * 0.12f, Screen2D.orthographicSize), state);
                 if (showFirstSection) {
-                    BurstlySDK.ShowView (BuyStarsButton.BurstlyZoneId.Zone2);
+                    BurstlySDK.ShowView (BurstlyZoneId.BannerID2);
                     showFirstSection = false;
                 }
             }
@@ -1214,7 +1215,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
     }
 
-    public override void UpdateSlide ()
+    public virtual void UpdateSlide ()
     {
         float xPos = slideShift;
         Vector3 v = wallTransform.localPosition;

@@ -107,7 +107,7 @@ using UnityEngine;
 	}
 	
 	//functions
-	public override void HideFly()
+	public virtual void HideFly()
 	{
 		SetVisible(false);
 		webSprite.SetVisible(true);
@@ -128,7 +128,7 @@ using UnityEngine;
 		
 		if (soundSource != null) soundManager.StopSource(soundSource);
 	}
-	public override void SetHeadAnimation(int animId, bool playOnce)
+	public virtual void SetHeadAnimation(int animId, bool playOnce)
 	{
 		headSprite.playbackMethod = PlaybackMethod.FirstToLast;
 		switch (animId)
@@ -148,7 +148,7 @@ using UnityEngine;
 		headSprite.PlayAnim ();
 	}
 	
-	public override void PutWings(int animId)
+	public virtual void PutWings(int animId)
 	{
 		switch (animId)
 		{
@@ -197,7 +197,7 @@ using UnityEngine;
 		}
 	}
 	
-	public override void UpdateWingsNormalAnimation()
+	public virtual void UpdateWingsNormalAnimation()
 	{
 		if(dtm == 0)
 		{
@@ -275,7 +275,7 @@ using UnityEngine;
 		}
 	}
 	
-	public override void UpdateWingsCrazyAnimation()
+	public virtual void UpdateWingsCrazyAnimation()
 	{
 		if(wingCrazyUpdateTime > 0) wingCrazyUpdateTime -= Time.deltaTime;
 		if(wingCrazyUpdateTime <= 0)
@@ -362,7 +362,7 @@ using UnityEngine;
 		}
 	}
 	
-	public override void LookAtSpider(bool crazyEyes)
+	public virtual void LookAtSpider(bool crazyEyes)
 	{
 		float eyesMove = 2.0f;
 		if (crazyEyes)

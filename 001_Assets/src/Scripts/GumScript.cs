@@ -93,7 +93,7 @@ using UnityEngine;
 		}
 	}
 	
-	public override void StickInGum()
+	public virtual void StickInGum()
 	{
 		spider.thisRigidbody.velocity = moveVector * -0.85f * ((currDist) * 0.45f + 2);
 		spider.thisRigidbody.angularVelocity = new Vector3(0f, 0f, 0f);
@@ -107,7 +107,7 @@ using UnityEngine;
 		}
 	}
 	
-	public override void JoinToGum()
+	public virtual void JoinToGum()
 	{
 		ShowJoint();
 		selfPosition = thisTransform.position;
@@ -118,7 +118,7 @@ using UnityEngine;
 		cutCounter = 0;
 	}
 	
-	public override void CutJoint(bool playSound, bool isBackMove)
+	public virtual void CutJoint(bool playSound, bool isBackMove)
 	{
 		HideJoint();
 		if(playSound) soundManager.PlaySound("gum_cut", AudioSourceType.Sound, false);
@@ -132,7 +132,7 @@ using UnityEngine;
 		cutCounter = 0;
 	}
 	
-	public override float findAngle(Vector3 moveVector)
+	public virtual float findAngle(Vector3 moveVector)
 	{
 		float angle = Vector3.Angle(moveVector, new Vector3(-1.0f, 0.0f, 0.0f));
 		if(Vector3.Angle(moveVector, Vector3.up) < 90.0f)
@@ -144,7 +144,7 @@ using UnityEngine;
 		return angle;
 	}
 	
-	public override void updateGumJoint(float currDist, Vector3 spiderPosition)
+	public virtual void updateGumJoint(float currDist, Vector3 spiderPosition)
 	{
 		cutCounter++;
 		
@@ -267,7 +267,7 @@ using UnityEngine;
 		}
 	}
 
-	public override void SetGumSpecies(int gumType) 		//get gumSprite's texture by gumType
+	public virtual void SetGumSpecies(int gumType) 		//get gumSprite's texture by gumType
 	{
 		switch (gumType)
 		{
@@ -291,7 +291,7 @@ using UnityEngine;
 	}
 
 	
-	public override void SetGumElast(float elastValue) //set elsatic level (elsatic level = bounce)
+	public virtual void SetGumElast(float elastValue) //set elsatic level (elsatic level = bounce)
 	{
 		elast = elastValue;
 	}

@@ -113,20 +113,20 @@ public class SpiderScript : PhysicalObject2DScript
 	//счетчик времени 
 	private int headStarsCounter; 
 	
-	override public void gumFaceHide()
+	virtual public void gumFaceHide()
 	{
 		gumFaceSprite.thisTransform.position = new Vector3(gumFaceSprite.thisTransform.position.x, gumFaceSprite.thisTransform.position.y, 280);
 	}
 
-	override public void gumFaceShow()
+	virtual public void gumFaceShow()
 	{
 		gumFaceSprite.thisTransform.position = new Vector3(gumFaceSprite.thisTransform.position.x, gumFaceSprite.thisTransform.position.y, 0);
 	}	
-	override public void headStarsHide()
+	virtual public void headStarsHide()
 	{
 		headStarsSprite.thisTransform.position = new Vector3(headStarsSprite.thisTransform.position.x, headStarsSprite.thisTransform.position.y, 280);
 	}	
-	override public void headStarsShow()
+	virtual public void headStarsShow()
 	{
 		headStarsSprite.thisTransform.position = new Vector3(headStarsSprite.thisTransform.position.x, headStarsSprite.thisTransform.position.y, 0);
 	}
@@ -233,7 +233,7 @@ public class SpiderScript : PhysicalObject2DScript
         SetFaceAnimation(SpiderFaceAnimation.Idle, false);
 	}
 	
-	override public void FreeAudioSource()
+	virtual public void FreeAudioSource()
 	{
         if (soundSource != null)
 		{
@@ -242,7 +242,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void FreeAudioSource2()
+	virtual public void FreeAudioSource2()
 	{
 		if (soundSource2 != null)
 		{
@@ -388,7 +388,7 @@ public class SpiderScript : PhysicalObject2DScript
 		
 	}
 
-	override public void SetBodyAnimation(SpiderBodyAnimation value)
+	virtual public void SetBodyAnimation(SpiderBodyAnimation value)
 	{
 		bodyAnimation = value;
 		
@@ -430,7 +430,7 @@ public class SpiderScript : PhysicalObject2DScript
 		lastPosition = prevPosition = new Vector2(positionX, positionY);
 	}
 	
-	override public void SetFaceAnimation (SpiderFaceAnimation value, bool playOnce)
+	virtual public void SetFaceAnimation (SpiderFaceAnimation value, bool playOnce)
 	{
 		faceAnimation = value;
 		
@@ -605,7 +605,7 @@ public class SpiderScript : PhysicalObject2DScript
 		faceSprite.PlayAnim();
 	}
 
-	override public void SetStartLegPosition(SpiderLegScript leg, float ang, float shift, SpiderLegSideType sideType)
+	virtual public void SetStartLegPosition(SpiderLegScript leg, float ang, float shift, SpiderLegSideType sideType)
 	{
 		leg.originLocalPosition = GFunc.AngleToVector2(ang) * shift;
 		leg.MoveToOriginPosition();
@@ -613,14 +613,14 @@ public class SpiderScript : PhysicalObject2DScript
 		leg.SetSide(sideType);
 	}
 	
-	override public void SetElectricShockLegs(SpiderLegScript leg, float ang)
+	virtual public void SetElectricShockLegs(SpiderLegScript leg, float ang)
 	{	
 		leg.MoveToOriginPosition();
 		leg.SetRotation2D(ang + Random.Range(-5f,5f));
 		leg.secondPart.SetRotation2D(Random.Range(-5f,5f));
 	}
 	
-	override public void SetElectricShockForce()
+	virtual public void SetElectricShockForce()
 	{
 		float shockForceVal = 0.01f;
 		
@@ -633,7 +633,7 @@ public class SpiderScript : PhysicalObject2DScript
 		
 	}
 	
-	override public void SetLegsAnimation(Vector3 shiftPoint)
+	virtual public void SetLegsAnimation(Vector3 shiftPoint)
 	{
 		Vector3 p = new Vector3();
 		Vector3 tp = thisTransform.position;
@@ -650,7 +650,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void freeLegs()
+	virtual public void freeLegs()
 	{
 		for (int i = 0; i < legCount; ++i)
 		{
@@ -662,7 +662,7 @@ public class SpiderScript : PhysicalObject2DScript
 	}
 	
 
-	override public void AnimateSticked(int anim)
+	virtual public void AnimateSticked(int anim)
 	{
 		faceSprite.SetRotation2D(0);
 		thisRigidbody.useGravity = false;
@@ -733,7 +733,7 @@ public class SpiderScript : PhysicalObject2DScript
 			thisConfigurableJoint.anchor = Vector3.zero;
 	}
 	
-	override public void SetLegKinematic(SpiderLegScript leg, bool value)
+	virtual public void SetLegKinematic(SpiderLegScript leg, bool value)
 	{
 		leg.SetPhysicalActive(!value);
 		
@@ -744,7 +744,7 @@ public class SpiderScript : PhysicalObject2DScript
 		
 	}
 	
-	override public void SetLegsKinematic(bool value)
+	virtual public void SetLegsKinematic(bool value)
 	{
 		legsIsKinematic = value;
 		
@@ -760,7 +760,7 @@ public class SpiderScript : PhysicalObject2DScript
 			SetLegKinematic(legs[i], value);
 	}
 	
-	override public void SetInsideBubble(BubbleScript newBubble)
+	virtual public void SetInsideBubble(BubbleScript newBubble)
 	{
 		inBubble = newBubble;
 		
@@ -781,7 +781,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void DestroyRope(float destroyTime)
+	virtual public void DestroyRope(float destroyTime)
 	{
 		if (rope)
 		{
@@ -811,7 +811,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void SetBottomLegKinematic()
+	virtual public void SetBottomLegKinematic()
 	{
 		int shi = 0;
 		
@@ -822,7 +822,7 @@ public class SpiderScript : PhysicalObject2DScript
 			SetLegKinematic(legs[i], true);
 	}
 
-	override public void ScaleUp(float sTime)
+	virtual public void ScaleUp(float sTime)
 	{
 		scalePhase = 2;
 		scaleTime = sTime;
@@ -830,7 +830,7 @@ public class SpiderScript : PhysicalObject2DScript
 		SetBottomLegKinematic();
 	}
 	
-	override public void ScaleDown(float sTime)
+	virtual public void ScaleDown(float sTime)
 	{
 		scalePhase = 1;
 		scaleTime = sTime;
@@ -838,7 +838,7 @@ public class SpiderScript : PhysicalObject2DScript
 		SetBottomLegKinematic();
 	}
 
-	override public void SetRope(RopeScript newRope, NailScript newNail)
+	virtual public void SetRope(RopeScript newRope, NailScript newNail)
 	{
 		if (newRope)
 		{
@@ -888,7 +888,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void DetachFromChain()
+	virtual public void DetachFromChain()
 	{
 		Destroy(thisConfigurableJoint);
 		thisConfigurableJoint = null;
@@ -896,7 +896,7 @@ public class SpiderScript : PhysicalObject2DScript
 	
 	
 	//спайдер цепляется
-	override public void AttachToChain(ChainScript chain)
+	virtual public void AttachToChain(ChainScript chain)
 	{
 		if (!thisConfigurableJoint)
 		{
@@ -927,7 +927,7 @@ public class SpiderScript : PhysicalObject2DScript
 		thisTransform.position = tp;
 	}
 	
-	override public void ChangeState(SpiderState newState)
+	virtual public void ChangeState(SpiderState newState)
 	{
 		state = newState;
 		
@@ -1085,7 +1085,7 @@ public class SpiderScript : PhysicalObject2DScript
 	}
 
 	//state= hang
-	override public void HangRope(float stretchFactor) 
+	virtual public void HangRope(float stretchFactor) 
 	{
 		ChangeState(SpiderState.Hang);
 		//0.1 4 лапы
@@ -1095,7 +1095,7 @@ public class SpiderScript : PhysicalObject2DScript
 		legs[legsSide + 3].HangRope(0.1f, stretchFactor - 0.45f);
 	}
 
-	override public void MoveLegsToBasePosition(bool topLegs)
+	virtual public void MoveLegsToBasePosition(bool topLegs)
 	{
 		float dir = 1f;
 		
@@ -1120,7 +1120,7 @@ public class SpiderScript : PhysicalObject2DScript
 	}
 	
 	
-	override public void OrientateFace(SpiderFaceOrientation newOrientation, float rotationTime)
+	virtual public void OrientateFace(SpiderFaceOrientation newOrientation, float rotationTime)
 	{
 		if (newOrientation == SpiderFaceOrientation.Down || newOrientation == SpiderFaceOrientation.ToFly)
 		{
@@ -1161,7 +1161,7 @@ public class SpiderScript : PhysicalObject2DScript
 		faceOrientation = newOrientation;
 	}
 
-	override public void DirectingAlongChain()
+	virtual public void DirectingAlongChain()
 	{
 		if (chain)
 		{
@@ -1180,7 +1180,7 @@ public class SpiderScript : PhysicalObject2DScript
 		}
 	}
 	
-	override public void MoveToPoint(Vector2 worldPosition, float moveTime)
+	virtual public void MoveToPoint(Vector2 worldPosition, float moveTime)
 	{
 		updateTime = moveTime;
 		
@@ -1193,7 +1193,7 @@ public class SpiderScript : PhysicalObject2DScript
 		ChangeState(SpiderState.MoveToPoint);
 	}
 	
-	override public void RemoveAdvanceObjects()
+	virtual public void RemoveAdvanceObjects()
 	{
 		if (bubble)
 		{
@@ -1225,12 +1225,12 @@ public class SpiderScript : PhysicalObject2DScript
 		
 	}
 	
-	override public void OnLeaveLevelArea() 
+	virtual public void OnLeaveLevelArea() 
 	{
 		
 	}
 	
-	override public void OnTeleportEnter()
+	virtual public void OnTeleportEnter()
 	{
 		inTeleport = true;
 		
@@ -1253,7 +1253,7 @@ public class SpiderScript : PhysicalObject2DScript
 		
 	}
 	
-	override public void OnTeleportLeave()
+	virtual public void OnTeleportLeave()
 	{
 		inTeleport = false;
 	}

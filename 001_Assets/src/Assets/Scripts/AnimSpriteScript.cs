@@ -41,7 +41,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
 	// Установка данных анимации
-	override public void SetAnimInfo(float fw, float fh, int fs, int fc, float speed, float delay)
+	virtual public void SetAnimInfo(float fw, float fh, int fs, int fc, float speed, float delay = 0)
     {
         frameWidth = fw;
         frameHeight = fh;
@@ -55,7 +55,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
 	// Сделать определенный кадр текущим
-    override public void SetFrame(int frameId)
+    virtual public void SetFrame(int frameId)
     {
         if (frameId >= startFrame && frameId < startFrame + frameCount)
         {
@@ -91,7 +91,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
     // Обновить текстурную информацию: текущий кадр, количество кадров в строку, количество кадров в столбец, текстурные координаты
-    override public void UpdateTextureInfo()
+    virtual public void UpdateTextureInfo()
     {
         if (frameWidth > 0 && frameHeight > 0 && texWidth > 0 && texHeight > 0)
         {
@@ -104,7 +104,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
 	// Обновить текстурные координаты
-    override public void UpdateTexCoord()
+    virtual public void UpdateTexCoord()
     {
         if (framesInRow > 0 && framesInCol > 0)
         {
@@ -117,7 +117,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
 	// Сбросить анимацию в самый первый кадр со всеми параметрами по умолчанию
-    override public void ResetAnim()
+    virtual public void ResetAnim()
     {
         if (startFrame > 0)
         {
@@ -131,7 +131,7 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
     // Запустить анимацию с параметрами по умолчанию
-    override public void PlayAnim()
+    virtual public void PlayAnim()
     {
         if (startFrame > 0)
         {
@@ -143,22 +143,22 @@ public class AnimSpriteScript : Sprite2DScript
     }
 
 	// Поставить анимацию на паузу
-    override public void PauseAnim()	
+    virtual public void PauseAnim()	
 	{ isPause = true; }
 
 	// Воспроизвести анимацию
-    override public void ResumeAnim()
+    virtual public void ResumeAnim()
 	{ isPause = false; }
 
 	// Остановить анимацию
-    override public void StopAnim()
+    virtual public void StopAnim()
     {
         PlayAnim();
         playing = false;
     }
 
 	// Получить следующий кадр
-    override public int GetNextFrameId(int currentId, bool isForward)
+    virtual public int GetNextFrameId(int currentId, bool isForward)
     {
         int frameId = currentId;
         if (isForward)

@@ -99,7 +99,7 @@ public class ArrowScript : SceneObjectScript
         spriteHeight = contentHeight;
     }
 
-    public override void SetDeg(float deg)
+    public virtual void SetDeg(float deg)
     {
         trench = 360 / deg;
         phases = deg;
@@ -107,7 +107,7 @@ public class ArrowScript : SceneObjectScript
         angle = thisTransform.eulerAngles.z;
     }
 
-    public override void SetSpeed(float speed)
+    public virtual void SetSpeed(float speed)
     {
         moveTime = 30 / phases * 45 * (33 / (speed - 12));
     }
@@ -124,7 +124,7 @@ public class ArrowScript : SceneObjectScript
         pinSprite.SetAnchorPoint(3.3f * (length / 80) * (partRatio - 1), 0.4f);
     }
 
-    public override void SetRatio(float ratio)
+    public virtual void SetRatio(float ratio)
     {
         partRatio = ratio;
 
@@ -136,12 +136,12 @@ public class ArrowScript : SceneObjectScript
         pinSprite.SetAnchorPoint(3.3f * (length / 80) * (partRatio - 1), 0.4f);
     }
 
-	public override void SetPin(bool pinValue) 
+	public virtual void SetPin(bool pinValue) 
 	{
 		pin = pinValue;	
 	}
     
-    public override void UpdateAnim()
+    public virtual void UpdateAnim()
     {
         animCounter++;
 
@@ -210,7 +210,7 @@ public class ArrowScript : SceneObjectScript
                     joint.axis = Vector3.forward;
 
                     spider.ChangeState(SpiderState.Fall);
-                    spider.DestroyRope();
+                    spider.DestroyRope(1);
                 }
             }
         }

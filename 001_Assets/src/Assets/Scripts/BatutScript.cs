@@ -42,7 +42,7 @@ public class BatutScript : SceneObjectScript
         contact = 0;
     }
 
-    public override void SetReflectDirection() 
+    public virtual void SetReflectDirection() 
     {
         Quaternion q = Quaternion.AngleAxis(thisTransform.eulerAngles.z, Vector3.forward);
         
@@ -59,7 +59,7 @@ public class BatutScript : SceneObjectScript
         }    
     }
 
-    public override void setElasticity(float newValue)
+    public virtual void setElasticity(float newValue)
     {
         elasticity = (newValue - 1) * 1.55f + 1;
     }

@@ -95,7 +95,7 @@ public class BubbleScript : PhysicalObject2DScript
             thisRigidbody.velocity = Vector3.zero;
     }
 
-    public override void UpdateScale(float newScaleTime) 
+    public virtual void UpdateScale(float newScaleTime) 
     {
         scaleTime = newScaleTime;
 
@@ -105,7 +105,7 @@ public class BubbleScript : PhysicalObject2DScript
     #endregion
 
     #region Actions
-    public override void TakeSceneSpider() 
+    public virtual void TakeSceneSpider() 
     {
         if (gameManager.spider.state != SpiderState.ElectricShock)
         {
@@ -129,14 +129,14 @@ public class BubbleScript : PhysicalObject2DScript
         }
     }
 
-    public override void MakeFree()
+    public virtual void MakeFree()
     {
         @lock = false;
 
         SetPhysicalActive(true);
     }
 
-    public override void Burst(bool withSound)
+    public virtual void Burst(bool withSound)
     {
         if (isActive)
         {

@@ -16,10 +16,10 @@ public class Button2DScript : Sprite2DScript
     private bool pressed = false;
     private bool pressedOnInactive = false;
 
-    public override void OnTouchBegan()
+    public virtual void OnTouchBegan()
     { }
 
-    public override void OnTouchEnded()
+    public virtual void OnTouchEnded()
     { }
 
     public override void Update()

@@ -44,16 +44,16 @@ public class DoorwayScript : Button2DScript
 		}
 			
 		sprites[(int)DoorwaySprite.Door].SetZOrder(254);
-		sprites[(int)DoorwaySprite.Back].SetZOrder(254);
+		sprites[(int)DoorwaySprite.HookUp].SetZOrder(254);
 		
 		sprites[(int)DoorwaySprite.Plate].SetZOrder(253);
 		
-		sprites[(int)DoorwaySprite.Start].SetZOrder(252);
+		sprites[(int)DoorwaySprite.Star].SetZOrder(252);
 		
 		sprites[(int)DoorwaySprite.Handle].SetZOrder(253);
-		sprites[(int)DoorwaySprite.Icon].SetZOrder(252);
+		sprites[(int)DoorwaySprite.HookDown].SetZOrder(252);
 		
-		sprites[(int)DoorwaySprite.Start].thisTransform.parent = sprites[(int)DoorwaySprite.Plate].thisTransform;
+		sprites[(int)DoorwaySprite.Star].thisTransform.parent = sprites[(int)DoorwaySprite.Plate].thisTransform;
 	
 		plateLabel = sprites[(int)DoorwaySprite.Plate].AddObjectWithScript(typeof(Label2DScript), true) as Label2DScript;
 		plateLabel.SetZOrder(252);
@@ -74,7 +74,7 @@ public class DoorwayScript : Button2DScript
 	}
 	
 	
-	public override void setTexture(DoorwaySprite sprite, float lpx, float lpy, float csx, float csy, float apx, float apy, string texName)
+	public virtual void setTexture(DoorwaySprite sprite, float lpx, float lpy, float csx, float csy, float apx, float apy, string texName)
 	{
 		sprites[(int)sprite].SetTexture(textureFactory.FindOrCreateTexture(texName, "Texture/MainMenu/"));
 		sprites[(int)sprite].SetLocalPosition2D(lpx * contentSize.x, lpy * contentSize.y);
@@ -83,7 +83,7 @@ public class DoorwayScript : Button2DScript
 		if (sprite == DoorwaySprite.Door) UpdateDoor();
 	}
 	
-	public override void SetPlateInfo(string text, float fontSize, float r)
+	public virtual void SetPlateInfo(string text, float fontSize, float r)
 	{
 		plateLabel.SetLocalPosition2D(0, -sprites[(int)DoorwaySprite.Plate].contentSize.y * 0.72f);
 		plateLabel.labelScript.SetFontSizeFactor(fontSize);
@@ -92,28 +92,28 @@ public class DoorwayScript : Button2DScript
 		
 	}
 	
-	public override void SetStartTexture(float lpx, float lpy, float csx, float csy, string texName)
+	public virtual void SetStartTexture(float lpx, float lpy, float csx, float csy, string texName)
 	{
 		Vector2 v = sprites[(int)DoorwaySprite.Plate].contentSize;
-		sprites[(int)DoorwaySprite.Start].SetTexture(textureFactory.FindOrCreateTexture(texName, "Texture/MainMenu/"));
-		sprites[(int)DoorwaySprite.Start].SetContentSize2D(v.x * csx, v.y * csy);
-		sprites[(int)DoorwaySprite.Start].SetLocalPosition2D(v.x * lpx, v.y * lpy);
+		sprites[(int)DoorwaySprite.Star].SetTexture(textureFactory.FindOrCreateTexture(texName, "Texture/MainMenu/"));
+		sprites[(int)DoorwaySprite.Star].SetContentSize2D(v.x * csx, v.y * csy);
+		sprites[(int)DoorwaySprite.Star].SetLocalPosition2D(v.x * lpx, v.y * lpy);
 	}
 		
-	public override void SetStarCountLabel(string text, float fontSize)
+	public virtual void SetStarCountLabel(string text, float fontSize)
 	{
 		starLabel.SetLocalPosition2D(sprites[(int)DoorwaySprite.Plate].contentSize.x * 0.35f, -sprites[(int)DoorwaySprite.Plate].contentSize.y * 0.95f);
 		starLabel.labelScript.SetFontSizeFactor(fontSize);
 		starLabel.SetText(text);
 	}
 	
-	public override void SetOpenDoor(bool value)
+	public virtual void SetOpenDoor(bool value)
 	{
 		open = value;
 		UpdateDoor();
 	}
 	
-	public override void PullHandle()
+	public virtual void PullHandle()
 	{
 		if (!open)
 		{
@@ -122,7 +122,7 @@ public class DoorwayScript : Button2DScript
 		}
 	}
 	
-	public override void UpdateDoor()
+	public virtual void UpdateDoor()
 	{
 		if (open)
 		{
@@ -139,7 +139,7 @@ public class DoorwayScript : Button2DScript
 		sprites[(int)DoorwaySprite.Handle].SetVisible(!open);
 	}
 	
-	public override void setDoorInfo(float opx, float opy, float ocsx, float ocsy, float otl, float otb, float otr, float ott, float cpx, float cpy, float ccsx, float ccsy, float ctl, float ctb, float ctr, float ctt)
+	public virtual void setDoorInfo(float opx, float opy, float ocsx, float ocsy, float otl, float otb, float otr, float ott, float cpx, float cpy, float ccsx, float ccsy, float ctl, float ctb, float ctr, float ctt)
 	{
 		openDoorCoord = new Vector4(otl, otb, otr, ott);
 		openDoorRect = new Vector4(opx, opy, ocsx, ocsy);

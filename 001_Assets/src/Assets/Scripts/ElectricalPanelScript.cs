@@ -111,7 +111,7 @@ public class ElectricalPanelScript : SceneObjectScript
         UpdateRect();
     }
 
-    public override void UpdateSize() 
+    public virtual void UpdateSize() 
     {
         float scale = contentSize.y / Screen2D.originScreenSize.y;
 
@@ -135,7 +135,7 @@ public class ElectricalPanelScript : SceneObjectScript
             new Vector2(size.x, size.y), new Vector2(-size.x, size.y));
     }
 
-    public override void SetPanelWidth(float value) 
+    public virtual void SetPanelWidth(float value) 
     {
         panelWidth = value;
         UpdateSize();

@@ -17,7 +17,7 @@ public class Label2DScript : Object2DScript
         labelScript.SetAnchor(new Vector2(0.5f, 0.5f));
     }
 
-    override public void UpdateLabel()
+    virtual public void UpdateLabel()
     {
         if (isGUIObject)
         {
@@ -35,7 +35,7 @@ public class Label2DScript : Object2DScript
         UpdateLabel();
     }
 
-    override public void SetFontSizeFactor(float value)
+    virtual public void SetFontSizeFactor(float value)
     {
         labelScript.SetFontSizeFactor(value);
         zoomFontSize = value;
@@ -55,12 +55,12 @@ public class Label2DScript : Object2DScript
         labelScript.SetAnchor(anchorPoint);
     }
 
-    override public void SetText(String unicodeString)
+    virtual public void SetText(String unicodeString)
     {
         labelScript.SetText(unicodeString);
     }
 
-    override public void SetLocalizationText(String value)
+    virtual public void SetLocalizationText(String value)
     {
         labelScript.SetLocalizationText(value);
     }

@@ -21,7 +21,7 @@ public class LabelButtonScript : GameButtonScript
             caption.SetAnchorPoint(pointX, pointY);
     }
 
-    override public void SetCaption(float lpx, float lpy, float fontSize, String text)
+    virtual public void SetCaption(float lpx, float lpy, float fontSize, String text)
     {
         locateCaptionInCenter = false;
         caption.SetNormalizeLocalPosition2D(lpx, lpy);
@@ -37,7 +37,7 @@ public class LabelButtonScript : GameButtonScript
             SetRelativeWidthFromTexture();
     }
 
-    override public void ReplaceCaptionInCenter()
+    virtual public void ReplaceCaptionInCenter()
     {
         locateCaptionInCenter = true;
         OnChangeScreenSize();

@@ -109,14 +109,14 @@ public class LevelItemScript : GameButtonScript
 		}
 	}
 	
-	public override void ShowLock(bool value)
+	public virtual void ShowLock(bool value)
 	{
 		showLock = value;
 		lock1.SetVisible(value);
 	}
 	
 	// Установка количества активных звезд на пункте меню.
-	public override void SetActiveStarsCount(int value)
+	public virtual void SetActiveStarsCount(int value)
 	{
 		if (value < 0) value = 0;
 		if (value > maxStarsCount) value = maxStarsCount;
@@ -125,7 +125,7 @@ public class LevelItemScript : GameButtonScript
 		UpdateStarsTex();
 	}
 	
-	public override void SetStarItemTex(string activeName, string inactiveName, string resourcePath)
+	public virtual void SetStarItemTex(string activeName, string inactiveName, string resourcePath)
 	{
 		if (!string.IsNullOrEmpty(activeName) && !string.IsNullOrEmpty(inactiveName))
 		{
@@ -136,25 +136,25 @@ public class LevelItemScript : GameButtonScript
 	}
 	
 	// Установка текста на обложку пункта меню.
-	public override void  SetCaptionText(string value)
+	public virtual void  SetCaptionText(string value)
 	{
 		caption.SetText(value);
 	}
 	
 	// Установка шрифта.
-	public override void SetFont(FontName fontName)
+	public virtual void SetFont(FontName fontName)
 	{
 		caption.labelScript.SetFont(fontName);
 	}
 	
 	// Установка текстуры замка.
-	public override void SetLockTex(string lockName, string resourcePath)
+	public virtual void SetLockTex(string lockName, string resourcePath)
 	{
 		if (!string.IsNullOrEmpty(lockName)) lock1.SetTexture(textureFactory.FindOrCreateTexture(lockName, resourcePath));
 	}
 	
 	// Установка положения замка.
-	public override void SetLockPosition(Vector2 position)
+	public virtual void SetLockPosition(Vector2 position)
 	{
 		Vector2 selfPos = new Vector2(contentSize.x * -anchorPoint.x, contentSize.y * -anchorPoint.y);
 		lockShift = position;
@@ -162,7 +162,7 @@ public class LevelItemScript : GameButtonScript
 	}
 	
 	// Установка количества звезд. 
-	public override void SetStarCount(int value)
+	public virtual void SetStarCount(int value)
 	{
 		if (value > 0 && value <= maxStarsCount)
 		{

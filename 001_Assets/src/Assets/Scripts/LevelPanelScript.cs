@@ -41,7 +41,7 @@ public class LevelPanelScript : Sprite2DScript
 		backButton.caption.SetAnchorPoint(0.5f, 0.5f);
     }
 	
-	public override void ApplyRoomInfo(RoomInfo roomInfo)
+	public virtual void ApplyRoomInfo(RoomInfo roomInfo)
 	{
 		for (var i = 0; i < itemCount; ++i)
 		{
@@ -50,7 +50,7 @@ public class LevelPanelScript : Sprite2DScript
 		}
 	}
 	
-	public override void SetItemTex(string texName, string resourcePath)
+	public virtual void SetItemTex(string texName, string resourcePath)
 	{
 		for (var i = 0; i < itemCount; ++i)
 		{
@@ -71,47 +71,47 @@ public class LevelPanelScript : Sprite2DScript
 	}
 	
 	// Установка текстуры замка.
-	public override void SetLockTex(string texName, string resourcePath)
+	public virtual void SetLockTex(string texName, string resourcePath)
 	{
 		for (var i = 0; i < itemCount; ++i)
             items[i].SetLockTex(texName, resourcePath);
 	}
 	
-	public override void SetLockPosition(Vector2 pos)
+	public virtual void SetLockPosition(Vector2 pos)
 	{
 		for (var i = 0; i < itemCount; ++i)
             items[i].SetLockPosition(pos);
 	}
 	
-	public override void SetCaptionFont(FontName fontName)
+	public virtual void SetCaptionFont(FontName fontName)
 	{
 		for (var i = 0; i < itemCount; ++i)
             items[i].SetFont(fontName);
 	}
 	
-	public override void SetStarItemTex(string activeName, string inactiveName, string resourcePath)
+	public virtual void SetStarItemTex(string activeName, string inactiveName, string resourcePath)
 	{
 		for (var i = 0; i < itemCount; ++i)
 			items[i].SetStarItemTex(activeName, inactiveName, resourcePath);
 	}
 	
-	public override void SetBackButtonTex(string texName, string resourcePath)
+	public virtual void SetBackButtonTex(string texName, string resourcePath)
 	{
 		backButton.SetTexture(texName, resourcePath);
 	}
 	
-	public override void SetSizeForBackButtonTex(float x, float y)
+	public virtual void SetSizeForBackButtonTex(float x, float y)
 	{
 		buttonTexSize = new Vector2(x, y);
 	}
 	
-	public override void SetBackButtonTile(int tileId)
+	public virtual void SetBackButtonTile(int tileId)
 	{
 		backButton.SetTexCoord(0.0f, 1.0f - tileId * buttonTexSize.y, 1.0f, 1.0f - (tileId - 1) * buttonTexSize.y);
 		backButton.SetRelativeWidthFromTexture();
 	}
 	
-	public override void SetBackgroundTex(string texName, string resourcePath)
+	public virtual void SetBackgroundTex(string texName, string resourcePath)
 	{
 		SetTexture(texName, resourcePath);
 	}

@@ -45,7 +45,7 @@ public class PhysicalObject2DScript : SceneObjectScript
         }
     }
 
-    override public void SetPhysicalActive(bool value)
+    virtual public void SetPhysicalActive(bool value)
     {
         Component[] itemArray = gameObject.GetComponentsInChildren(typeof(PhysicalObject2DScript));
         foreach (Component item in itemArray)
@@ -54,7 +54,7 @@ public class PhysicalObject2DScript : SceneObjectScript
         }
     }
 
-    override public void SetObjectPhysicalActive(bool value)
+    virtual public void SetObjectPhysicalActive(bool value)
     {
         physicalActive = value;
         thisRigidbody.isKinematic = !value;
@@ -64,7 +64,7 @@ public class PhysicalObject2DScript : SceneObjectScript
     }
 
 	// Обновление коллайдера
-    override public void UpdateCollider()
+    virtual public void UpdateCollider()
     {
         float posX = -worldContentSize.x * anchorPoint.x;
         float posY = -worldContentSize.y * anchorPoint.y;

@@ -34,7 +34,7 @@ public class SpiderNestScript : SceneObjectScript
 			}
 		}
 
-		public override void Hide(float hideTime)
+		public virtual void Hide(float hideTime)
 		{
 			timerEnable = true;
 			lifeTime = hideTime;

@@ -82,7 +82,7 @@ public class StarRainScript : Object2DScript
 		}
 	}
 
-	public override void RandomizeStar(FallingStarScript star)
+	public virtual void RandomizeStar(FallingStarScript star)
 	{
 		star.SetAnimInfo(51, 52, 1, 5, 0.1f, 0.0f);
 		star.SetNormalizeContentSizeFromTexture(0.05f);

@@ -93,7 +93,7 @@ public class TeleportScript : SceneObjectScript
 		OnGameReset();
 	}
 
-	public override void SetIndex(int value)
+	public virtual void SetIndex(int value)
 	{
 		index = value;
 		

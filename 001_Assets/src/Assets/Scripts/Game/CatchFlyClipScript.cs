@@ -362,7 +362,7 @@ public class CatchFlyClipScript : SceneObjectScript
 		}
 	}
 
-	public virtual void Update()
+	public override void Update()
 	{
 		if (isPause)
 		{

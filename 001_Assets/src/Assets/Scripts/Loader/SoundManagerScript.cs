@@ -283,7 +283,7 @@ public class SoundManagerScript : MonoBehaviour
 		}
 	}
 
-	public virtual SMAudioSource PlaySound(string soundFile, AudioSourceType sourceType, bool looping)
+	public virtual SMAudioSource PlaySound(string soundFile, AudioSourceType sourceType = AudioSourceType.Sound, bool looping = false)
 	{
 		AudioClip audioClip = Resources.Load(soundPath + soundFile) as AudioClip;
 		return (!audioClip) ? null : PlayClip(audioClip, sourceType, looping);

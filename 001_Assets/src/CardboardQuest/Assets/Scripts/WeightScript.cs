@@ -97,7 +97,7 @@ public class WeightScript : SceneObjectScript
 		downPlay				= false;
     }
 	
-	public override void playUpSound()
+	public virtual void playUpSound()
 	{
 		if(!upPlay){
 			upPlay				= true;
@@ -112,7 +112,7 @@ public class WeightScript : SceneObjectScript
 		}
 	}
 	
-	public override void stopUpSound()
+	public virtual void stopUpSound()
 	{
 		if(upSound != null){
 			if(soundManager.Playing("weights_up"))
@@ -123,7 +123,7 @@ public class WeightScript : SceneObjectScript
 		upPlay					= false;
 	}
 	
-	public override void playDownSound()
+	public virtual void playDownSound()
 	{
 		if(!downPlay){
 			downPlay			= true;
@@ -136,7 +136,7 @@ public class WeightScript : SceneObjectScript
 		}
 	}
 	
-	public override void stopDownSound()
+	public virtual void stopDownSound()
 	{
 		if(downSound != null){
 			if(soundManager.Playing("weights_down"))
@@ -147,7 +147,7 @@ public class WeightScript : SceneObjectScript
 		downPlay				= false;
 	}
 	
-	public override void SetSide(bool left)
+	public virtual void SetSide(bool left)
 	{
 		leftSide	= left;
 		
@@ -230,7 +230,7 @@ public class WeightScript : SceneObjectScript
 		SetCurrentLength(0);
     }
 
-	public override void SetChainLength(float length)
+	public virtual void SetChainLength(float length)
 	{
 		chainLength			= length * 0.018f;
 		chainWeightLength	= chainLength;
@@ -271,7 +271,7 @@ public class WeightScript : SceneObjectScript
 		touch				= worldPosition;
 	}
 
-    public override void SetCurrentLength(float length)
+    public virtual void SetCurrentLength(float length)
     {
         chainWeightLength = length;
 
@@ -325,7 +325,7 @@ public class WeightScript : SceneObjectScript
         weightRotorSprite.thisTransform.eulerAngles = weightRot;
     }
 
-    public override SpiderScript GetSpiderParams()
+    public virtual SpiderScript GetSpiderParams()
     {
         SpiderScript spider = gameManager.spider as SpiderScript;
         spiderRadiusCorrection = (Vector3[])weightBodySprite.thisMeshFilter.mesh.vertices.Clone();
@@ -337,7 +337,7 @@ public class WeightScript : SceneObjectScript
 		return spider;
     }
 	
-	public override void DrawWeight()
+	public virtual void DrawWeight()
 	{
 		if (chainWeightLength + downSpeed * 2 > touch.y + weightY)
 		{
@@ -351,7 +351,7 @@ public class WeightScript : SceneObjectScript
 			pull = false;
 	}
 	
-	public override void SwingWeight()
+	public virtual void SwingWeight()
 	{
 		swingCount			+= swingSpeed;
 		if(swingCount > Mathf.PI*2)
@@ -360,7 +360,7 @@ public class WeightScript : SceneObjectScript
 		swingAmplitude		*= 0.998f;
 	}
 	
-	public override void TuckWeight()
+	public virtual void TuckWeight()
 	{
 		if (GFunc.IntersectLine(spiderPrev, spiderCurr, weightPts[0], weightPts[1]))
 		{

@@ -407,7 +407,7 @@ public class GameManagerScript: GameInterfaceScript
 		
 		SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
 		SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
-		SaveProgress.curentProgress.state = SaveProgress.SaveStates.inGame;
+		SaveProgress.curentProgress.state = SaveProgress.SaveStates.LoadedLevel;
 		SaveProgress.saveCurentProgress(false);
 		
 		showFirstLevelClip = Global.lastLevelId == 1 && Global.lastLevelsId == 1;
@@ -453,24 +453,24 @@ public class GameManagerScript: GameInterfaceScript
 		return source;
 	}
 	
-	public override void SetCameraWorldPosition(UnityEngine.Vector2 worldPosition)
+	public virtual void SetCameraWorldPosition(UnityEngine.Vector2 worldPosition)
 	{
 		if (cameraTransform) cameraTransform.position = new UnityEngine.Vector3(worldPosition.x, worldPosition.y, cameraTransform.position.z);
 		rdx = 0;
 		rdy = 0;
 	}
 	
-	public override UnityEngine.Vector2 GetCameraOffset(float orthoSize)
+	public virtual UnityEngine.Vector2 GetCameraOffset(float orthoSize)
 	{
 		return new UnityEngine.Vector2(orthoSize * Screen2D.GetScreenRatio(), orthoSize);
 	}
 	
-	public override UnityEngine.Vector2 GetOriginCameraOffset(float orthoSize)
+	public virtual UnityEngine.Vector2 GetOriginCameraOffset(float orthoSize)
 	{
 		return new UnityEngine.Vector2(orthoSize * Screen2D.GetOriginScreenRatio(), orthoSize);
 	}
 	
-	public override UnityEngine.Vector4 GetCameraEdge()
+	public virtual UnityEngine.Vector4 GetCameraEdge()
 	{
 		return new UnityEngine.Vector4()
 		{
@@ -481,7 +481,7 @@ public class GameManagerScript: GameInterfaceScript
 		};
 	}
 	
-	public override UnityEngine.Vector4 GetCameraEdge(UnityEngine.Vector3 pos)
+	public virtual UnityEngine.Vector4 GetCameraEdge(UnityEngine.Vector3 pos)
 	{
 		return new UnityEngine.Vector4()
 		{
@@ -492,7 +492,7 @@ public class GameManagerScript: GameInterfaceScript
 		};
 	}
 	
-	public override void ApplyEventForSceneObjects(SceneObjectEvent sceneObjectEvent)
+	public virtual void ApplyEventForSceneObjects(SceneObjectEvent sceneObjectEvent)
 	{
 		for (int i = 0; i < commonObjects.count; i++) (commonObjects.GetObject(i) as SceneObjectScript).ApplyObjectEvent(sceneObjectEvent);
 		for (int i = 0; i < additionalObjects.count; i++) (additionalObjects.GetObject(i) as SceneObjectScript).ApplyObjectEvent(sceneObjectEvent);
@@ -501,7 +501,7 @@ public class GameManagerScript: GameInterfaceScript
 		helpLabel.ApplyObjectEvent(sceneObjectEvent);
 	}
 	
-	public override void ChangeGameState(GameState newGameState)
+	public virtual void ChangeGameState(GameState newGameState)
 	{
 		gameState = newGameState;
 		if (levelIsLoad)
@@ -584,7 +584,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void InitGameWithCurrentLevel()
+	public virtual void InitGameWithCurrentLevel()
 	{
 		if (Global.bonusLevel)
 			starCount = 5;
@@ -611,7 +611,7 @@ public class GameManagerScript: GameInterfaceScript
 			spider.climbSpeed *= 1.5f;
 	}
 	
-	public override void StartNextLevel()
+	public virtual void StartNextLevel()
 	{
 		if (Global.lastLevelId < 25)
 		{
@@ -628,7 +628,7 @@ public class GameManagerScript: GameInterfaceScript
 			
 			SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
 			SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
-			SaveProgress.curentProgress.state = SaveProgress.SaveStates.inGame;
+			SaveProgress.curentProgress.state = SaveProgress.SaveStates.LoadedLevel;
 			SaveProgress.saveCurentProgress(false);
 			
 			if (statistic) statistic.SetLevelEnable(Global.lastLevelsId - 1, Global.lastLevelId - 1);
@@ -646,12 +646,12 @@ public class GameManagerScript: GameInterfaceScript
 		restartCount = 0;
 	}
 	
-	public override void StartGame()
+	public virtual void StartGame()
 	{
 		ChangeGameState(GameState.Zoom);
 	}
 	
-	public override void PauseGame()
+	public virtual void PauseGame()
 	{
 		isPause = true;
 		ApplyEventForSceneObjects(SceneObjectEvent.GamePause);
@@ -663,7 +663,7 @@ public class GameManagerScript: GameInterfaceScript
 		ropes.OnGamePause();
 	}
 	
-	public override void ResumeGame()
+	public virtual void ResumeGame()
 	{
 		isPause = false;
 		ApplyEventForSceneObjects(SceneObjectEvent.GameResume);
@@ -684,7 +684,7 @@ public class GameManagerScript: GameInterfaceScript
 		ropes.OnGameResume();
 	}
 	
-	public override void ResetGameInfo()
+	public virtual void ResetGameInfo()
 	{
 		stars_n = 0;
 		vstars_n = 0;
@@ -712,7 +712,7 @@ public class GameManagerScript: GameInterfaceScript
 		StarRainScript.CreateStars();
 	}
 	
-	public override void ResetInterface()
+	public virtual void ResetInterface()
 	{
 		resultPanel.SetStarCount(starCount);
 		resultPanel.ResetPanel();
@@ -733,7 +733,7 @@ public class GameManagerScript: GameInterfaceScript
 		tapLine.SetDraw(false);
 	}
 	
-	public override void ResetCurrentLevel()
+	public virtual void ResetCurrentLevel()
 	{
 		restartCount++;
 		
@@ -755,7 +755,7 @@ public class GameManagerScript: GameInterfaceScript
 		ChangeGameState(GameState.Zoom);
 	}
 	
-	public override void RemoveLink(SceneObjectScript sceneObject)
+	public virtual void RemoveLink(SceneObjectScript sceneObject)
 	{
 		for (int i = 0; i < additionalObjects.count; i++)
 		{
@@ -767,7 +767,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void ClearLevelObject()
+	public virtual void ClearLevelObject()
 	{
 		// Очистка объектов текущего уровня
 		for (int i = 0; i < commonObjects.count; i++) (commonObjects.GetObject(i) as SceneObjectScript).DestroyAsSceneObject();
@@ -778,7 +778,7 @@ public class GameManagerScript: GameInterfaceScript
 		spider = null;
 	}
 	
-	public override void SetSpider(SpiderScript spiderScript)
+	public virtual void SetSpider(SpiderScript spiderScript)
 	{
 		spider = spiderScript;
 	}
@@ -1006,7 +1006,7 @@ public class GameManagerScript: GameInterfaceScript
 	    return so;
 	}
 		
-	public override void LoadLevelByName(string mapFileName)
+	public virtual void LoadLevelByName(string mapFileName)
 	{
 		levelIsLoad = false;
 	
@@ -1131,7 +1131,7 @@ public class GameManagerScript: GameInterfaceScript
 			case 2:
 			{
 				if (restartCount == 2)
-					BurstlySDK.ShowView(BurstlyZoneId.Interstitial_3);
+					BurstlySDK.ShowView(BurstlyZoneId.InterstitialID3);
 				ResetCurrentLevel();
 				if (restartCount >= 3)
 					restartCount = 0;
@@ -1146,16 +1146,16 @@ public class GameManagerScript: GameInterfaceScript
 			case 4:
 			{
 				if (Global.lastLevelId > 4)
-					BurstlySDK.ShowView(BurstlyZoneId.Banner_1);				
+					BurstlySDK.ShowView(BurstlyZoneId.BannerID1);				
 				StartNextLevel();
 			}
 				break;
 			case 5:
 			{
 				if (isPause)
-					BurstlySDK.ShowView(BurstlyZoneId.ExitBanner);
+					BurstlySDK.ShowView(BurstlyZoneId.BannerID2);
 				else
-					BurstlySDK.ShowView(BurstlyZoneId.Quit);
+					BurstlySDK.ShowView(BurstlyZoneId.InterstitialID5);
 				Global.mainMenuSceneLoadState = 1;
 				resultPanel.FreeAudioSource();
 				UnityEngine.Application.LoadLevel(ScenesList.MainMenuScene);
@@ -1163,7 +1163,7 @@ public class GameManagerScript: GameInterfaceScript
 				break;
 			case 6:
 			{
-				BurstlySDK.ShowView(BurstlyZoneId.ExitBanner);
+				BurstlySDK.ShowView(BurstlyZoneId.BannerID2);
 				Global.mainMenuSceneLoadState = 0;
 				resultPanel.FreeAudioSource();
 				UnityEngine.Application.LoadLevel(ScenesList.MainMenuScene);
@@ -1172,7 +1172,7 @@ public class GameManagerScript: GameInterfaceScript
 			case 7:
 			{
 				if (Global.lastLevelId > 4)
-					BurstlySDK.ShowView(BurstlyZoneId.Banner_1);				
+					BurstlySDK.ShowView(BurstlyZoneId.BannerID1);				
 				StartNextLevel();
 			}
 				break;
@@ -1182,7 +1182,7 @@ public class GameManagerScript: GameInterfaceScript
 		
 	}
 	
-	public override TileLabelButtonScript CreateTileLabelButton(int buttonId, float px, float py, float csx, float csy, float fontSize, float ty, float z, int g, string buttonTex, string text)
+	public virtual TileLabelButtonScript CreateTileLabelButton(int buttonId, float px, float py, float csx, float csy, float fontSize, float ty, float z, int g, string buttonTex, string text)
 	{
 		TileLabelButtonScript tacb = null;
 		tacb = this.CreateButton(typeof(TileLabelButtonScript), buttonId, px, py, csx, csy, 0.5f, 0.5f, 0, z, g, buttonTex) as TileLabelButtonScript;
@@ -1191,7 +1191,7 @@ public class GameManagerScript: GameInterfaceScript
 		return tacb;
 	}
 	
-	public override SceneObjectScript CreateSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
+	public virtual SceneObjectScript CreateSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
 	{
 		var tmpGameObject = new UnityEngine.GameObject();
 		var tmpObject = tmpGameObject.AddComponent(objectType) as SceneObjectScript;
@@ -1205,19 +1205,19 @@ public class GameManagerScript: GameInterfaceScript
 		return tmpObject;
 	}
 	
-	public override SceneObjectScript AddSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
+	public virtual SceneObjectScript AddSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
 	{
 		SceneObjectScript so = CreateSceneObject(objectType, px, py, csx, csy, apx, apy, r, z);
 		additionalObjects.AddObject(so);
 		return so;
 	}
 	
-	public override void ElectricShockSpider()
+	public virtual void ElectricShockSpider()
 	{
 		if (spider) spider.ChangeState(SpiderState.ElectricShock);
 	}
 	
-	public override void CreateRopeForSpider(NailScript fromNail)
+	public virtual void CreateRopeForSpider(NailScript fromNail)
 	{
 		if (spider && spider.state != SpiderState.ElectricShock && spider.state != SpiderState.Sticked && spider.state != SpiderState.HeadStars)
 		{
@@ -1238,7 +1238,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void CatchStar(StarScript starScript, bool isSimpleStar)
+	public virtual void CatchStar(StarScript starScript, bool isSimpleStar)
 	{
 		if (spider.state != SpiderState.ElectricShock)
 		{
@@ -1254,7 +1254,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void CalculateScore()
+	public virtual void CalculateScore()
 	{
 		if (statistic)
 		{
@@ -1286,7 +1286,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void CatchFly(FlyScript flyScript)
+	public virtual void CatchFly(FlyScript flyScript)
 	{
 		if (spider.state != SpiderState.ElectricShock && spider.state != SpiderState.Sticked)
 		{
@@ -1325,7 +1325,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void OnLeaveSpiderLevelArea()
+	public virtual void OnLeaveSpiderLevelArea()
 	{
 		restartLevelTime = 1f;
 		currentRestartLevelTime = 0;
@@ -1393,7 +1393,7 @@ public class GameManagerScript: GameInterfaceScript
 		}
 	}
 	
-	public override void StopFirstLevel()
+	public virtual void StopFirstLevel()
 	{
 		showFirstLevelClip = false;
 		
@@ -1415,7 +1415,7 @@ public class GameManagerScript: GameInterfaceScript
 		SetCameraWorldPosition(initialCameraWorldPosition);
 	}
 	
-	public override void OnApplicationFocus(bool pause)
+	public virtual void OnApplicationFocus(bool pause)
 	{
 		if (pause == false)
 		{
@@ -1772,7 +1772,7 @@ public class GameManagerScript: GameInterfaceScript
 						{
 							SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
 							SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
-							SaveProgress.curentProgress.state = SaveProgress.SaveStates.afterPassLevel;
+							SaveProgress.curentProgress.state = SaveProgress.SaveStates.LevelSelect;
 							SaveProgress.saveCurentProgress(false);
 							
 							ChangeGameState(GameState.Result);

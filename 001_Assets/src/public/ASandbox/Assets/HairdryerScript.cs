@@ -81,7 +81,7 @@ public override void OnDestruction()
     StopSound();
 }
 
-public override void StopSound()
+public virtual void StopSound()
 {
     if (soundSource != null)
     {
@@ -90,7 +90,7 @@ public override void StopSound()
     }
 }
 
-public override void Switch(bool on)
+public virtual void Switch(bool on)
 {
     isActive = on;
     if (isActive)
@@ -109,7 +109,7 @@ public override void Switch(bool on)
     UpdateWithCurrentState();
 }
 
-public override void UpdateWithCurrentState()
+public virtual void UpdateWithCurrentState()
 {
     SetVisible(isActive);
     hairdryerSprite.SetVisible(true);
@@ -118,7 +118,7 @@ public override void UpdateWithCurrentState()
 }
 
 //обновление начального позиционирования частиц
-public override void UpdateParticlesInitPosition()
+public virtual void UpdateParticlesInitPosition()
 {
     if (!isActive)
     {
@@ -136,7 +136,7 @@ public override void UpdateParticlesInitPosition()
     }
 }
 
-public override void UpdateAirflow()
+public virtual void UpdateAirflow()
 {
     var s = Screen2D.OriginScreenToWorld(new Vector2(airflowWidth * 0.5f, airflowLength));
     if (flipX)

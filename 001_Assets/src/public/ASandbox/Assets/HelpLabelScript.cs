@@ -13,14 +13,14 @@ public override void Awake()
     nodes = new HelpNodeScript[0];
 }
 
-public override void ClearHelp()
+public virtual void ClearHelp()
 {
     for (int i = 0; i < nodes.Length; ++i)
         nodes[i].Destroy();
     nodes = new HelpNodeScript[0];
 }
 
-public override void CreateNodes(int nodesCount)
+public virtual void CreateNodes(int nodesCount)
 {
     nodes = new HelpNodeScript[nodesCount];
 
@@ -31,13 +31,13 @@ public override void CreateNodes(int nodesCount)
     }
 }
 
-public override void CreateTextsAndSprites(int nodeId, int textCount, int spriteCount)
+public virtual void CreateTextsAndSprites(int nodeId, int textCount, int spriteCount)
 {
     if (nodeId >= 0 && nodeId < nodes.Length)
         nodes[nodeId].CreateTextsAndSprites(textCount, spriteCount);
 }
 
-public override void CreateLabelForLevel(int roomId, int levelId)
+public virtual void CreateLabelForLevel(int roomId, int levelId)
 {
     switch(roomId)
     {

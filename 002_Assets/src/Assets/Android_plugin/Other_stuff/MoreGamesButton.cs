@@ -9,8 +9,9 @@ public class MoreGamesButton : MonoBehaviour
 	private static bool isShowed=true;
 	private static GameObject buttonObject;
 	
-	private void Start ()
+	private void Awake ()
 	{
+		buttonObject=gameObject;isShowed=true;
 	}
 
 	public static void startButtonAnimation() // #### запускаем анимацию отображения кнопки - смена кадров спрайта кнопки + плавное появление дочерних объектов

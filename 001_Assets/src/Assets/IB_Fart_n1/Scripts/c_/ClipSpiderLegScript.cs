@@ -58,7 +58,7 @@ public class ClipSpiderLegScript : SceneObjectScript {
 		}
 	}
 
-	public override void SetSide(SpiderLegSideType value)
+	public virtual void SetSide(SpiderLegSideType value)
 	{
 		sideType = value;
 		part1Sprite.SetFlipX((value == SpiderLegSideType.Right));
@@ -66,7 +66,7 @@ public class ClipSpiderLegScript : SceneObjectScript {
 		part3Sprite.SetFlipX((value == SpiderLegSideType.Left));
 	}
 
-	public override void MoveToPoint(float localPointX, float localPointY, bool invert)
+	public virtual void MoveToPoint(float localPointX, float localPointY, bool invert)
 	{
 		Vector2 point = new Vector2(localPointX, localPointY);
 		Vector2 footPoint; footPoint = new Vector2();
@@ -78,12 +78,12 @@ public class ClipSpiderLegScript : SceneObjectScript {
 
 	}
 
-	public override float GetAngleAB(float a, float b, float c)
+	public virtual float GetAngleAB(float a, float b, float c)
 	{
 		return Mathf.Acos((a*a + b*b - c*c) / (2*a*b))*Mathf.Rad2Deg;
 	}
 
-	public override void SetFootToPoint(Vector2 localPoint, bool invert)
+	public virtual void SetFootToPoint(Vector2 localPoint, bool invert)
 	{
 		if (worldLegLength > 0)
 		{

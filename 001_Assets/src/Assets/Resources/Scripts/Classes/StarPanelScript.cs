@@ -49,12 +49,12 @@ public class StarPanelScript : Sprite2DScript {
 		currentStarsCount = 0;
 	}
 
-	public override void SetStarsInfo (float sw, float sh, float ox, float oy) {
+	public virtual void SetStarsInfo (float sw, float sh, float ox, float oy) {
 		starSize = new Vector2(sw, sh);
 		starOffset = new Vector2(ox, oy);
 	}
 	
-	public override void UpdateObjects () {
+	public virtual void UpdateObjects () {
 		float ox = contentSize.x * starOffset.x;
 		float sw = contentSize.x * starSize.x;
 		float sh = contentSize.y * starSize.y;
@@ -80,7 +80,7 @@ public class StarPanelScript : Sprite2DScript {
 		UpdateObjects();
 	}
 	
-	public override void UpdateStarsTex () {
+	public virtual void UpdateStarsTex () {
 
 		if (activeStarTex && inactiveStarTex) {
 
@@ -101,7 +101,7 @@ public class StarPanelScript : Sprite2DScript {
 		if (value) UpdateStarsTex();
 	}
 	
-	public override void SetActiveStarsCount (int value) {
+	public virtual void SetActiveStarsCount (int value) {
 		if (value < 0) value = 0;
 		if (value > maxStarsCount) value = maxStarsCount;
 
@@ -109,7 +109,7 @@ public class StarPanelScript : Sprite2DScript {
 		UpdateStarsTex();
 	}
 	
-	public override void SetStarItemTex (String activeName, String inactiveName, String resourcePath) {
+	public virtual void SetStarItemTex (String activeName, String inactiveName, String resourcePath) {
 
 		if (!String.IsNullOrEmpty(activeName) && !String.IsNullOrEmpty(inactiveName)) {
 			activeStarTex = textureFactory.FindOrCreateTexture(activeName, resourcePath);
@@ -118,7 +118,7 @@ public class StarPanelScript : Sprite2DScript {
 		}
 	}
 	
-	public override void SetStarCount (int value) {
+	public virtual void SetStarCount (int value) {
 
 		if (value > 0 && value <= maxStarsCount) {
 

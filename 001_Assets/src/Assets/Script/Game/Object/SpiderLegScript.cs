@@ -87,7 +87,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		return tempSprite;
 	}
 	
-	public override void SetSide(SpiderLegSideType value)
+	public virtual void SetSide(SpiderLegSideType value)
 	{
 		this.sideType = value;
 		if(this.sideType == SpiderLegSideType.Right) this.sprite2.SetFlipY(true);
@@ -113,7 +113,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.worldLegLength = this.worldFirstPartLength + this.worldSecondPartLength;
 	}
 	
-	public override void SetMass(float value)
+	public virtual void SetMass(float value)
 	{
 		if(value <= 0) return;
 		float half = value/2;
@@ -121,17 +121,17 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.thisRigidbody.mass = half;
 	}
 	
-	public override void SetOriginPosition(Vector2 value) {
+	public virtual void SetOriginPosition(Vector2 value) {
 		this.originLocalPosition = value;
 	}
-	public override void MoveToOriginPosition() {
+	public virtual void MoveToOriginPosition() {
 		this.SetLocalPosition2D(this.originLocalPosition.x, this.originLocalPosition.y);
 		this.thisHingeJoint.anchor = Vector3.zero;
 		this.secondPart.SetLocalPosition2D(this.contentSize.x, 0f);
 		this.secondHingeJoint.anchor = Vector3.zero;
 	}
 	
-	public override void StretchToPoint(Vector2 localPoint, float moveT)
+	public virtual void StretchToPoint(Vector2 localPoint, float moveT)
 	{
 		this.legState = SpiderLegState.StretchToPoint;
 		this.moveTime = moveT;
@@ -144,13 +144,13 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		else this.stretchPoint = localPoint;
 	}
 	
-	public override void KeepInPoint(Vector2 localPoint)
+	public virtual void KeepInPoint(Vector2 localPoint)
 	{
 		StretchToPoint(localPoint, 0f);
 		this.legState = SpiderLegState.KeepInPoint;
 	}
 	
-	public override Vector2 GetLocalFootEndPoint()
+	public virtual Vector2 GetLocalFootEndPoint()
 	{
 		Vector2 returnValue = (Vector2)this.thisTransform.localPosition;
 		returnValue += (Vector2)(this.thisTransform.localRotation*this.secondPart.thisTransform.localPosition);
@@ -158,12 +158,12 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		return returnValue;
 	}
 	
-	public override float GetAngleAB(float a, float b, float c)
+	public virtual float GetAngleAB(float a, float b, float c)
 	{
 		return Mathf.Acos((a*a + b*b - c*c)/(2*a*b))*Mathf.Rad2Deg;
 	}
 	
-	public override void SetFootToPoint(Vector2 localPoint)
+	public virtual void SetFootToPoint(Vector2 localPoint)
 	{
 		float spiderSideSign = 1f;
 		if(this.sideType == SpiderLegSideType.Left) spiderSideSign = -1f;
@@ -186,7 +186,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.secondPart.thisTransform.localEulerAngles = secondAngles;
 	}
 	
-	public override void StretchByRope(float dist, float moveT)
+	public virtual void StretchByRope(float dist, float moveT)
 	{
 		this.legState = SpiderLegState.StretchByRope;
 		this.stretchDistance = dist;
@@ -199,7 +199,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.startMovePoint = GetLocalFootEndPoint();
 	}
 	
-	public override void HangRope(float moveT, float stretchFactor)
+	public virtual void HangRope(float moveT, float stretchFactor)
 	{
 		StretchByRope(Vector2.Distance(GetLocalFootEndPoint(), Vector2.zero), moveT);
 		
@@ -210,7 +210,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.moveWithShift = false;
 	}
 	
-	public override void BendByDistance(float dist)
+	public virtual void BendByDistance(float dist)
 	{
 		if(this.legState == SpiderLegState.StretchByRope && this.holdRope == true) {
 			float curDist = dist;
@@ -225,7 +225,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override Vector2 GetLocalPointOnRope(float dist)
+	public virtual Vector2 GetLocalPointOnRope(float dist)
 	{
 		Vector2 returnValue = Vector2.zero;
 		if(this.spider && this.spider.rope) {
@@ -267,7 +267,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		return returnValue;
 	}
 	
-	public override bool UpdateFootPosition(Vector2 localStretchPoint)
+	public virtual bool UpdateFootPosition(Vector2 localStretchPoint)
 	{
 		bool isEnd = false;
 		this.currentMoveTime += Time.deltaTime;

@@ -78,7 +78,7 @@ public class SimpleRopeScript : PhysicalObject2DScript
 	/// <summary>
 	/// Update the current length of chain by the chainWidth + twice the jointDistance
 	/// </summary>
-	public override void UpdateSegmentLength()
+	public virtual void UpdateSegmentLength()
 	{
 		segmentLength = chainWidth + (jointDistance * 2);				//Setup chain length
 		worldSegmentLength = Screen2D.OriginScreenToWorld(segmentLength);	//Setup world chain length (see Screen2D.cs)
@@ -87,7 +87,7 @@ public class SimpleRopeScript : PhysicalObject2DScript
 	/// <summary>
 	/// Store the new chain count and resize the line renderer accordingly
 	/// </summary>	
-	public override void OnChangeLength(int newChainCount)
+	public virtual void OnChangeLength(int newChainCount)
 	{
 		chainCount = newChainCount;						//Backup the Chain Count
 		if (newChainCount > 0) 
@@ -99,7 +99,7 @@ public class SimpleRopeScript : PhysicalObject2DScript
 	/// <summary>
 	/// Set up and prepare the Chains[] in the chainObjects
 	/// </summary>
-	public override void SetRopeLength(float value)
+	public virtual void SetRopeLength(float value)
 	{
 		ropeLength = value;										//Backup the rope length
 		chainCount = (int)Mathf.Max(1, ropeLength / segmentLength); //Compute the amount of chain required to composite each part of a rope
@@ -138,7 +138,7 @@ public class SimpleRopeScript : PhysicalObject2DScript
 	///	<param name='worldFinish'>
 	///	Tail (World Point) location, refers to the end of the swing
 	/// </param>
-	public override void LocateRope(Vector2 worldStart, Vector2 worldFinish)
+	public virtual void LocateRope(Vector2 worldStart, Vector2 worldFinish)
 	{
 		Vector2 start = worldStart;										//Take the worldStart, where the swing ancho is
 		Vector2 onelength =  ((worldFinish - worldStart).normalized) * (worldSegmentLength * 0.5f);		//Take half a segment along the direction of this swing
@@ -183,7 +183,7 @@ public class SimpleRopeScript : PhysicalObject2DScript
 	/// <returns>
 	/// The very last chain unit, or null
 	/// </returns>
-	public override ChainScript GetLastChain()
+	public virtual ChainScript GetLastChain()
 	{
 		return (chainCount > 0) ? chains[chainCount - 1] : null;	//return the chain
 	}

@@ -16,12 +16,12 @@ public class ChainScript : PhysicalObject2DScript {
 		CreateJoint();
 	}
 	
-	public override void SetWorldAnchorPoint(Vector2 anchorPoint) {
+	public virtual void SetWorldAnchorPoint(Vector2 anchorPoint) {
 		Vector2 value = (Vector2) thisTransform.InverseTransformPoint(anchorPoint);
 		thisHingeJoint.anchor = new Vector2(value.x, value.y);
 	}
 	
-	public override void CreateJoint() {
+	public virtual void CreateJoint() {
 		if (!thisHingeJoint) {
 			thisHingeJoint = gameObject.AddComponent(typeof(HingeJoint)) as HingeJoint;
 			thisHingeJoint.axis = Vector3.forward;
@@ -37,12 +37,12 @@ public class ChainScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override void RemoveJoint() {
+	public virtual void RemoveJoint() {
 		Destroy(thisHingeJoint);
 		thisHingeJoint = null;
 	}
 	
-	public override void RemoveAdvanceHingeJoint() {
+	public virtual void RemoveAdvanceHingeJoint() {
 		Component[] comps = gameObject.GetComponents(typeof(HingeJoint));
 		foreach (Component component in comps) {
 			if (component != thisHingeJoint)

@@ -59,7 +59,7 @@ public class HelpNodeScript : SceneObjectScript {
 		texturePath = "Texture/Game/Help/";
 	}
 	
-	public override void CreateTextsAndSprites(int textCount, int spriteCount) {
+	public virtual void CreateTextsAndSprites(int textCount, int spriteCount) {
 		texts = new Label2DScript[textCount];
 		sprites = new HelpLabelSpriteScript[spriteCount];
 		float value = 0.9f;
@@ -79,7 +79,7 @@ public class HelpNodeScript : SceneObjectScript {
 			sprites[i] = AddObjectWithScript(typeof(HelpLabelSpriteScript), false) as HelpLabelSpriteScript;
 	}
 	
-	public override void SetText(int textId, string text, float fontSize, float px, float py) {
+	public virtual void SetText(int textId, string text, float fontSize, float px, float py) {
 		if (texts[textId]) {
 			texts[textId].SetLocalizationText(text);
 			texts[textId].SetFontSizeFactor(fontSize);
@@ -87,7 +87,7 @@ public class HelpNodeScript : SceneObjectScript {
 		}
 	}
 	
-	public override void SetSprite(int spriteId, string texName, float px, float py, float csx, float csy, float mpx, float mpy, float r, bool flipX, bool flipY, bool moveToPoint) {
+	public virtual void SetSprite(int spriteId, string texName, float px, float py, float csx, float csy, float mpx, float mpy, float r, bool flipX, bool flipY, bool moveToPoint) {
 		if (sprites[spriteId]) {
 			sprites[spriteId].SetTexture(texName, texturePath);
 			sprites[spriteId].SetTransparent(true);

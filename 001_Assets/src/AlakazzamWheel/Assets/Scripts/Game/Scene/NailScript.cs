@@ -20,7 +20,7 @@ public class NailScript : SceneObjectScript {
 		backSprite.SetAnimInfo(75, 74, 1, 5, 0.1f, 2f);
 	}
 	
-	public override void SetHookImage(int imageId) {
+	public virtual void SetHookImage(int imageId) {
 		string texName = null;
 		switch (imageId) {
 			case 3:
@@ -61,7 +61,7 @@ public class NailScript : SceneObjectScript {
 		}
 	}
 	
-	public override void SetNailSize(int size) {
+	public virtual void SetNailSize(int size) {
 		worldRadius = Screen2D.OriginScreenToWorld(size) / 65 * size;
 	}
 	

@@ -63,7 +63,7 @@ public class RopeScript : PhysicalObject2DScript {
 		SetLayer(8);
 	}
 	
-	public override void SetRopeTexture(Texture2D value) {
+	public virtual void SetRopeTexture(Texture2D value) {
 		if (ropeMaterial)
 			ropeMaterial.mainTexture = value;
 	}
@@ -74,7 +74,7 @@ public class RopeScript : PhysicalObject2DScript {
 		lineRenderer2.enabled = value;
 	}
 	
-	public override LineRenderer AddLineRenderer() {
+	public virtual LineRenderer AddLineRenderer() {
 		LineRenderer lineRenderer = AddObjectWithComponent(typeof(LineRenderer)) as LineRenderer;
 		lineRenderer.useWorldSpace = false;
 		lineRenderer.SetWidth(0.05f, 0.05f);
@@ -89,17 +89,17 @@ public class RopeScript : PhysicalObject2DScript {
 		worldSegmentLength = Screen2D.OriginScreenToWorld(segmentLength);
 	}
 	
-	public override void SetChainLength(float value) {
+	public virtual void SetChainLength(float value) {
 		chainWidth = value;
 		UpdateSegmentLength();
 	}
 	
-	public override void SetJointDistance(float value) {
+	public virtual void SetJointDistance(float value) {
 		jointDistance = value;
 		UpdateSegmentLength();
 	}
 	
-	public override void OnChangeLength(int newChainCount) {
+	public virtual void OnChangeLength(int newChainCount) {
 		chainCount = newChainCount;
 		if (newChainCount > 0) {
 			if (isCut)
@@ -110,7 +110,7 @@ public class RopeScript : PhysicalObject2DScript {
 			lineRenderer1.SetVertexCount(0);
 	}
 	
-	public override void SetMaxRopeLength(float value) {
+	public virtual void SetMaxRopeLength(float value) {
 		maxRopeLength = value;
 		totalChainCount = (int) Mathf.Max(1, maxRopeLength / segmentLength);
 		chains = new ChainScript[totalChainCount];
@@ -133,7 +133,7 @@ public class RopeScript : PhysicalObject2DScript {
 		OnChangeLength((int) Mathf.Max(1, currentRopeLength / segmentLength));
 	}
 	
-	public override void StringUpRope() {
+	public virtual void StringUpRope() {
 		float strength = 0.01f;
 		for (int i = 0; i < chainCount - 1; i++) {
 			Vector2 splashDir = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f)).normalized;
@@ -142,7 +142,7 @@ public class RopeScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override bool TestForCut(Vector2 worldLinePoint1, Vector2 worldLinePoint2) {
+	public virtual bool TestForCut(Vector2 worldLinePoint1, Vector2 worldLinePoint2) {
 		bool localIsCut = false;
 		if (isCut)
 			return true;
@@ -182,7 +182,7 @@ public class RopeScript : PhysicalObject2DScript {
 				chains[i].SetObjectPhysicalActive(false);
 	}
 	
-	public override void ResetRope() {
+	public virtual void ResetRope() {
 		shouldDestroy = false;
 		cutChainId = -1;
 		isCut = false;
@@ -201,12 +201,12 @@ public class RopeScript : PhysicalObject2DScript {
 		SetVisible(true);
 	}
 	
-	public override void RemoveAdvanceHingeJoint() {
+	public virtual void RemoveAdvanceHingeJoint() {
 		for (int i = 0; i < totalChainCount; i++)
 			chains[i].RemoveAdvanceHingeJoint();
 	}
 	
-	public override void LocateTwistedRope(Vector2 worldStart, float ropeLength, Vector2 ropeDir) {
+	public virtual void LocateTwistedRope(Vector2 worldStart, float ropeLength, Vector2 ropeDir) {
 		ResetRope();
 		Vector2 segmentDirection = ropeDir.normalized * (worldSegmentLength * 0.5f);
 		Vector2 firstChainPos = worldStart + segmentDirection;
@@ -232,7 +232,7 @@ public class RopeScript : PhysicalObject2DScript {
 		UpdateLineRenderer();
 	}
 	
-	public override void LocateRope(Vector2 worldStart, Vector2 worldFinish) {
+	public virtual void LocateRope(Vector2 worldStart, Vector2 worldFinish) {
 		ResetRope();
 		Vector2 startPosition = worldStart;
 		Vector2 segmentDirection = (worldFinish - worldStart).normalized * (worldSegmentLength * 0.5f);
@@ -255,7 +255,7 @@ public class RopeScript : PhysicalObject2DScript {
 		chains[0].thisHingeJoint.connectedBody = thisRigidbody;
 	}
 	
-	public override void UpdateLineRenderer() {
+	public virtual void UpdateLineRenderer() {
 		if (chainCount > 0) {
 			int visibleChainCount = chainCount;
 			if (cutChainId == 0)
@@ -316,7 +316,7 @@ public class RopeScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override void SetChainMass(float value) {
+	public virtual void SetChainMass(float value) {
 		if (value >= 0) {
 			thisRigidbody.mass = chainMass;
 			for (int i = 0; i < totalChainCount; i++)
@@ -324,30 +324,30 @@ public class RopeScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override void SetChainDrag(float value) {
+	public virtual void SetChainDrag(float value) {
 		for (int i = 0; i < totalChainCount; i++)
 			chains[i].thisRigidbody.drag = chainDrag;
 	}
 	
-	public override ChainScript GetLastChain() {
+	public virtual ChainScript GetLastChain() {
 		if (chainCount <= 0)
 			return null;
 		return chains[chainCount - 1];
 	}
 	
-	public override ChainScript GetPenultimateChain() {
+	public virtual ChainScript GetPenultimateChain() {
 		if (chainCount <= 1)
 			return null;
 		return chains[chainCount - 2];
 	}
 	
-	public override ChainScript GetChainById(int chainId) {
+	public virtual ChainScript GetChainById(int chainId) {
 		if (chainId <= 0 || chainId > chainCount)
 			return null;
 		return chains[chainId - 1];
 	}
 	
-	public override void RemoveLastChain() {
+	public virtual void RemoveLastChain() {
 		if (chainCount > 0) {
 			chains[chainCount - 1].SetPhysicalActive(false);
 			chains[chainCount - 1].thisHingeJoint.connectedBody = null;
@@ -355,7 +355,7 @@ public class RopeScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override void DestroyThroughTime(float hideTime) {
+	public virtual void DestroyThroughTime(float hideTime) {
 		shouldDestroy = true;
 		destroyTime = hideTime;
 		currentDestroyTime = 0.0f;

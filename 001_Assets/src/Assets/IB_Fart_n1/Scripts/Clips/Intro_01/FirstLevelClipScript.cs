@@ -194,13 +194,13 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		Play();
 	}
 	
-	public override void SetSceneCamera(Camera newCamera)
+	public virtual void SetSceneCamera(Camera newCamera)
 	{
 		sceneCamera = newCamera;
 		cameraTransform = newCamera.gameObject.transform;
 	}
 
-	public override Sprite2DScript AddSprite(string texName, Transform transformParent, float px, float py, float cx, float cy, float apx, float apy, float z, bool relativeWidth)
+	public virtual Sprite2DScript AddSprite(string texName, Transform transformParent, float px, float py, float cx, float cy, float apx, float apy, float z, bool relativeWidth)
 	{
 		Sprite2DScript tempSprite = (Sprite2DScript) AddObjectWithScript(typeof(Sprite2DScript), false);
 		tempSprite.thisTransform.parent = transformParent;
@@ -219,7 +219,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		return tempSprite;
 	}
 	
-	public override void DingDong()
+	public virtual void DingDong()
 	{
 		float angle = 0.0f;
 		
@@ -255,7 +255,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		
 	}
 	
-	public override void SwitchState(int newState)
+	public virtual void SwitchState(int newState)
 	{
 		state = newState;
 		currentStateTime = 0;
@@ -379,7 +379,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		
 	}
 	
-	public override void Play()
+	public virtual void Play()
 	{
 		isPlaying = true;
 		SwitchState(1);

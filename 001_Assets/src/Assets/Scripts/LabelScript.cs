@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Надпись: общий цвет текста
+public class LabelScript : MonoBehaviour
+{
+    public static Color defaultTextColor = Color.white;
+}
