@@ -27,7 +27,7 @@ namespace UnityEngine
 			Time.deltaTime = frameTime;
 			Time.time += frameTime;
 			foreach (var b in Behaviours())
-				if (!b.started && Live(b)) { b.started = true; Send(b, "Start"); }
+				if (!b.started && Live(b) && !doomed.Contains(b.gameObject)) { b.started = true; Send(b, "Start"); }
 			var bs = Behaviours().FindAll(b => b.started);
 			for (fixedLeft += frameTime; fixedLeft > 0.02 - 1e-6; fixedLeft -= 0.02)
 			{

@@ -97,14 +97,14 @@ public class GameInterfaceScript : InputHandlerScript
 		return button;
 	}
 
-	// Показать группу; hideOthers скрывает остальные (группа -1 - скрыть все)
+	// Показать группу; hideOthers скрывает остальные группы (-1 - все); группа 0 управляется вручную
 	public void SetVisibleGroup(int group, bool visible, bool unused, bool hideOthers)
 	{
 		foreach (Object2DScript obj in controls)
 		{
 			if (obj.group == group)
 				obj.SetVisible(visible);
-			else if (hideOthers)
+			else if (hideOthers && obj.group != 0)
 				obj.SetVisible(false);
 		}
 	}

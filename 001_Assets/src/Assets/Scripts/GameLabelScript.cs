@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Текстовая надпись на TextMesh (в дочернем объекте)
+// Текстовая надпись: материал цвета на самом объекте, TextMesh в дочернем объекте
 [Serializable]
 public class GameLabelScript : LabelScript
 {
@@ -36,9 +36,10 @@ public class GameLabelScript : LabelScript
         thisTransform.parent = transform;
         thisTransform.localPosition = Vector3.zero;
         textMesh = (TextMesh)textObject.AddComponent(typeof(TextMesh));
-        thisMeshRenderer = (MeshRenderer)textObject.AddComponent(typeof(MeshRenderer));
+        thisMeshRenderer = (MeshRenderer)gameObject.AddComponent(typeof(MeshRenderer));
         thisMeshRenderer.material = new Material(Shader.Find("GUI/Text Shader"));
-        meshRendererForTextMesh = thisMeshRenderer;
+        meshRendererForTextMesh = (MeshRenderer)textObject.AddComponent(typeof(MeshRenderer));
+        meshRendererForTextMesh.material = thisMeshRenderer.material;
         useUnityFont = Global.useUnityFont;
         SetTextColor(defaultTextColor);
         SetFontSizeFactor(20);

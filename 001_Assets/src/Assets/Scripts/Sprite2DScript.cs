@@ -21,6 +21,7 @@ public class Sprite2DScript : Object2DScript
         thisMeshFilter = (MeshFilter)gameObject.AddComponent(typeof(MeshFilter));
         thisMeshRenderer = (MeshRenderer)gameObject.AddComponent(typeof(MeshRenderer));
         thisMeshRenderer.material = new Material(Shader.Find("Unlit/Texture"));
+        anchorPoint = new Vector2(0.5f, 0.5f);
         UpdateMesh();
     }
 
