@@ -8,6 +8,7 @@ public static class Program
     public static void Main()
     {
         Scenes.Init();
+        SaveProgress.isProjectWithoutMultythreads = true; // the Android build's setting: progress is saved and resumed
         Scenes.Build(ScenesList.MainMenuScene);
         Host.Frame();
         string line;

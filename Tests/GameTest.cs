@@ -5,11 +5,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the stand-in afresh, as Android at 320x480, with its own data folder, and reads the log.
+// Each test starts the stand-in afresh, as Android at 320x480, with its own data folder, and reads the log (exceptions in messages too).
 public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter log = new StringWriter();
-    private readonly TextWriter stdout = Console.Out;
+    private readonly TextWriter stdout = Console.Out, stderr = Console.Error;
 
     protected GameTest()
     {
@@ -17,11 +17,13 @@ public abstract class GameTest : IDisposable
         Application.persistentDataPath = Directory.CreateTempSubdirectory("spider").FullName;
         Scenes.Init();
         Console.SetOut(log);
+        Console.SetError(log);
     }
 
     public void Dispose()
     {
         Console.SetOut(stdout);
+        Console.SetError(stderr);
     }
 
     protected int Count(string text)

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		static string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SpiderJack");
+		static string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "SpiderJack");
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static string persistentDataPath { get { Directory.CreateDirectory(data); return data; } set => data = value; }

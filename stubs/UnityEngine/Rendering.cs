@@ -85,7 +85,7 @@ namespace UnityEngine
 		internal Vector3[] points = new Vector3[0];
 		internal float startWidth, endWidth;
 		public void SetVertexCount(int count) { System.Array.Resize(ref points, count); }
-		public void SetPosition(int index, Vector3 position) { points[index] = position; }
+		public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < points.Length) points[index] = position; } // Unity only logs an out-of-range index
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
@@ -101,10 +101,10 @@ namespace UnityEngine
 
 	public static partial class Host
 	{
-		// What would be on screen, front to back: textures and texts with their pixel rects, then the sounds playing.
+		// What would be on screen, front to back: textures and texts with their pixel rects (not those behind an opaque quad that covers them), then the sounds playing.
 		public static List<string> Look()
 		{
-			var items = new List<(float z, string line)>();
+			var items = new List<(float z, string line, Vector4 box, bool opaque)>();
 			Camera cam = Camera.main;
 			foreach (GameObject go in GameObject.all)
 			{
@@ -117,7 +117,7 @@ namespace UnityEngine
 					{
 						Vector3 s = cam.WorldToScreenPoint(go.transform.position);
 						if (tm.text != "" && s.x >= 0 && s.y >= 0 && s.x <= Screen.width && s.y <= Screen.height)
-							items.Add((go.transform.position.z, $"text \"{tm.text}\"  x={s.x:0} y={s.y:0}"));
+							items.Add((go.transform.position.z, $"text \"{tm.text}\"  x={s.x:0} y={s.y:0}", new Vector4(s.x, s.y, s.x, s.y), false));
 						continue;
 					}
 					if (r.material.mainTexture == null) continue;
@@ -134,11 +134,12 @@ namespace UnityEngine
 						x0 = Mathf.Min(x0, s.x); y0 = Mathf.Min(y0, s.y); x1 = Mathf.Max(x1, s.x); y1 = Mathf.Max(y1, s.y);
 					}
 					if (x1 < 0 || y1 < 0 || x0 > Screen.width || y0 > Screen.height) continue;
-					items.Add((go.transform.position.z, $"tex {r.material.mainTexture.name}  x={x0:0} y={y0:0} w={x1 - x0:0} h={y1 - y0:0}"));
+					items.Add((go.transform.position.z, $"tex {r.material.mainTexture.name}  x={x0:0} y={y0:0} w={x1 - x0:0} h={y1 - y0:0}", new Vector4(Mathf.Max(x0, 0), Mathf.Max(y0, 0), Mathf.Min(x1, Screen.width), Mathf.Min(y1, Screen.height)), r.material.shader != null && r.material.shader.name == "Unlit/Texture"));
 				}
 			}
 			var lines = new List<string>();
-			foreach (var it in System.Linq.Enumerable.OrderBy(items, i => i.z)) lines.Add(it.line);
+			foreach (var it in System.Linq.Enumerable.OrderBy(items, i => i.z))
+				if (!items.Exists(o => o.opaque && o.z < it.z && o.box.x <= it.box.x && o.box.y <= it.box.y && o.box.z >= it.box.z && o.box.w >= it.box.w)) lines.Add(it.line);
 			foreach (GameObject go in GameObject.all)
 				if (go.activeInHierarchy)
 					foreach (Component c in go.components)

@@ -12,12 +12,13 @@ namespace UnityEngine
 		internal List<Transform> kids = new List<Transform>();
 		internal Transform() { }
 
-		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
-		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-		public Vector3 position { get => par == null ? lp : par.TransformPoint(lp); set => lp = par == null ? value : par.InverseTransformPoint(value); }
-		public Quaternion rotation { get => par == null ? lr : par.rotation * lr; set => lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
+		// as in Unity, an assignment of NaN is refused
+		public Vector3 localPosition { get => lp; set { if (!float.IsNaN(value.x + value.y + value.z)) lp = value; } }
+		public Quaternion localRotation { get => lr; set { if (!float.IsNaN(value.x + value.y + value.z + value.w)) lr = value; } }
+		public Vector3 localScale { get => ls; set { if (!float.IsNaN(value.x + value.y + value.z)) ls = value; } }
+		public Vector3 localEulerAngles { get => lr.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+		public Vector3 position { get => par == null ? lp : par.TransformPoint(lp); set => localPosition = par == null ? value : par.InverseTransformPoint(value); }
+		public Quaternion rotation { get => par == null ? lr : par.rotation * lr; set => localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => par == null ? ls : Vector3.Scale(par.lossyScale, ls);
 		public Vector3 up => rotation * Vector3.up;

@@ -331,7 +331,7 @@ public class SpiderScript : PhysicalObject2DScript
 	}
 
 	
-	override public void SetAlpha(float alpha)
+	virtual public void SetAlpha(float alpha)
 	{
 		Color color = new Color(1,1,1, alpha);
 		bodySprite.SetColor(color);

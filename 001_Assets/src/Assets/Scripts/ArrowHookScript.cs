@@ -112,7 +112,7 @@ public class ArrowScript : SceneObjectScript
         moveTime = 30 / phases * 45 * (33 / (speed - 12));
     }
 
-    public override void SetLength(float ln)
+    public virtual void SetLength(float ln)
     {
         length = ln;
 

@@ -61,7 +61,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Управление активностью
-    override public void SetEnable(bool value)
+    virtual public void SetEnable(bool value)
     {
         if (value)
         {
@@ -78,7 +78,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Управление видимостью
-    override public void SetVisible(bool value)
+    virtual public void SetVisible(bool value)
     {
         if (enable)
         {
@@ -91,13 +91,13 @@ public class Object2DScript : GameEntityScript
     }
 	
 	// Управление видимостью текущего объекта
-    override public void SetObjectVisible(bool value)
+    virtual public void SetObjectVisible(bool value)
     {
         visible = value;
     }
 
 	// Установка поворота объекта по оси Z
-    override public void SetRotation2D(float newRotation2D)
+    virtual public void SetRotation2D(float newRotation2D)
     {
         rotation2D = newRotation2D;
         Vector3 angles = thisTransform.localEulerAngles;
@@ -106,14 +106,14 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Событие смены размеров экрана
-    override public void OnChangeScreenSize()
+    virtual public void OnChangeScreenSize()
     {
         SetPosition2D(position2D.x, position2D.y);
         SetContentSize2D(contentSize.x, contentSize.y);
     }
 
 	// Установка положения объекта
-    override public void SetWorldPosition2D(float positionX, float positionY)
+    virtual public void SetWorldPosition2D(float positionX, float positionY)
     {
         Vector3 worldPosition = thisTransform.position;
         worldPosition.x = positionX;
@@ -122,13 +122,13 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка положения объекта
-    override public void SetWorldPosition2D(Vector2 objectPosition)
+    virtual public void SetWorldPosition2D(Vector2 objectPosition)
     {
         SetWorldPosition2D(objectPosition.x, objectPosition.y);
     }
 
 	// Установка положения объекта
-    override public void SetWorldLocalPosition2D(float positionX, float positionY)
+    virtual public void SetWorldLocalPosition2D(float positionX, float positionY)
     {
         Vector3 worldLocalPosition = thisTransform.localPosition;
         worldLocalPosition.x = positionX;
@@ -137,13 +137,13 @@ public class Object2DScript : GameEntityScript
     }
 	
 	// Установка положения объекта
-    override public void SetWorldLocalPosition2D(Vector2 objectPosition)
+    virtual public void SetWorldLocalPosition2D(Vector2 objectPosition)
     {
         SetWorldLocalPosition2D(objectPosition.x, objectPosition.y);
     }
 	
 	// Установка положения объекта
-    override public void SetPosition2D(float positionX, float positionY)
+    virtual public void SetPosition2D(float positionX, float positionY)
     {
         position2D = new Vector2(positionX, positionY);
         Vector2 worldPosition = new Vector2();
@@ -155,13 +155,13 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка положения объекта в экранных координатах
-    override public void SetPosition2D(Vector2 objectPosition)
+    virtual public void SetPosition2D(Vector2 objectPosition)
     {
         SetPosition2D(objectPosition.x, objectPosition.y);
     }
 
 	// Установка положения объекта в экранных координатах
-    override public void SetLocalPosition2D(float positionX, float positionY)
+    virtual public void SetLocalPosition2D(float positionX, float positionY)
     {
         localPosition2D = new Vector2(positionX, positionY);
         Vector2 worldPosition = new Vector2();
@@ -177,13 +177,13 @@ public class Object2DScript : GameEntityScript
     }
 	
 	// Установка положения объекта в экранных координатах
-    override public void SetLocalPosition2D(Vector2 objectPosition)
+    virtual public void SetLocalPosition2D(Vector2 objectPosition)
     {
         SetLocalPosition2D(objectPosition.x, objectPosition.y);
     }
 	
 	// Установка нормализованного положения
-    override public void SetNormalizePosition2D(float positionX, float positionY)
+    virtual public void SetNormalizePosition2D(float positionX, float positionY)
     {
         if (isGUIObject)
             SetPosition2D(Screen.width * positionX, Screen.height * positionY);
@@ -192,7 +192,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка нормализованного положения
-    override public void SetNormalizeLocalPosition2D(float positionX, float positionY)
+    virtual public void SetNormalizeLocalPosition2D(float positionX, float positionY)
     {
         if (isGUIObject)
             SetLocalPosition2D(Screen.width * positionX, Screen.height * positionY);
@@ -201,7 +201,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка размера с более полными параметрами
-    override public void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)
+    virtual public void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)
     {
         contentSize = new Vector2(contentWidth, contentHeight);
         worldContentSize.x = contentWidth / screenSize.x * (orthoSize * 2.0f) * screenRatio;
@@ -209,7 +209,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка размера
-    override public void SetContentSize2D(float contentWidth, float contentHeight)
+    virtual public void SetContentSize2D(float contentWidth, float contentHeight)
     {
         if (isGUIObject)
             SetContentSize(contentWidth, contentHeight, new Vector2((float)Screen.width, (float)Screen.height), Screen2D.orthographicSize, Screen2D.GetScreenRatio());
@@ -218,13 +218,13 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка размера
-    override public void SetContentSize2D(Vector2 objectContentSize)
+    virtual public void SetContentSize2D(Vector2 objectContentSize)
     {
         SetContentSize2D(objectContentSize.x, objectContentSize.y);
     }
 	
 	// Установка нормализованного размера
-    override public void SetNormalizeContentSize2D(float contentWidth, float contentHeight)
+    virtual public void SetNormalizeContentSize2D(float contentWidth, float contentHeight)
     {
         if (isGUIObject)
             SetContentSize2D(Screen.width * contentWidth, Screen.height * contentHeight);
@@ -233,7 +233,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка нормализованно-относительного размера
-    override public void SetNormalizeRelativeContentSize2D(float contentWidth, float contentHeight)
+    virtual public void SetNormalizeRelativeContentSize2D(float contentWidth, float contentHeight)
     {
         if (isGUIObject)
             SetNormalizeContentSize2D(contentWidth / Screen2D.GetScreenRatio(), contentHeight);
@@ -242,11 +242,11 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка ширины - только для спрайтов
-    override public void SetRelativeWidthFromTexture()
+    virtual public void SetRelativeWidthFromTexture()
     { }
 
 	// Установка масштаба
-    override public void SetScale(float value)
+    virtual public void SetScale(float value)
     {
         contentScale = new Vector2(value, value);
         Vector3 scale = thisTransform.localScale;
@@ -256,7 +256,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка масштаба по оси X
-    override public void SetScaleX(float value)
+    virtual public void SetScaleX(float value)
     {
         contentScale.x = value;
         Vector3 scale = thisTransform.localScale;
@@ -265,7 +265,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка масштаба по оси Y
-    override public void SetScaleY(float value)
+    virtual public void SetScaleY(float value)
     {
         contentScale.y = value;
         Vector3 scale = thisTransform.localScale;
@@ -274,19 +274,19 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Получение z-координаты для объекта по координате 
-    override public float GetZFromByte(byte b)
+    virtual public float GetZFromByte(byte b)
     {
         return GFunc.toFloat(b) / 255 ;
     }
 	
 	// Получение z-координаты для объекта по координате 
-	override public float GetZFromByteForChild(byte b)
+	virtual public float GetZFromByteForChild(byte b)
     {
         return GetZFromByte(b) - 1.0f;
     }
 
 	// Установка Z-координаты
-    override public void SetZOrder(byte value)
+    virtual public void SetZOrder(byte value)
     {
         zOrder = value;
         Vector3 localPosition = thisTransform.localPosition;
@@ -298,13 +298,13 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Получение Z-координаты
-    override public byte GetZOrder()
+    virtual public byte GetZOrder()
     {
         return zOrder;
     }
 
 	// Установка номера группы
-    override public void SetGroup(int value)
+    virtual public void SetGroup(int value)
     {
         Component[] itemArray = gameObject.GetComponentsInChildren(typeof(Object2DScript));
         foreach (Component item in itemArray)
@@ -314,7 +314,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка номера слоя
-    override public void SetLayer(int value)
+    virtual public void SetLayer(int value)
     {
         Component[] itemArray = gameObject.GetComponentsInChildren(typeof(Object2DScript));
         foreach (Component item in itemArray)
@@ -324,13 +324,13 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Установка точки привязки контента к объекту
-    override public void SetAnchorPoint(float pointX, float pointY)
+    virtual public void SetAnchorPoint(float pointX, float pointY)
     {
         anchorPoint = new Vector2(pointX, pointY);
     }
 	
 	// Получить глобальный размер объекта учитывая scale каждого объект
-    override public Vector2 GetGlobalScale()
+    virtual public Vector2 GetGlobalScale()
     {
         Vector2 global = thisTransform.localScale;
         for (Transform current = thisTransform.parent; current != null; current = current.parent)
@@ -342,7 +342,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Получить положение объекта с его размером в мировых координатах
-    override public Rect GetWorldRect()
+    virtual public Rect GetWorldRect()
     {
         Rect objectRect = new Rect();
         Vector2 globalScale = GetGlobalScale();
@@ -354,7 +354,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Создание потомка с заданным компонентом Unity
-    override public Component AddObjectWithComponent(Type componentType)
+    virtual public Component AddObjectWithComponent(Type componentType)
     {
         GameObject objWithComponent = new GameObject();
         objWithComponent.layer = gameObject.layer;
@@ -363,7 +363,7 @@ public class Object2DScript : GameEntityScript
     }
 
 	// Создание потомка с заданным скриптом
-    override public Object2DScript AddObjectWithScript(Type scriptType, bool isGUI)
+    virtual public Object2DScript AddObjectWithScript(Type scriptType, bool isGUI)
     {
         Object2DScript obj = AddObjectWithComponent(scriptType) as Object2DScript;
         obj.group = group;

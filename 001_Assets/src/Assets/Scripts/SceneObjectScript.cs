@@ -131,7 +131,10 @@ public class SceneObjectScript : Object2DScript
     }
 
     public virtual void OnLevelLoaded() { }
-    public virtual void OnGameStart() { }
+    public virtual void OnGameStart()
+    {
+        sceneObjectState = SceneObjectState.Update;
+    }
 
     public virtual void OnGameReset()
     {
@@ -154,10 +157,6 @@ public class SceneObjectScript : Object2DScript
     public virtual void ResetObject() { }
     public virtual void OnTouchBegan(Vector2 worldPosition) { }
     public virtual void OnTouchEnd(Vector2 worldPosition) { }
-    public virtual void SetAlpha(float value) { }
-    public virtual void SetColor(Color value) { }
-    public virtual void SetFlipX(bool value) { }
-    public virtual void SetLength(float value) { }
 
     public void DestroyAsSceneObject()
     {

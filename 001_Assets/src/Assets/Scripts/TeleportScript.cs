@@ -198,7 +198,7 @@ public class TeleportScript : SceneObjectScript
 			{
 				currentTeleportDelay -= Time.deltaTime;
 				
-				if (currentTeleportDelay < 0)
+				if (currentTeleportDelay <= 0)
 				{
 					currentTeleportDelay = 0;
 

@@ -18,7 +18,7 @@ public class SceneSprite2DScript : SceneObjectScript
 			sprite.SetContentSize(contentWidth, contentHeight, screenSize, orthoSize, screenRatio);
     }
 	
-	public override void SetColor(Color spriteColor)
+	public virtual void SetColor(Color spriteColor)
 	{
 		sprite.SetColor(spriteColor);
 	}

@@ -161,7 +161,7 @@ public virtual void UpdateAirflow()
         particlesParent.transform.localPosition = new Vector2(worldContentSize.x * 0.2f, worldContentSize.y * 0.2f);
 }
 
-public override void SetFlipX(bool value)
+public virtual void SetFlipX(bool value)
 {
     flipX = value;
     UpdateAirflow();

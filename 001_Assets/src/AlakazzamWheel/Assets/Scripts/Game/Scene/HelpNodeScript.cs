@@ -102,7 +102,7 @@ public class HelpNodeScript : SceneObjectScript {
 		}
 	}
 	
-	public override void SetAlpha(float value) {
+	public virtual void SetAlpha(float value) {
 		for (int i = 0; i < texts.Length; i++)
 			texts[i].labelScript.SetAlpha(value);
 		for (int i = 0; i < sprites.Length; i++)

@@ -126,7 +126,7 @@ public class RopeScript : PhysicalObject2DScript {
 		}
 	}
 	
-	public override void SetLength(float value) {
+	public virtual void SetLength(float value) {
 		currentRopeLength = value;
 		if (currentRopeLength > maxRopeLength)
 			SetMaxRopeLength(currentRopeLength);
