@@ -45,7 +45,17 @@ public class GameSceneTests : GameTest
     }
 
     void Tap(float x, float y) { Program.Swipe(x, y, x, y); Listen(); }
-    void Cut() { Program.Swipe(80, 358, 200, 358); Listen(); }
+    static Vector3 Px(Component c) => Camera.main.WorldToScreenPoint(c.transform.position);
+    void Tap(Component c) { Vector3 p = Px(c); Tap(p.x, p.y); }
+    T Obj<T>() where T : class { for (int i = 0; ; i++) if (gm.commonObjects.GetObject(i) is T o) return o; }
+
+    // a swipe of 100 px square across the middle of the spider's rope (from its start to its last link)
+    void Cut()
+    {
+        Vector3 a = Px(gm.spider.rope), b = Px(gm.spider.rope.GetLastChain()), m = (a + b) / 2, n = new Vector3(a.y - b.y, b.x - a.x, 0).normalized * 50;
+        Program.Swipe(m.x - n.x, m.y - n.y, m.x + n.x, m.y + n.y);
+        Listen();
+    }
     void Key(KeyCode k) { Host.PressKey(k); Host.Frame(); }
     int Seen(string text) => Host.Look().FindAll(s => s.StartsWith(text)).Count;
 
@@ -97,7 +107,7 @@ public class GameSceneTests : GameTest
     public void ATapOnANailNearTheSpiderGivesANewRopeAndItClimbs()
     {
         Play(1, 3);
-        Tap(174, 360);
+        Tap(Obj<NailScript>());
         Assert.Contains("rope_get", heard);
         Assert.Equal(SpiderState.Climb, gm.spider.state);
         Vector3 nail = gm.spider.nail.transform.position;
@@ -177,9 +187,9 @@ public class GameSceneTests : GameTest
     public void FallingOutRestartsAfterOneSecondAndTheRestartButtonRestarts()
     {
         Play(1, 3);
-        Tap(174, 360);
+        Tap(Obj<NailScript>());
         Wait(0.3f);
-        Program.Swipe(164, 380, 164, 320);
+        Cut();
         Wait(1.5f);
         Assert.Equal(GameState.WaitForRestart, gm.gameState);
         Assert.Contains("fly_hehehe", heard);

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Level objects played from the game scene, through taps and swipes at screen pixels (play view: the level's
-// bottom left at the screen's, 5/6 px a design px; the spider hangs at (138, 348), a nail beside it at (167, 348)).
+// bottom left at the screen's, 5/6 px a design px; the spider hangs at (133, 308), a nail beside it at (163, 308)).
 public class LevelObjectTests : GameTest
 {
     GameManagerScript gm;
@@ -35,7 +35,7 @@ public class LevelObjectTests : GameTest
         Program.Swipe(p.x, p.y, p.x, p.y);
     }
 
-    void Cut() { Program.Swipe(88, 358, 188, 358); }
+    void Cut() { Program.Swipe(80, 340, 200, 340); }
 
     bool Sound(string name) { return Host.Look().Any(s => (s + " ").StartsWith("sound " + name + " ")); }
 
@@ -164,7 +164,7 @@ public class LevelObjectTests : GameTest
         Host.mouseButton = true;
         for (int i = 0; i <= 10; i++)
         {
-            Host.mousePosition = new Vector3(206, 370 - i * 4, 0);
+            Host.mousePosition = new Vector3(206, 325 - i * 4, 0);
             Host.Frame();
         }
         Assert.True(WeightScript.pull);

@@ -35,7 +35,14 @@ public class PluginTests : GameTest, System.IDisposable
     static void Tap(float x, float y) => Program.Swipe(x, y, x, y);
     static void Key(KeyCode k) { Host.PressKey(k); Host.Frame(); }
     static void Answer(string message) { GameObject.Find("PluginMessageReciever").SendMessage("ProcessMessageFromJava", message); Host.Frame(); }
-    static void CatchFly() { Program.Swipe(80, 358, 200, 358); Program.Wait(4.5f); }
+    // a swipe across the middle of the spider's rope (from its start to its last link), then the fall onto the fly
+    static void CatchFly()
+    {
+        RopeScript rope = (GameObject.Find("GameManager").GetComponent(typeof(GameManagerScript)) as GameManagerScript).spider.rope;
+        Vector3 m = Camera.main.WorldToScreenPoint((rope.transform.position + rope.GetLastChain().transform.position) / 2);
+        Program.Swipe(m.x - 50, m.y, m.x + 50, m.y);
+        Program.Wait(4.5f);
+    }
     static GameStatistic St => GameStatistic.GetInstance();
     static int Seen(string text) => Host.Look().FindAll(s => s.StartsWith(text)).Count;
     static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

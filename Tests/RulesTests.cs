@@ -12,6 +12,8 @@ public class RulesTests : GameTest
 
     MainMenuSceneManagerScript Menu()
     {
+        Global.showedLogo = true;
+        Global.mainMenuSceneLoadState = 0;
         Scenes.Build(ScenesList.MainMenuScene);
         Program.Wait(1);
         return GameObject.Find("MainMenuSceneManager").GetComponent(typeof(MainMenuSceneManagerScript)) as MainMenuSceneManagerScript;

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object m) => Console.WriteLine(m);
-		public static void LogWarning(object m) => Console.WriteLine(m);
 		public static void LogError(object m) => Console.Error.WriteLine(m);
 	}
 }

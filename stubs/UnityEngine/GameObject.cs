@@ -24,9 +24,7 @@ namespace UnityEngine
 			components.Add(transform);
 		}
 
-		public bool activeSelf => self;
 		public bool activeInHierarchy => self && !prefab && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public void SetActive(bool v) { self = v; Host.Refresh(this); }
 		public void SetActiveRecursively(bool v)
 		{
 			foreach (var g in Tree()) g.self = v;

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float frameTime = 1f / 30;
 		public static bool mouseButton, quitRequested;
 		public static Vector3 mousePosition;
-		internal static bool lastMouse;
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 		internal static List<Object> doomed = new List<Object>();
 		internal static string level;
@@ -49,12 +48,6 @@ namespace UnityEngine
 				sceneBuilder?.Invoke(name);
 			}
 			keys.Clear();
-			lastMouse = mouseButton;
-		}
-
-		public static void SendFocus(bool focus)
-		{
-			foreach (var b in Behaviours()) if (Live(b)) Send(b, "OnApplicationFocus", focus);
 		}
 
 		public static void Reset()
@@ -67,7 +60,7 @@ namespace UnityEngine
 			Time.time = Time.deltaTime = 0;
 			fixedLeft = 0;
 			keys.Clear();
-			mouseButton = lastMouse = quitRequested = false;
+			mouseButton = quitRequested = false;
 			mousePosition = Vector3.zero;
 			PlayerPrefs.prefs = null;
 			Resources.cache.Clear();

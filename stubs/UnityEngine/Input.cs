@@ -5,11 +5,8 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition => Host.mousePosition;
 		public static bool GetMouseButton(int b) => b == 0 && Host.mouseButton;
-		public static bool GetMouseButtonDown(int b) => b == 0 && Host.mouseButton && !Host.lastMouse;
-		public static bool GetMouseButtonUp(int b) => b == 0 && !Host.mouseButton && Host.lastMouse;
-		public static int touchCount => 0;
 		public static bool GetKeyDown(KeyCode k) => Host.keys.Contains(k);
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum KeyCode { None = 0, Escape = 27, Menu = 319 }
 }

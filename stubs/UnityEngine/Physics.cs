@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine API (not Unity itself): rigid bodies and joints, no collisions, no rotation.
+// A plain stand-in for the Unity engine API (not Unity itself): rigid bodies and joints, no collisions; only hinges turn their bodies.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -96,6 +96,15 @@ namespace UnityEngine
 		public bool useLimits, useSpring;
 		public JointLimits limits;
 		public JointSpring spring;
+
+		// the body turns about the hinge: its anchor's arm turns toward the connected point
+		internal override Vector3 Error()
+		{
+			Vector3 arm = transform.TransformPoint(anchor) - transform.position, to = Target() - body.p;
+			if (body.w > 0 && arm.sqrMagnitude > 1e-8f && to.sqrMagnitude > 1e-8f && (body.constraints & RigidbodyConstraints.FreezeRotationZ) == 0)
+				transform.rotation = Quaternion.Euler(0, 0, (Mathf.Atan2(to.y, to.x) - Mathf.Atan2(arm.y, arm.x)) * Mathf.Rad2Deg) * transform.rotation;
+			return base.Error();
+		}
 	}
 
 	public class ConfigurableJoint : Joint

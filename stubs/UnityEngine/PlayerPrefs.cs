@@ -24,13 +24,8 @@ namespace UnityEngine
 		}
 		static void Set(string k, string v) { all[k] = v; Save(); }
 
-		public static bool HasKey(string k) => all.ContainsKey(k);
 		public static int GetInt(string k, int v = 0) => all.TryGetValue(k, out var s) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var r) ? r : v;
-		public static float GetFloat(string k, float v = 0) => all.TryGetValue(k, out var s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var r) ? r : v;
-		public static string GetString(string k, string v = "") => all.TryGetValue(k, out var s) ? s : v;
 		public static void SetInt(string k, int v) => Set(k, v.ToString(CultureInfo.InvariantCulture));
-		public static void SetFloat(string k, float v) => Set(k, v.ToString("R", CultureInfo.InvariantCulture));
-		public static void SetString(string k, string v) => Set(k, v);
 		public static void Save() => File.WriteAllLines(file, all.Select(p => p.Key + "\t" + p.Value));
 	}
 }

@@ -1,10 +1,9 @@
 // A plain stand-in for the Unity engine API (not Unity itself): Transform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Vector3 lp, ls = Vector3.one;
 		internal Quaternion lr = Quaternion.identity;
@@ -52,8 +51,5 @@ namespace UnityEngine
 		// a zero scale maps to zero, as the inverse of a singular matrix does in Unity
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
-		public int childCount => kids.Count;
-		public Transform GetChild(int i) => kids[i];
-		public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
 	}
 }
