@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
     {
         Console.SetOut(stdout);
         Console.SetError(stderr);
+        Directory.Delete(Application.persistentDataPath, true);
     }
 
     protected int Count(string text)
