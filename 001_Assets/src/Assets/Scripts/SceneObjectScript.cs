@@ -104,7 +104,6 @@ public class SceneObjectScript : Object2DScript
                 OnLevelLoaded();
                 break;
             case SceneObjectEvent.GameStart:
-                sceneObjectState = SceneObjectState.Update;
                 OnGameStart();
                 break;
             case SceneObjectEvent.GameReset:
@@ -112,11 +111,9 @@ public class SceneObjectScript : Object2DScript
                 OnGameReset();
                 break;
             case SceneObjectEvent.GamePause:
-                isPause = true;
                 OnGamePause();
                 break;
             case SceneObjectEvent.GameResume:
-                isPause = false;
                 OnGameResume();
                 break;
             case SceneObjectEvent.CatchFly:
