@@ -11,6 +11,8 @@ public class Sprite2DScript : Object2DScript
 
 	// Текстурные координаты: левый, нижний, правый, верхний край
     private Vector4 texCoord = new Vector4(0, 0, 1, 1);
+	// Высота строки текстуры (строки сверху вниз, по одной на комнату)
+    private float texTileY = 1;
     private bool flipX;
     private bool flipY;
     private Color color = new Color(1, 1, 1, 1);
@@ -72,6 +74,17 @@ public class Sprite2DScript : Object2DScript
     {
         texCoord = new Vector4(u1, v1, u2, v2);
         UpdateMesh();
+    }
+
+    public virtual void SetTexTileY(float value)
+    {
+        texTileY = value;
+    }
+
+	// Строка текстуры с номером row (от 1)
+    public virtual void SetTexTile(int row)
+    {
+        SetTexCoord(0.0f, 1.0f - row * texTileY, 1.0f, 1.0f - (row - 1) * texTileY);
     }
 
 	// Повторение текстуры
