@@ -203,6 +203,29 @@ public class GameSceneTests : GameTest
         Assert.Equal(GameState.Zoom, gm.gameState);
         Assert.False(gm.spider.visible);
         Assert.DoesNotContain("Exception", log.ToString());
+
+        // level objects come back as the map has them: a burst bubble, a hairdryer (w_on="1") switched off
+        Host.Reset();
+        Play(1, 7);
+        BubbleScript bubble = Obj<BubbleScript>();
+        Tap(Obj<NailScript>());
+        Wait(1.5f);
+        Tap(bubble);
+        Wait(1);
+        Assert.Equal(0, Seen("tex bubble "));
+        Tap(103, 458);
+        Assert.Equal(1, Seen("tex bubble "));
+        Assert.True(bubble.isActive);
+        Assert.Equal(bubble.initPosition, bubble.transform.position);
+
+        Host.Reset();
+        Play(3, 5);
+        HairdryerScript dryer = Obj<HairdryerScript>();
+        Assert.True(dryer.isActive);
+        Tap(dryer);
+        Assert.False(dryer.isActive);
+        Tap(103, 458);
+        Assert.True(dryer.isActive);
     }
 
     [Fact]

@@ -165,7 +165,7 @@ public class PluginTests : GameTest, System.IDisposable
         Assert.Equal(1, Count(Java + "showRateQuery(English)"));
         Assert.Equal(1, PlayerPrefs.GetInt("Room1Rate"));
         Answer("RateOk");
-        Assert.Contains("SendMessage rateDialog has no receiver", log.ToString());
+        Assert.Equal(1, Count(Java + "increaseRateStatistic("));
         Assert.Contains("Rate success", log.ToString());
         PluginMessageReciever.askUserAboutRateGame();
         Assert.Equal(1, Count("showRateQuery"));
@@ -216,6 +216,7 @@ public class PluginTests : GameTest, System.IDisposable
         CatchFly();
         Answer("RateCancel");
         Assert.Contains("Rate canceled", log.ToString());
+        Assert.Equal(0, Count("increaseRateStatistic"));
         Application.LoadLevel(ScenesList.GameScene);
         Program.Wait(3);
         CatchFly();

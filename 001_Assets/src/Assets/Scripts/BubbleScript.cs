@@ -263,7 +263,7 @@ public class BubbleScript : PhysicalObject2DScript
                 }
             }
         }
-        else
+        else if (enable)
         {
             if (!bubbleSprite.playing)
             {

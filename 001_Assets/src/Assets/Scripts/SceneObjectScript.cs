@@ -101,6 +101,7 @@ public class SceneObjectScript : Object2DScript
         switch (sceneObjectEvent)
         {
             case SceneObjectEvent.LevelLoaded:
+                ResetObject();
                 OnLevelLoaded();
                 break;
             case SceneObjectEvent.GameStart:
@@ -108,6 +109,7 @@ public class SceneObjectScript : Object2DScript
                 break;
             case SceneObjectEvent.GameReset:
                 sceneObjectState = SceneObjectState.Init;
+                ResetObject();
                 OnGameReset();
                 break;
             case SceneObjectEvent.GamePause:

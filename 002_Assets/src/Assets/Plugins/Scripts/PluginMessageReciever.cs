@@ -59,6 +59,12 @@ public class PluginMessageReciever : MonoBehaviour
 	
 		Debug.Log("Message from java recieved: "+message);
 	}
+	
+	public void rateDialog(string message) // ответ из окна оценки игры
+	{
+		if(message=="RateOk")
+			userPressOkInRateDialog();
+	}
 	#endregion
 	
 	///////////////////////// инициализация указателей для обращения к Java коду
