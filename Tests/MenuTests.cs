@@ -237,31 +237,4 @@ public class MenuTests : GameTest
         }
         finally { Define.koreanBuild = false; }
     }
-
-    [Fact]
-    public void EscapeOnAndroidGoesBackAndAtTheStartAsksToExit()
-    {
-        Build();
-        Program.Wait(1);
-        Tap(160, 264);
-        Program.Wait(1.5f);
-        Host.PressKey(KeyCode.Escape);
-        Program.Wait(1);
-        Assert.Equal(0, Menu.GetNearSectionId());
-        Assert.DoesNotContain("Try show exit dialog", log.ToString());
-        Host.PressKey(KeyCode.Escape);
-        Host.Frame();
-        Assert.Contains("Try show exit dialog", log.ToString());
-        Tap(160, 216);
-        Host.PressKey(KeyCode.Escape);
-        Host.Frame();
-        Assert.Equal(2, Menu.phase);
-
-        Application.platform = RuntimePlatform.WindowsPlayer;
-        Tap(160, 216);
-        Host.PressKey(KeyCode.Escape);
-        Host.Frame();
-        Assert.Equal(5, Menu.phase);
-        Assert.False(Host.quitRequested);
-    }
 }

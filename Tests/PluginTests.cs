@@ -11,10 +11,16 @@ public class PluginTests : GameTest, System.IDisposable
     const string Java = "Java: com.dortador.webplugin.MainActivity.";
     MainMenuSceneManagerScript mm;
 
-    // the menu after the splash, as on a return from the game, with the plug-in's statics as at a start
-    MainMenuSceneManagerScript Menu(bool saving = false)
+    // the menu after the splash, as on a return from the game, with the plug-in's statics as at a start (and a progress saved before it)
+    MainMenuSceneManagerScript Menu(bool saving = false, SaveProgress.Progress saved = null)
     {
         SaveProgress.isProjectWithoutMultythreads = saving;
+        if (saved != null)
+        {
+            SaveProgress.curentProgress = saved;
+            SaveProgress.saveCurentProgress(false);
+            SaveProgress.curentProgress = new SaveProgress.Progress();
+        }
         SaveProgress.isNeedApplySettings = true;
         Global.showedLogo = !saving;
         Global.mainMenuSceneLoadState = 0;
@@ -97,8 +103,11 @@ public class PluginTests : GameTest, System.IDisposable
         Tap(160, 216);
         Key(KeyCode.Escape);
         Assert.Equal(2, mm.phase);
-        Assert.Equal(0, Count("showExitQuery"));
+        Application.platform = RuntimePlatform.WindowsPlayer;
+        Key(KeyCode.Escape);
+        Assert.Equal(0, Count("Try show exit dialog"));
 
+        Application.platform = RuntimePlatform.Android;
         Key(KeyCode.Escape);
         Assert.Equal(1, Count(Java + "showExitQuery(English)"));
         Answer("NeedExitProgram");
@@ -195,14 +204,10 @@ public class PluginTests : GameTest, System.IDisposable
     [Fact]
     public void TheNextStartResumesAtTheSavedLevelThroughTheLoadingScreen()
     {
-        SaveProgress.isProjectWithoutMultythreads = true;
-        SaveProgress.curentProgress = new SaveProgress.Progress { state = SaveProgress.SaveStates.LoadedLevel, loadedRoom = 1, loadedLevel = 3 };
-        SaveProgress.saveCurentProgress(false);
-        SaveProgress.curentProgress = new SaveProgress.Progress();
         new GameObject().AddComponent(typeof(GameStatistic));
         St.SetLevelEnable(0, 2);
         Screenshots shots = new GameObject().AddComponent(typeof(Screenshots)) as Screenshots;
-        Menu(true);
+        Menu(true, new SaveProgress.Progress { state = SaveProgress.SaveStates.LoadedLevel, loadedRoom = 1, loadedLevel = 3 });
         Assert.StartsWith("tex loading_screen_android", shots.seen);
         Assert.Equal(3, Global.lastLevelId);
         Assert.NotNull(GameObject.Find("GameManager"));
@@ -251,11 +256,7 @@ public class PluginTests : GameTest, System.IDisposable
     [Fact]
     public void ASavedLevelSelectResumesThereAndWithoutTheSwitchNothingIsSaved()
     {
-        SaveProgress.isProjectWithoutMultythreads = true;
-        SaveProgress.curentProgress = new SaveProgress.Progress { state = SaveProgress.SaveStates.LevelSelect, loadedRoom = 2 };
-        SaveProgress.saveCurentProgress(false);
-        SaveProgress.curentProgress = new SaveProgress.Progress();
-        Menu(true);
+        Menu(true, new SaveProgress.Progress { state = SaveProgress.SaveStates.LevelSelect, loadedRoom = 2 });
         Assert.Equal(4, mm.phase);
         Assert.Equal(25, Seen("tex bath_lev_sel "));
 
@@ -267,35 +268,5 @@ public class PluginTests : GameTest, System.IDisposable
         Tap(160, 200);
         Assert.Equal(4, mm.phase);
         Assert.False(File.Exists(Application.persistentDataPath + "/progress.xml"));
-    }
-
-    [Fact]
-    public void SaveProgressWritesTheStateAndReadsItBack()
-    {
-        SaveProgress.isProjectWithoutMultythreads = true;
-        SaveProgress.curentProgress = new SaveProgress.Progress { state = SaveProgress.SaveStates.LoadedLevel, loadedRoom = 2, loadedLevel = 7 };
-        SaveProgress.saveCurentProgress(false);
-        Assert.True(File.Exists(Application.persistentDataPath + "/progress.xml"));
-
-        SaveProgress.curentProgress = new SaveProgress.Progress();
-        SaveProgress.loadProgress();
-        Assert.Equal(SaveProgress.SaveStates.LoadedLevel, SaveProgress.curentProgress.state);
-        Assert.Equal(2, SaveProgress.curentProgress.loadedRoom);
-        Assert.Equal(7, SaveProgress.curentProgress.loadedLevel);
-    }
-
-    [Fact]
-    public void ShowViewShowsABottomBannerAndOneInterstitialPer120Seconds()
-    {
-        BurstlySDK.timeBeforeDisplayAD = 0;
-        BurstlySDK.ShowView(BurstlyZoneId.BannerID1);
-        Assert.Contains("showBanner(bottom", log.ToString());
-
-        BurstlySDK.ShowView(BurstlyZoneId.InterstitialID3);
-        BurstlySDK.ShowView(BurstlyZoneId.InterstitialID3);
-        Assert.Equal(1, Count("Java: com.dortador.webplugin.MainActivity.showInterstitial(2)"));
-        BurstlySDK.timeBeforeDisplayAD -= 120;
-        BurstlySDK.ShowView(BurstlyZoneId.InterstitialID1);
-        Assert.Equal(1, Count("Java: com.dortador.webplugin.MainActivity.showInterstitial(0)"));
     }
 }

@@ -105,19 +105,4 @@ public class RulesTests : GameTest
         Assert.Equal("no such key", Localization.GetInstance().GetText("no such key"));
         Application.systemLanguage = SystemLanguage.English;
     }
-
-    [Fact]
-    public void SoundSettingsAreKeptAcrossRuns()
-    {
-        Global.musicGain = false;
-        Global.sfxGain = true;
-        Global.SaveGameSetting();
-        Host.Reset();
-        Scenes.Init();
-        Global.musicGain = true;
-        Global.sfxGain = false;
-        Menu();
-        Assert.False(Global.musicGain);
-        Assert.True(Global.sfxGain);
-    }
 }

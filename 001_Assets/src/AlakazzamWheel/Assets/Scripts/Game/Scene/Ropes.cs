@@ -4,8 +4,7 @@ using UnityEngine;
 
 // Пул верёвок, общий для всех сцен
 [Serializable]
-public class Ropes : MonoBehaviour
-{
+public class Ropes : MonoBehaviour {
 	[NonSerialized]
 	private static Ropes instance;
 
@@ -13,15 +12,12 @@ public class Ropes : MonoBehaviour
 
 	private GameManagerScript gameManager;
 
-	public static Ropes GetInstance()
-	{
+	public static Ropes GetInstance() {
 		return instance;
 	}
 
-	public virtual void Awake()
-	{
-		if (instance != null && instance != this)
-		{
+	public virtual void Awake() {
+		if (instance != null && instance != this) {
 			Destroy(gameObject);
 			return;
 		}
@@ -30,8 +26,7 @@ public class Ropes : MonoBehaviour
 	}
 
 	// Создание пула один раз
-	public void InitRopes()
-	{
+	public void InitRopes() {
 		if (ropes != null)
 			return;
 		ropes = new List<RopeScript>();
@@ -39,8 +34,7 @@ public class Ropes : MonoBehaviour
 			AddRope();
 	}
 
-	private RopeScript AddRope()
-	{
+	private RopeScript AddRope() {
 		RopeScript rope = new GameObject().AddComponent(typeof(RopeScript)) as RopeScript;
 		rope.thisTransform.parent = transform;
 		rope.thisTransform.localPosition = Vector3.zero;
@@ -50,10 +44,8 @@ public class Ropes : MonoBehaviour
 		return rope;
 	}
 
-	public void ResetRopes()
-	{
-		foreach (RopeScript rope in ropes)
-		{
+	public void ResetRopes() {
+		foreach (RopeScript rope in ropes) {
 			rope.ResetRope();
 			rope.SetVisible(false);
 			rope.spider = null;
@@ -62,40 +54,34 @@ public class Ropes : MonoBehaviour
 	}
 
 	// Свободная верёвка (пул растёт, если все заняты)
-	public RopeScript GetNextRope()
-	{
+	public RopeScript GetNextRope() {
 		RopeScript next = ropes.Find(r => !r.inUse) ?? AddRope();
 		next.inUse = true;
 		return next;
 	}
 
-	public void SetGameManager(GameManagerScript value)
-	{
+	public void SetGameManager(GameManagerScript value) {
 		gameManager = value;
 		foreach (RopeScript rope in ropes)
 			rope.gameManager = value;
 	}
 
-	public void SetVisibleRopes(bool value)
-	{
+	public void SetVisibleRopes(bool value) {
 		foreach (RopeScript rope in ropes)
 			rope.SetVisible(value);
 	}
 
-	public void OnGamePause()
-	{
+	public void OnGamePause() {
 		foreach (RopeScript rope in ropes)
 			rope.ApplyObjectEvent(SceneObjectEvent.GamePause);
 	}
 
-	public void OnGameResume()
-	{
+	public void OnGameResume() {
 		foreach (RopeScript rope in ropes)
 			rope.ApplyObjectEvent(SceneObjectEvent.GameResume);
 	}
 
-	public void RemoveAdvanceHingeJoints()
-	{
+	public void RemoveAdvanceHingeJoints() {
 		foreach (RopeScript rope in ropes)
 			rope.RemoveAdvanceHingeJoint();
 	}
