@@ -19,7 +19,6 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
 		public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
-		public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.playing && s.time < s.length) return true; return false; } }
 
 		internal override Component Copy()
 		{

@@ -11,12 +11,8 @@ namespace UnityEngine
 		public override string name { get => go.name; set => go.name = value; }
 
 		public Component GetComponent(Type t) => go.GetComponent(t);
-		public T GetComponent<T>() where T : Component => go.GetComponent<T>();
-		public Component[] GetComponents(Type t) => go.GetComponents(t);
-		public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => go.GetComponentsInChildren(t, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string method, object value = null) => go.SendMessage(method, value);
 		public Renderer renderer => go.renderer;
 
 		// the copy Instantiate makes; a component holding collections of its own overrides this

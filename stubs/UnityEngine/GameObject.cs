@@ -48,7 +48,6 @@ namespace UnityEngine
 			if (c is MonoBehaviour b) Host.Refresh(b);
 			return c;
 		}
-		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
 		public Component GetComponent(Type t) => components.Find(t.IsInstanceOfType);
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));

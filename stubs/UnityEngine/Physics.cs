@@ -6,15 +6,15 @@ namespace UnityEngine
 	[System.Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
+		FreezePosition = 14
 	}
 
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
 
-	public struct JointLimits { public float min, max; }
-	public struct JointSpring { public float spring, damper, targetPosition; }
-	public struct SoftJointLimit { public float limit, spring, damper, bounciness; }
+	public struct JointLimits { public float min; }
+	public struct JointSpring { public float spring, damper; }
+	public struct SoftJointLimit { public float limit, damper; }
 
 	public class Rigidbody : Component
 	{
@@ -41,7 +41,7 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true, isTrigger;
+		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider
