@@ -17,7 +17,8 @@ public static class Program
             string[] a = line.Trim().Split(' ', 2);
             string arg = a.Length > 1 ? a[1] : "";
             float[] n = Array.ConvertAll(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries), s => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0);
-            switch (a[0])
+            bool bad = n.Length < (a[0] == "swipe" ? 4 : a[0] == "tap" ? 2 : a[0] == "wait" ? 1 : 0) || a[0] == "key" && !Enum.TryParse(typeof(KeyCode), arg, out _);
+            switch (bad ? "?" : a[0])
             {
                 case "tap": Swipe(n[0], n[1], n[0], n[1]); break;
                 case "swipe": Swipe(n[0], n[1], n[2], n[3]); break;

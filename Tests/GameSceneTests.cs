@@ -80,6 +80,7 @@ public class GameSceneTests : GameTest
         Assert.True(gm.spider.visible);
         Assert.NotNull(gm.spider.rope);
         Assert.Equal(SpiderState.Hang, gm.spider.state);
+        Assert.All(gm.spider.legs, leg => Assert.True(leg.thisHingeJoint.limits.min < leg.thisHingeJoint.limits.max));
         Assert.Contains("spider_op", heard);
         Wait(4.5f);
         Assert.Equal(0, Seen("text \"2\""));
@@ -97,9 +98,11 @@ public class GameSceneTests : GameTest
     {
         Play(1, 2);
         Assert.Equal(SpiderState.Hang, gm.spider.state);
+        RopeScript rope = gm.spider.rope;
         Cut();
         Assert.Equal(SpiderState.Fall, gm.spider.state);
         Assert.Null(gm.spider.rope);
+        Assert.Equal(0.00001f, rope.GetLastChain().thisRigidbody.mass);
         Assert.Contains("rope_bleak_2", heard);
     }
 

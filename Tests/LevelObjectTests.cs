@@ -178,6 +178,11 @@ public class LevelObjectTests : GameTest
     public void ArrowCutsRopeAndSpiderFallsOntoFly()
     {
         Play(1, 12);
+        Transform arrow = Find<ArrowScript>().transform;
+        float z = arrow.eulerAngles.z;
+        Assert.True(WaitFor(() => arrow.eulerAngles.z != z, 2));
+        Program.Wait(0.2f);
+        Assert.Equal(Mathf.Round(arrow.eulerAngles.z / 45), arrow.eulerAngles.z / 45, 2);
         Assert.True(WaitFor(() => gm.spider.state == SpiderState.Fall, 6));
         Assert.True(WaitFor(() => gm.spider.catchFly, 2));
     }

@@ -26,6 +26,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void ThePlayerAnswersACommandItCannotRunWithTheCommandList()
+    {
+        System.Console.SetIn(new System.IO.StringReader("tap 160\nkey Nothing\nwait 1\n"));
+        Program.Main();
+        Assert.Equal(2, Count("commands: "));
+        Assert.NotNull(Menu);
+    }
+
+    [Fact]
     public void FirstStartShowsBothSplashLogosThenTheMenuWithMusicAndTheSpider()
     {
         Build(true);

@@ -268,5 +268,12 @@ public class PluginTests : GameTest, System.IDisposable
         Tap(160, 200);
         Assert.Equal(4, mm.phase);
         Assert.False(File.Exists(Application.persistentDataPath + "/progress.xml"));
+
+        // a damaged progress file starts at the main menu
+        File.WriteAllText(Application.persistentDataPath + "/progress.xml", "<?xml version=\"1.0\"?>\n<Progress>\n  <state>Level");
+        Host.Reset();
+        Menu(true);
+        Assert.Equal(2, mm.phase);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }

@@ -86,6 +86,18 @@ public class RulesTests : GameTest
     }
 
     [Fact]
+    public void AnimSpriteFramesStepByTheFrameSizeOnAPaddedSheet()
+    {
+        AnimSpriteScript sprite = Menu().CreateGUIObject(typeof(AnimSpriteScript), 0.5f, 0.5f, 0.2f, 0.2f, 0.5f, 0.5f, 0, 9, 0) as AnimSpriteScript;
+        sprite.SetTexture("mmi_button", "Texture/Menu/");
+        Texture tex = sprite.thisMeshRenderer.material.mainTexture;
+        sprite.SetAnimInfo(tex.width * 0.4f, tex.height * 0.4f, 1, 4, 0.1f);
+        sprite.SetFrame(4);
+        Assert.Equal(0.4f, sprite.thisMeshFilter.mesh.uv[0].x, 4);
+        Assert.Equal(0.2f, sprite.thisMeshFilter.mesh.uv[0].y, 4);
+    }
+
+    [Fact]
     public void LabelShowsTheEnglishTextOfItsKey()
     {
         MainMenuSceneManagerScript menu = Menu();

@@ -48,6 +48,7 @@ namespace UnityEngine
 				sceneBuilder?.Invoke(name);
 			}
 			keys.Clear();
+			AndroidJNI.EndFrame();
 		}
 
 		public static void Reset()

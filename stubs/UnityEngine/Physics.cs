@@ -12,7 +12,7 @@ namespace UnityEngine
 
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
 
-	public struct JointLimits { public float min; }
+	public struct JointLimits { public float min, max; }
 	public struct JointSpring { public float spring, damper; }
 	public struct SoftJointLimit { public float limit, damper; }
 

@@ -1321,9 +1321,9 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         float xMove2 = 0;
                         
                         if ((currWorldPos.x + moved) < xMove)
-                            moved = (xMove - currWorldPos.x) / Screen.width;
+                            moved = xMove - currWorldPos.x;
                         if ((currWorldPos.x + moved) > xMove2)
-                            moved = (xMove2 - currWorldPos.x) / Screen.width;
+                            moved = xMove2 - currWorldPos.x;
 
                         touchMoved += moved;
                         slideShift += moved;

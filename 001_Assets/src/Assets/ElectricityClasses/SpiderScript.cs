@@ -324,7 +324,7 @@ public class SpiderScript : PhysicalObject2DScript
 		else if (physicalActive)
 		   SetLegsKinematic(legsIsKinematic);
 		
-		if (soundSource != null)
+		if (soundSource != null && (state != SpiderState.ElectricShock || electricDischarge || shockCount == 0))
 			soundManager.PlaySource(soundSource);
 		if (soundSource2 != null)
 			soundManager.PlaySource(soundSource2);
@@ -1341,6 +1341,7 @@ public class SpiderScript : PhysicalObject2DScript
 					{
 					case SpiderState.Idle:
 						SetFaceAnimation(SpiderFaceAnimation.Idle, true);
+						OrientateFace(SpiderFaceOrientation.ToRope, 0.5f);
 						break;
 					case SpiderState.Fall:
 						if (inBubble)

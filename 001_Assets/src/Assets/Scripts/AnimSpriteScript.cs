@@ -12,7 +12,7 @@ public class AnimSpriteScript : Sprite2DScript
     [HideInInspector]
     public int startFrame = 0;		    // Номер начального кадра
     public   int frameCount = 0;		// Количество кадров в анимации
-    public   float animSpeed;           // Cкорость анимация
+    public   float animSpeed = 0.1f;    // Cкорость анимация
     public   float animDelay = 0;		// Задержка перед анимацией
     public   bool playOnce = false;		// Проиграть только один раз
     [HideInInspector]
@@ -36,7 +36,6 @@ public class AnimSpriteScript : Sprite2DScript
     public override void Awake()
     {
         base.Awake();
-        animSpeed = 0.1f;
         frameStep = 1;
     }
 
@@ -110,8 +109,8 @@ public class AnimSpriteScript : Sprite2DScript
         {
             float u = currentFrameWithStep % framesInRow;
             float v = currentFrameWithStep / framesInRow;
-            u /= framesInRow;
-            v = 1 - v / framesInCol - texCoordHeight;
+            u *= texCoordWidth;
+            v = 1 - v * texCoordHeight - texCoordHeight;
             base.SetTexCoord(u, v, u + texCoordWidth, v + texCoordHeight);
         }
     }

@@ -164,7 +164,7 @@ public class ArrowScript : SceneObjectScript
         if (timer > moveTime)
         {
             timer = 0;
-            arrowVibration = 4;
+            arrowVibration = 5;
 
             thisTransform.eulerAngles = new Vector3(thisTransform.eulerAngles.x, thisTransform.eulerAngles.y, thisTransform.eulerAngles.z - trench);
         }

@@ -202,6 +202,10 @@ public class ElectricalPanelScript : SceneObjectScript
                     {
                         isActive = false;
 
+                        if (isOn)
+                            StopCommonSound(false);
+                        isOn = false;
+
                         splashSprite.StopAnim();
                         leftSparkSprite.StopAnim();
                         rightSparkSprite.StopAnim();

@@ -75,6 +75,7 @@ public class LevelItemScript : GameButtonScript
 			stars[i].SetContentSize2D(starWidth, starHeight);
 			stars[i].SetLocalPosition2D(selfPos.x + starX + i * incX, selfPos.y + starOffset);
 		}
+		UpdateStarsTex();
 		
 		if (lock1)
 		{

@@ -91,10 +91,20 @@ public class SaveProgress : MonoBehaviour {
 		XmlReaderSettings readerSettings=new XmlReaderSettings();
 		readerSettings.XmlResolver=null;
 		XmlReader reader=XmlReader.Create(stream,readerSettings);
-		curentProgress=(Progress)(serializer.Deserialize(reader));
-		
-		Debug.Log ("Curent Progress read - OK");
-		stream.Close();
+		try
+		{
+			curentProgress=(Progress)(serializer.Deserialize(reader));
+			
+			Debug.Log ("Curent Progress read - OK");
+		}
+		catch(InvalidOperationException)
+		{
+			curentProgress=new Progress();
+		}
+		finally
+		{
+			stream.Close();
+		}
 		
 		
 	}// end loadProgress

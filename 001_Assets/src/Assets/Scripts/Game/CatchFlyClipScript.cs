@@ -385,7 +385,7 @@ public class CatchFlyClipScript : SceneObjectScript
 			if (currentPlayTime > playTime * legStartTime && currentPlayTime < playTime * (legStartTime + legLengthTime))
 			{
 				float num = (currentPlayTime - playTime * legStartTime) / (playTime * legLengthTime);
-				SetCadr((int)(13f * num));
+				SetCadr((int)(14f * num));
 			}
 			if (!bigStar.playing)
 			{

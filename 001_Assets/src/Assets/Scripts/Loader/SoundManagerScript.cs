@@ -109,8 +109,8 @@ public class SoundManagerScript : MonoBehaviour
 			activeSource = musicSource2;
 			inactiveSource = musicSource1;
 		}
-		activeSource.audioSource.volume = 0f;
 		PlaySound(soundPath + soundFile, activeSource, AudioSourceType.Music, true);
+		activeSource.audioSource.volume = 0f;
 	}
 
 	public virtual void UpdateMusic()

@@ -159,12 +159,17 @@ public class GameStatistic : MonoBehaviour
 		{
 			BinaryWriter writer = new BinaryWriter(file);
 			
-			writer.Write(roomCount);
-			for(int i = 0; i < roomCount; i++)
-				rooms[i].Write(writer);
-			
-			writer.Close();
-			file.Close();
+			try
+			{
+				writer.Write(roomCount);
+				for(int i = 0; i < roomCount; i++)
+					rooms[i].Write(writer);
+			}
+			finally
+			{
+				writer.Close();
+				file.Close();
+			}
 		}	
 	}
 
@@ -177,14 +182,23 @@ public class GameStatistic : MonoBehaviour
 			FileStream file			= new FileStream(fileFullPath, FileMode.Open);
 
 			BinaryReader reader		= new BinaryReader(file);
-			int	rCountInFile		= reader.ReadInt32();
-			if(rCountInFile > roomCount)
-				rCountInFile		= roomCount;
-			for(int i = 0; i < rCountInFile; i++)
-				rooms[i].Read(reader);
-			
-			reader.Close();
-			file.Close();
+			try
+			{
+				int	rCountInFile		= reader.ReadInt32();
+				if(rCountInFile > roomCount)
+					rCountInFile		= roomCount;
+				for(int i = 0; i < rCountInFile; i++)
+					rooms[i].Read(reader);
+			}
+			catch(EndOfStreamException)
+			{
+				ResetStatistic();
+			}
+			finally
+			{
+				reader.Close();
+				file.Close();
+			}
 		}
 	}
 }

@@ -1578,7 +1578,7 @@ public class GameManagerScript: GameInterfaceScript
 					{
 						currentZoomTime += UnityEngine.Time.deltaTime;
 						float t = currentZoomTime / zoomTime;
-						if (currentZoomTime > zoomTime)
+						if (currentZoomTime >= zoomTime)
 						{
 							t = 1f;
 							ChangeGameState(GameState.Play);

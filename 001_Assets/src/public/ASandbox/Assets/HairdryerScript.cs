@@ -244,7 +244,7 @@ public override void Update()
                 }
                 else
                 {
-                    airflowParticles[i].SetAlpha(2.0f * (0.5f - Mathf.Abs(0.5f * st_time[i])));
+                    airflowParticles[i].SetAlpha(2.0f * (0.5f - Mathf.Abs(0.5f - st_time[i])));
                     var p = (Vector2)airflowParticles[i].thisTransform.localPosition;
                     airflowParticles[i].SetWorldLocalPosition2D(p.x, p.y + 10 * Time.deltaTime * flip);
                 }

@@ -80,7 +80,7 @@ public class PluginMessageReciever : MonoBehaviour
 			if(AndroidJNI.AttachCurrentThread()==0)
 			{
 				isPluginInicialized=true;
-				mainActivityClassID=AndroidJNI.FindClass("com.dortador.webplugin.MainActivity");
+				mainActivityClassID=AndroidJNI.NewGlobalRef(AndroidJNI.FindClass("com.dortador.webplugin.MainActivity"));
 				
 				openMoreGamesMethodID=AndroidJNI.GetStaticMethodID(mainActivityClassID,"openMoreGamesWindow","(Ljava/lang/String;)V");
 				

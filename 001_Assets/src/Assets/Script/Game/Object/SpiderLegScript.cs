@@ -71,7 +71,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 		this.thisHingeJoint.useLimits = true;
 		JointLimits limits = this.thisHingeJoint.limits;
 		if(this.sideType == SpiderLegSideType.Left) limits.min = -30;
-		else limits.min = 30;
+		else limits.max = 30;
 		this.thisHingeJoint.limits = limits;
 	}
 	
@@ -242,7 +242,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 				worldPoint2 = (Vector2)lastChain.thisTransform.position;
 				lerpFactor = 1f - (Mathf.Abs(curDist)/Vector2.Distance((Vector2)this.spider.thisTransform.position, (Vector2)lastChain.thisTransform.position));
 			}
-			if(!p_lastChain) return Vector2.zero;
+			if(curDist > 0f && !p_lastChain) return Vector2.zero;
 			
 			while(curDist > 0 && p_lastChain) {
 				worldPoint1 = (Vector2)lastChain.thisTransform.position;

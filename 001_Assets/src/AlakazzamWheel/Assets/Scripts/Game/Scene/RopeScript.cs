@@ -112,6 +112,8 @@ public class RopeScript : PhysicalObject2DScript {
 	
 	public virtual void SetMaxRopeLength(float value) {
 		maxRopeLength = value;
+		for (int i = 0; chains != null && i < totalChainCount; i++)
+			Destroy(chains[i].gameObject);
 		totalChainCount = (int) Mathf.Max(1, maxRopeLength / segmentLength);
 		chains = new ChainScript[totalChainCount];
 		for (int i = 0; i < totalChainCount; i++) {
@@ -318,15 +320,15 @@ public class RopeScript : PhysicalObject2DScript {
 	
 	public virtual void SetChainMass(float value) {
 		if (value >= 0) {
-			thisRigidbody.mass = chainMass;
+			thisRigidbody.mass = value;
 			for (int i = 0; i < totalChainCount; i++)
-				chains[i].thisRigidbody.mass = chainMass;
+				chains[i].thisRigidbody.mass = value;
 		}
 	}
 	
 	public virtual void SetChainDrag(float value) {
 		for (int i = 0; i < totalChainCount; i++)
-			chains[i].thisRigidbody.drag = chainDrag;
+			chains[i].thisRigidbody.drag = value;
 	}
 	
 	public virtual ChainScript GetLastChain() {
