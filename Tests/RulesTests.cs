@@ -89,7 +89,7 @@ public class RulesTests : GameTest
     public void AnimSpriteFramesStepByTheFrameSizeOnAPaddedSheet()
     {
         AnimSpriteScript sprite = Menu().CreateGUIObject(typeof(AnimSpriteScript), 0.5f, 0.5f, 0.2f, 0.2f, 0.5f, 0.5f, 0, 9, 0) as AnimSpriteScript;
-        sprite.SetTexture("mmi_button", "Texture/Menu/");
+        sprite.SetTexture("mmi_button", "Texture/MainMenu/");
         Texture tex = sprite.thisMeshRenderer.material.mainTexture;
         sprite.SetAnimInfo(tex.width * 0.4f, tex.height * 0.4f, 1, 4, 0.1f);
         sprite.SetFrame(4);
