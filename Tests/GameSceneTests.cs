@@ -134,6 +134,16 @@ public class GameSceneTests : GameTest
         Assert.Equal(2, F<int>(gm, "currentStarCount"));
         Assert.Equal(2, Seen("tex bonus_star_im "));
         Assert.Equal(0, F<int>(gm, "currentTimeStarCount"));
+
+        // the next level, on the rope used again after the won one: no star before the cut, then star_1 again
+        Until(() => gm.gameState == GameState.Result);
+        heard.Clear();
+        Tap(160, 192);
+        Wait(2.5f);
+        Assert.Equal(0, F<int>(gm, "currentStarCount"));
+        Cut();
+        Wait(1.5f);
+        Assert.Contains("star_1", heard);
     }
 
     [Fact]

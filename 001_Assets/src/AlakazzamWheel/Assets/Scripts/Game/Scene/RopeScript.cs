@@ -189,6 +189,7 @@ public class RopeScript : PhysicalObject2DScript {
 		cutChainId = -1;
 		isCut = false;
 		SetPhysicalActive(false);
+		thisRigidbody.mass = chainMass;
 		for (int i = 0; i < totalChainCount; i++) {
 			chains[i].RemoveAdvanceHingeJoint();
 			chains[i].CreateJoint();
