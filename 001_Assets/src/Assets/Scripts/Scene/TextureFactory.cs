@@ -41,26 +41,26 @@ public class TextureFactory : MonoBehaviour
 
 	public virtual Texture2D FindOrCreateTexture(string textureName, string texturePath)
 	{
-		int num = 0;
-		while (num < textures.length)
+		int index = 0;
+		while (index < textures.length)
 		{
-			Texture2D texture2D = textures[num] as Texture2D;
-			if (texture2D.name == textureName)
+			Texture2D cachedTexture = textures[index] as Texture2D;
+			if (cachedTexture.name == textureName)
 			{
-				return texture2D;
+				return cachedTexture;
 			}
-			num++;
+			index++;
 		}
-		Texture2D texture2D2 = Resources.Load(texturePath + textureName, typeof(Texture2D)) as Texture2D;
-		if (!texture2D2 && (bool)localization)
+		Texture2D texture = Resources.Load(texturePath + textureName, typeof(Texture2D)) as Texture2D;
+		if (!texture && localization)
 		{
-			texture2D2 = Resources.Load(texturePath + localization.GetDir() + textureName, typeof(Texture2D)) as Texture2D;
+			texture = Resources.Load(texturePath + localization.GetDir() + textureName, typeof(Texture2D)) as Texture2D;
 		}
-		if ((bool)texture2D2)
+		if (texture)
 		{
-			textures.Add(texture2D2);
+			textures.Add(texture);
 		}
-		return texture2D2;
+		return texture;
 	}
 
 	public virtual void Main()
