@@ -53,12 +53,12 @@ public class SoundManagerScript : MonoBehaviour
 		}
 		instance = this;
 		sources = new SMAudioSource[sourceCount];
-		int num = 0;
-		int num2 = sourceCount;
-		while (num < num2)
+		int i = 0;
+		int count = sourceCount;
+		while (i < count)
 		{
-			sources[num] = new SMAudioSource(gameObject);
-			num++;
+			sources[i] = new SMAudioSource(gameObject);
+			i++;
 		}
 		UnityEngine.Object.DontDestroyOnLoad(gameObject);
 	}
@@ -126,9 +126,9 @@ public class SoundManagerScript : MonoBehaviour
 			}
 			else
 			{
-				float value = currentChangeMusicTime / changeMusicTime;
-				activeSource.audioSource.volume = value;
-				inactiveSource.audioSource.volume = 1f - value;
+				float progress = currentChangeMusicTime / changeMusicTime;
+				activeSource.audioSource.volume = progress;
+				inactiveSource.audioSource.volume = 1f - progress;
 			}
 		}
 	}
@@ -141,16 +141,16 @@ public class SoundManagerScript : MonoBehaviour
 	public virtual void SetMute(bool muteValue, AudioSourceType sourceType)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			SMAudioSource sMAudioSource = array[num];
-			if (sMAudioSource.sourceType == sourceType)
+			SMAudioSource source = array[i];
+			if (source.sourceType == sourceType)
 			{
-				sMAudioSource.audioSource.mute = muteValue;
+				source.audioSource.mute = muteValue;
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -188,15 +188,15 @@ public class SoundManagerScript : MonoBehaviour
 	public virtual bool ExistSource(SMAudioSource source)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			if (object.Equals(array[num], source))
+			if (object.Equals(array[i], source))
 			{
 				return true;
 			}
-			num++;
+			i++;
 		}
 		return false;
 	}
@@ -213,33 +213,33 @@ public class SoundManagerScript : MonoBehaviour
 	public virtual void StopSources(AudioSourceType sourceType)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			SMAudioSource sMAudioSource = array[num];
-			if (sMAudioSource.sourceType == sourceType || sourceType == AudioSourceType.None)
+			SMAudioSource source = array[i];
+			if (source.sourceType == sourceType || sourceType == AudioSourceType.None)
 			{
-				StopSource(sMAudioSource);
+				StopSource(source);
 			}
-			num++;
+			i++;
 		}
 	}
 
 	public virtual SMAudioSource GetFreeSource(bool setBusy)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			SMAudioSource sMAudioSource = array[num];
-			if (!sMAudioSource.audioSource.isPlaying && !sMAudioSource.busy)
+			SMAudioSource source = array[i];
+			if (!source.audioSource.isPlaying && !source.busy)
 			{
-				sMAudioSource.busy = setBusy;
-				return sMAudioSource;
+				source.busy = setBusy;
+				return source;
 			}
-			num++;
+			i++;
 		}
 		return null;
 	}
@@ -252,16 +252,16 @@ public class SoundManagerScript : MonoBehaviour
 	public virtual bool Playing(string soundFile)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			SMAudioSource sMAudioSource = array[num];
-			if (sMAudioSource.audioSource.clip && sMAudioSource.audioSource.clip.name == soundFile && sMAudioSource.audioSource.isPlaying)
+			SMAudioSource source = array[i];
+			if (source.audioSource.clip && source.audioSource.clip.name == soundFile && source.audioSource.isPlaying)
 			{
 				return true;
 			}
-			num++;
+			i++;
 		}
 		return false;
 	}
@@ -269,17 +269,17 @@ public class SoundManagerScript : MonoBehaviour
 	public virtual void StopSound(string soundFile)
 	{
 		SMAudioSource[] array = sources;
-		int num = 0;
-		int num2 = array.Length;
-		while (num < num2)
+		int i = 0;
+		int count = array.Length;
+		while (i < count)
 		{
-			SMAudioSource sMAudioSource = array[num];
-			if (sMAudioSource.audioSource.clip && sMAudioSource.audioSource.clip.name == soundFile)
+			SMAudioSource source = array[i];
+			if (source.audioSource.clip && source.audioSource.clip.name == soundFile)
 			{
-				StopSource(sMAudioSource);
+				StopSource(source);
 				break;
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -296,18 +296,18 @@ public class SoundManagerScript : MonoBehaviour
 		{
 			return null;
 		}
-		SMAudioSource sMAudioSource = PlayClip(audioClip, sourceType, looping);
-		if (sMAudioSource != null)
+		SMAudioSource source = PlayClip(audioClip, sourceType, looping);
+		if (source != null)
 		{
-			sMAudioSource.audioSource.volume = volume;
+			source.audioSource.volume = volume;
 		}
-		return sMAudioSource;
+		return source;
 	}
 
 	public virtual void PlaySound(string soundFile, SMAudioSource aSource, AudioSourceType sourceType, bool looping)
 	{
 		AudioClip audioClip = Resources.Load(soundFile) as AudioClip;
-		if ((bool)audioClip)
+		if (audioClip)
 		{
 			PlayClip(audioClip, aSource, sourceType, looping);
 		}
@@ -315,7 +315,7 @@ public class SoundManagerScript : MonoBehaviour
 
 	public virtual void PlayClip(AudioClip aClip, SMAudioSource aSource, AudioSourceType sourceType, bool looping)
 	{
-		if (!GetMuteValue(sourceType) && aSource != null && (bool)aClip)
+		if (!GetMuteValue(sourceType) && aSource != null && aClip)
 		{
 			aSource.sourceType = sourceType;
 			aSource.audioSource.clip = aClip;
