@@ -397,9 +397,8 @@ public class GameManagerScript: GameInterfaceScript
 		ropes.SetVisibleRopes(false);
 		ropes.transform.parent = null;
 		ropes.transform.position = UnityEngine.Vector3.zero;
-		float tmpZ = GFunc.toFloat(249) / 255.0f;
 		var rpos = ropes.transform.position;
-		rpos.z = tmpZ;
+		rpos.z = GFunc.toFloat(249) / 255.0f;
 		ropes.transform.position = rpos;
 		
 		//--------
@@ -739,10 +738,10 @@ public class GameManagerScript: GameInterfaceScript
 		
 		for (int i = 0; i < additionalObjects.count; )
 		{
-			var o = additionalObjects.GetObject(i) as SceneObjectScript;
-			if (o.destroyOnReloadLevel)
+			var sceneObject = additionalObjects.GetObject(i) as SceneObjectScript;
+			if (sceneObject.destroyOnReloadLevel)
 			{
-				o.DestroyAsSceneObject();
+				sceneObject.DestroyAsSceneObject();
 				additionalObjects.RemoveObject(i);
 			}
 			else i++;
@@ -1184,25 +1183,24 @@ public class GameManagerScript: GameInterfaceScript
 	
 	public virtual TileLabelButtonScript CreateTileLabelButton(int buttonId, float px, float py, float csx, float csy, float fontSize, float ty, float z, int g, string buttonTex, string text)
 	{
-		TileLabelButtonScript tacb = null;
-		tacb = this.CreateButton(typeof(TileLabelButtonScript), buttonId, px, py, csx, csy, 0.5f, 0.5f, 0, z, g, buttonTex) as TileLabelButtonScript;
-		tacb.SetTexTileY(ty * 0.999999f);
-		tacb.SetCaption(0, 0, fontSize, text);
-		return tacb;
+		TileLabelButtonScript button = null;
+		button = this.CreateButton(typeof(TileLabelButtonScript), buttonId, px, py, csx, csy, 0.5f, 0.5f, 0, z, g, buttonTex) as TileLabelButtonScript;
+		button.SetTexTileY(ty * 0.999999f);
+		button.SetCaption(0, 0, fontSize, text);
+		return button;
 	}
 	
 	public virtual SceneObjectScript CreateSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
 	{
-		var tmpGameObject = new UnityEngine.GameObject();
-		var tmpObject = tmpGameObject.AddComponent(objectType) as SceneObjectScript;
-		tmpObject.gameManager = this;
-		tmpObject.isGUIObject = false;
-		tmpObject.SetContentSize2D(csx, csy);
-		tmpObject.SetPosition2D(px, py);
-		tmpObject.SetAnchorPoint(apx, apy);
-		tmpObject.SetRotation2D(r);
-		tmpObject.SetZOrder((byte)z);
-		return tmpObject;
+		var sceneObject = new UnityEngine.GameObject().AddComponent(objectType) as SceneObjectScript;
+		sceneObject.gameManager = this;
+		sceneObject.isGUIObject = false;
+		sceneObject.SetContentSize2D(csx, csy);
+		sceneObject.SetPosition2D(px, py);
+		sceneObject.SetAnchorPoint(apx, apy);
+		sceneObject.SetRotation2D(r);
+		sceneObject.SetZOrder((byte)z);
+		return sceneObject;
 	}
 	
 	public virtual SceneObjectScript AddSceneObject(System.Type objectType, float px, float py, float csx, float csy, float apx, float apy, float r, float z)
@@ -1269,11 +1267,11 @@ public class GameManagerScript: GameInterfaceScript
 			time = 1 - (time - 1) / 59;
 			
 			timeScore = UnityEngine.Mathf.Floor(3000 * time / 25) * 25;
-			int tmpScore = (int)(levelScore + starScore + timeScore);
-			if (tmpScore > levInfo.score)
+			int totalScore = (int)(levelScore + starScore + timeScore);
+			if (totalScore > levInfo.score)
 			{
 				highScore = true;
-				statistic.SetLevelAsPassed(Global.lastLevelsId-1, Global.lastLevelId-1, currentStarCount, currentTimeStarCount, time, tmpScore);
+				statistic.SetLevelAsPassed(Global.lastLevelsId-1, Global.lastLevelId-1, currentStarCount, currentTimeStarCount, time, totalScore);
 			}
 			else
 			{
@@ -1341,25 +1339,25 @@ public class GameManagerScript: GameInterfaceScript
 	{
 		if (gameState == GameState.Play)
 		{
-			UnityEngine.Vector2 vector = Screen2D.ScreenToWorldFromCam(CrossPlatform.GetFirstTouchPosition());
+			UnityEngine.Vector2 touchPoint = Screen2D.ScreenToWorldFromCam(CrossPlatform.GetFirstTouchPosition());
 			
-			SceneObjectScript obj = null;
+			SceneObjectScript sceneObject = null;
 			
-			obj = commonObjects.GetFirst() as SceneObjectScript;
-			while (obj)
+			sceneObject = commonObjects.GetFirst() as SceneObjectScript;
+			while (sceneObject)
 			{
-				if (obj.enable) obj.OnTouchBegan(vector);
-				obj = commonObjects.GetNext() as SceneObjectScript;
+				if (sceneObject.enable) sceneObject.OnTouchBegan(touchPoint);
+				sceneObject = commonObjects.GetNext() as SceneObjectScript;
 			}
 			
-			obj = additionalObjects.GetFirst() as SceneObjectScript;
-			while (obj)
+			sceneObject = additionalObjects.GetFirst() as SceneObjectScript;
+			while (sceneObject)
 			{
-				if (obj.enable) obj.OnTouchBegan(vector);
-				obj = additionalObjects.GetNext() as SceneObjectScript;
+				if (sceneObject.enable) sceneObject.OnTouchBegan(touchPoint);
+				sceneObject = additionalObjects.GetNext() as SceneObjectScript;
 			}
 			
-			intersectStart = vector;
+			intersectStart = touchPoint;
 			currentIntersectTime = 0;
 		}
 	}
@@ -1372,22 +1370,22 @@ public class GameManagerScript: GameInterfaceScript
 		{
 			if (gameState == GameState.Play)
 			{
-				UnityEngine.Vector2 vector = Screen2D.ScreenToWorldFromCam(CrossPlatform.GetFirstTouchPosition());
+				UnityEngine.Vector2 touchPoint = Screen2D.ScreenToWorldFromCam(CrossPlatform.GetFirstTouchPosition());
 				
-				SceneObjectScript obj = null;
+				SceneObjectScript sceneObject = null;
 				
-				obj = commonObjects.GetFirst() as SceneObjectScript;
-				while (obj)
+				sceneObject = commonObjects.GetFirst() as SceneObjectScript;
+				while (sceneObject)
 				{
-					if (obj.enable) obj.OnTouchEnd(vector);
-					obj = commonObjects.GetNext() as SceneObjectScript;
+					if (sceneObject.enable) sceneObject.OnTouchEnd(touchPoint);
+					sceneObject = commonObjects.GetNext() as SceneObjectScript;
 				}
 				
-				obj = additionalObjects.GetFirst() as SceneObjectScript;
-				while (obj)
+				sceneObject = additionalObjects.GetFirst() as SceneObjectScript;
+				while (sceneObject)
 				{
-					if (obj.enable) obj.OnTouchEnd(vector);
-					obj = additionalObjects.GetNext() as SceneObjectScript;
+					if (sceneObject.enable) sceneObject.OnTouchEnd(touchPoint);
+					sceneObject = additionalObjects.GetNext() as SceneObjectScript;
 				}
 			}
 		}
@@ -1415,9 +1413,9 @@ public class GameManagerScript: GameInterfaceScript
 		SetCameraWorldPosition(initialCameraWorldPosition);
 	}
 	
-	public virtual void OnApplicationFocus(bool pause)
+	public virtual void OnApplicationFocus(bool hasFocus)
 	{
-		if (pause == false)
+		if (hasFocus == false)
 		{
 			if (spider.catchFly == false)
 			{
@@ -1436,7 +1434,7 @@ public class GameManagerScript: GameInterfaceScript
 		//------------
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
 		{
-			if ((int)gameState < (int)GameState.Result)
+			if (gameState < GameState.Result)
 			{
 				if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Menu) || UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape))
 				{
@@ -1731,14 +1729,14 @@ public class GameManagerScript: GameInterfaceScript
 
 								ChainScript chain = spider.rope.GetLastChain();
 								
-								UnityEngine.HingeJoint ToSpider;
-								ToSpider = chain.gameObject.AddComponent(typeof(UnityEngine.HingeJoint)) as UnityEngine.HingeJoint;
+								UnityEngine.HingeJoint spiderJoint;
+								spiderJoint = chain.gameObject.AddComponent(typeof(UnityEngine.HingeJoint)) as UnityEngine.HingeJoint;
 								
-								ToSpider.connectedBody = spider.thisRigidbody;
+								spiderJoint.connectedBody = spider.thisRigidbody;
 								
-								ToSpider.anchor = UnityEngine.Vector3.zero;
+								spiderJoint.anchor = UnityEngine.Vector3.zero;
 								
-								ToSpider.axis = UnityEngine.Vector3.forward;
+								spiderJoint.axis = UnityEngine.Vector3.forward;
 								
 								spider.ChangeState(SpiderState.Fall);
 
@@ -1806,8 +1804,8 @@ public class GameManagerScript: GameInterfaceScript
 			Screen2D.UpdateOrthographicSize();
 			
 			
-			foreach (Object2DScript cont in controls)
-				cont.OnChangeScreenSize();
+			foreach (Object2DScript control in controls)
+				control.OnChangeScreenSize();
 		}
 		
 	}
