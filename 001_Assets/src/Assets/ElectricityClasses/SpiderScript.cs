@@ -187,7 +187,7 @@ public class SpiderScript : PhysicalObject2DScript
 		headStarsHide();
 		
 		
-		gumFaceSprite = AddSprite(typeof(Sprite2DScript), imagePath + "gum_face", 0.5f, 0.5f, 254) as Sprite2DScript;
+		gumFaceSprite = AddSprite(typeof(Sprite2DScript), imagePath + "gum_face", 0.5f, 0.5f, 254);
 		
 		gumFaceSprite.thisTransform.parent = bodySprite.thisTransform;
 		
