@@ -318,7 +318,7 @@ public class SpiderScript : PhysicalObject2DScript
 		{
 			SetPhysicalActive(!electricDischarge);
 			
-			for (int i = 0; i < 8; ++i)
+			for (int i = 0; i < legCount; ++i)
 				SetLegKinematic(legs[i], electricDischarge);
 		}
 		else if (physicalActive)
@@ -1739,7 +1739,7 @@ public class SpiderScript : PhysicalObject2DScript
 						
 						SetPhysicalActive(!electricDischarge);
 						
-						for (int i = 0; i < 8; ++i)
+						for (int i = 0; i < legCount; ++i)
 							SetLegKinematic(legs[i], electricDischarge);
 					
 						if (electricDischarge)
