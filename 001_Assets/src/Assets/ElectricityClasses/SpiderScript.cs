@@ -748,12 +748,12 @@ public class SpiderScript : PhysicalObject2DScript
 	{
 		legsIsKinematic = value;
 		
-		int shi = 0;
+		int otherLegsSide = 0;
 		
 		if (activeSide == SpiderActiveSide.Top)
-			shi = 4;
+			otherLegsSide = 4;
 		
-		for (int i = shi; i < shi + 4; ++i)
+		for (int i = otherLegsSide; i < otherLegsSide + 4; ++i)
 			SetLegKinematic(legs[i], false);
 		
 		for (int i = legsSide; i < legsSide + 4; ++i)
@@ -798,12 +798,12 @@ public class SpiderScript : PhysicalObject2DScript
 		{
 			thisTransform.localScale = new Vector3(1f,1f,thisTransform.localScale.z);
 			
-			int shi = 0;
+			int otherLegsSide = 0;
 		
 			if (activeSide == SpiderActiveSide.Top)
-				shi = 4;
+				otherLegsSide = 4;
 		
-			for (int i = shi; i < shi + 4; ++i)
+			for (int i = otherLegsSide; i < otherLegsSide + 4; ++i)
 			{
 				legs[i].MoveToOriginPosition();
 				SetLegKinematic(legs[i], false);
@@ -813,12 +813,12 @@ public class SpiderScript : PhysicalObject2DScript
 	
 	virtual public void SetBottomLegKinematic()
 	{
-		int shi = 0;
+		int otherLegsSide = 0;
 		
 		if (activeSide == SpiderActiveSide.Top)
-			shi = 4;
+			otherLegsSide = 4;
 		
-		for (int i = shi; i < shi + 4; ++i)
+		for (int i = otherLegsSide; i < otherLegsSide + 4; ++i)
 			SetLegKinematic(legs[i], true);
 	}
 
@@ -918,12 +918,12 @@ public class SpiderScript : PhysicalObject2DScript
 		
 		
 		
-		SoftJointLimit li = thisConfigurableJoint.linearLimit;
-		li.limit = dist;
-		thisConfigurableJoint.linearLimit = li;
-		li = thisConfigurableJoint.linearLimit;
-		li.damper = 100f;
-		thisConfigurableJoint.linearLimit = li;
+		SoftJointLimit linearLimit = thisConfigurableJoint.linearLimit;
+		linearLimit.limit = dist;
+		thisConfigurableJoint.linearLimit = linearLimit;
+		linearLimit = thisConfigurableJoint.linearLimit;
+		linearLimit.damper = 100f;
+		thisConfigurableJoint.linearLimit = linearLimit;
 		thisTransform.position = tp;
 	}
 	
@@ -1292,11 +1292,11 @@ public class SpiderScript : PhysicalObject2DScript
 				{
 					thisTransform.localScale = new Vector3(1f,1f,thisTransform.localScale.z);
 				
-					int shi = 0;
+					int otherLegsSide = 0;
 					if (activeSide == SpiderActiveSide.Top)
-						shi = 4;
+						otherLegsSide = 4;
 				
-					for (int i = shi; i < shi + 4; ++i)
+					for (int i = otherLegsSide; i < otherLegsSide + 4; ++i)
 					{
 						legs[i].MoveToOriginPosition();
 						SetLegKinematic(legs[i], false);
@@ -1379,7 +1379,7 @@ public class SpiderScript : PhysicalObject2DScript
 		
 		if (faceOrientation == SpiderFaceOrientation.ToFly)
 		{
-			float sign = GFunc.Vector2ToAngle(gameManager.fly.thisTransform.position - thisTransform.position) + 90;
+			float angleToFly = GFunc.Vector2ToAngle(gameManager.fly.thisTransform.position - thisTransform.position) + 90;
 		
 			float s = 1.0f;
 		
@@ -1390,7 +1390,7 @@ public class SpiderScript : PhysicalObject2DScript
 					s = currentFaceDirectTime / faceDirectTime;
 			}
 			
-			float st = GFunc.LerpFloat(currentFaceAngle, sign, s);
+			float st = GFunc.LerpFloat(currentFaceAngle, angleToFly, s);
 			faceSprite.thisTransform.eulerAngles = new Vector3(faceSprite.thisTransform.eulerAngles.x, faceSprite.thisTransform.eulerAngles.y, st);
 			
 		}
@@ -1561,13 +1561,13 @@ public class SpiderScript : PhysicalObject2DScript
 
 						float mag =  Mathf.Sqrt(velocity.x*velocity.x + velocity.y*velocity.y);
 						
-						float oi = - Mathf.Cos(angle) * mag;
+						float swingSpeed = - Mathf.Cos(angle) * mag;
 						
-						if (oi < -17 || oi > 17)
+						if (swingSpeed < -17 || swingSpeed > 17)
 						{
 							playFlyingAnimation = true;
 							SetFaceAnimation(SpiderFaceAnimation.Flying, true);
-							faceSprite.SetFlipX((oi > 0));
+							faceSprite.SetFlipX((swingSpeed > 0));
 						}
 
 					}
@@ -1594,9 +1594,9 @@ public class SpiderScript : PhysicalObject2DScript
 					
 					if (currentClimbDelay >= delayBeforeClimb)
 					{
-						float day = Mathf.Cos(Time.time * 15) * 0.03f;
-						float dasss = Mathf.Sin(Time.time * 30) * 0.015f;
-						bodySprite.SetWorldLocalPosition2D(day, dasss);
+						float shakeX = Mathf.Cos(Time.time * 15) * 0.03f;
+						float shakeY = Mathf.Sin(Time.time * 30) * 0.015f;
+						bodySprite.SetWorldLocalPosition2D(shakeX, shakeY);
 						
 						if (chain.id <= chainToStop)
 							if (thisConfigurableJoint.linearLimit.limit < 0.3f)
@@ -1611,9 +1611,9 @@ public class SpiderScript : PhysicalObject2DScript
 						{
 							float step = climbSpeed * Time.deltaTime;
 							
-							SoftJointLimit li = thisConfigurableJoint.linearLimit;
-							li.limit = thisConfigurableJoint.linearLimit.limit - step;
-							thisConfigurableJoint.linearLimit = li;
+							SoftJointLimit linearLimit = thisConfigurableJoint.linearLimit;
+							linearLimit.limit = thisConfigurableJoint.linearLimit.limit - step;
+							thisConfigurableJoint.linearLimit = linearLimit;
 							
 							float dtime = legs[0].stepLength / climbSpeed;
 						
