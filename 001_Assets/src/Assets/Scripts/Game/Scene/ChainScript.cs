@@ -26,14 +26,12 @@ public class ChainScript : PhysicalObject2DScript {
 			thisHingeJoint = gameObject.AddComponent(typeof(HingeJoint)) as HingeJoint;
 			thisHingeJoint.axis = Vector3.forward;
 			thisHingeJoint.useSpring = true;
-			float spring = 1E-05f;
-			JointSpring value = thisHingeJoint.spring;
-			value.spring = spring;
-			thisHingeJoint.spring = value;
-			float damper = 0.0f;
-			JointSpring value2 = thisHingeJoint.spring;
-			value2.damper = damper;
-			thisHingeJoint.spring = value2;
+			JointSpring springSettings = thisHingeJoint.spring;
+			springSettings.spring = 1E-05f;
+			thisHingeJoint.spring = springSettings;
+			JointSpring damperSettings = thisHingeJoint.spring;
+			damperSettings.damper = 0.0f;
+			thisHingeJoint.spring = damperSettings;
 		}
 	}
 	
