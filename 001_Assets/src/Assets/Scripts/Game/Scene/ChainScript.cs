@@ -17,8 +17,8 @@ public class ChainScript : PhysicalObject2DScript {
 	}
 	
 	public virtual void SetWorldAnchorPoint(Vector2 anchorPoint) {
-		Vector2 value = (Vector2) thisTransform.InverseTransformPoint(anchorPoint);
-		thisHingeJoint.anchor = new Vector2(value.x, value.y);
+		Vector2 localAnchor = (Vector2) thisTransform.InverseTransformPoint(anchorPoint);
+		thisHingeJoint.anchor = new Vector2(localAnchor.x, localAnchor.y);
 	}
 	
 	public virtual void CreateJoint() {
@@ -42,9 +42,9 @@ public class ChainScript : PhysicalObject2DScript {
 	
 	public virtual void RemoveAdvanceHingeJoint() {
 		Component[] comps = gameObject.GetComponents(typeof(HingeJoint));
-		foreach (Component component in comps) {
-			if (component != thisHingeJoint)
-				Destroy(component);
+		foreach (Component joint in comps) {
+			if (joint != thisHingeJoint)
+				Destroy(joint);
 		}
 	}
 }
