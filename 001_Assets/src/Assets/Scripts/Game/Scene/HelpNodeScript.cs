@@ -62,16 +62,16 @@ public class HelpNodeScript : SceneObjectScript {
 	public virtual void CreateTextsAndSprites(int textCount, int spriteCount) {
 		texts = new Label2DScript[textCount];
 		sprites = new HelpLabelSpriteScript[spriteCount];
-		float value = 0.9f;
+		float lineSpacing = 0.9f;
 		LocalizationLang currentLanguage = Localization.currentLanguage;
 		if (currentLanguage == LocalizationLang.KO)
-			value = 1.2f;
+			lineSpacing = 1.2f;
 		else if (currentLanguage == LocalizationLang.JA)
-			value = 1.2f;
+			lineSpacing = 1.2f;
 		for (int i = 0; i < texts.Length; i++) {
 			texts[i] = AddObjectWithScript(typeof(Label2DScript), false) as Label2DScript;
 			texts[i].labelScript.SetFont(FontName.SymbolSmall);
-			texts[i].labelScript.SetLineSpacing(value);
+			texts[i].labelScript.SetLineSpacing(lineSpacing);
 			texts[i].labelScript.SetAlignment(TextAlignment.Center);
 			texts[i].SetAnchorPoint(0.5f, 1.0f);
 		}
