@@ -273,17 +273,17 @@ public class RopeScript : PhysicalObject2DScript {
 					Vector3 nextPosition = chains[i + 1].thisTransform.localPosition;
 					Vector3 prevDir = (chains[i].thisTransform.localPosition - ((i != 0) ? chains[i - 1].thisTransform.localPosition : Vector3.zero)).normalized;
 					Vector3 nextDir = ((i != visibleChainCount - 2) ? chains[i + 1].thisTransform.localPosition - chains[i + 2].thisTransform.localPosition : chains[i].thisTransform.localPosition - chains[i + 1].thisTransform.localPosition).normalized;
-					int randomMinNumber = i * (lineDotCount + 1) + 1;
-					int randomMaxNumber = randomMinNumber + lineDotCount;
+					int chainVertex = i * (lineDotCount + 1) + 1;
+					int lastDotVertex = chainVertex + lineDotCount;
 					float step = 1.0f / (lineDotCount + 1);
-					float randomX = step;
-					lineRenderer1.SetPosition(randomMinNumber, thisPosition);
-					for (int j = randomMinNumber + 1; j < randomMaxNumber + 1; j++) {
+					float dotFraction = step;
+					lineRenderer1.SetPosition(chainVertex, thisPosition);
+					for (int j = chainVertex + 1; j < lastDotVertex + 1; j++) {
 						float strength = 0.1f;
-						Vector3 prevStep = prevDir * GFunc.GetValueF1(randomX, 0.5f, 0.7f) * strength;
-						Vector3 nextStep = nextDir * GFunc.GetValueF1(1f - randomX, 0.5f, 0.7f) * strength;
-						lineRenderer1.SetPosition(j, Vector3.Lerp(thisPosition, nextPosition, randomX) + (prevStep + nextStep));
-						randomX += step;
+						Vector3 prevStep = prevDir * GFunc.GetValueF1(dotFraction, 0.5f, 0.7f) * strength;
+						Vector3 nextStep = nextDir * GFunc.GetValueF1(1f - dotFraction, 0.5f, 0.7f) * strength;
+						lineRenderer1.SetPosition(j, Vector3.Lerp(thisPosition, nextPosition, dotFraction) + (prevStep + nextStep));
+						dotFraction += step;
 					}
 				}
 				if (visibleChainCount > 1)
