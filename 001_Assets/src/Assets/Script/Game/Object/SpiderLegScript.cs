@@ -290,8 +290,7 @@ public class SpiderLegScript : PhysicalObject2DScript {
 	
 	public override void FixedUpdate()
 	{
-		SpiderLegState currentState = this.legState;
-		switch(currentState)
+		switch(this.legState)
 		{
 		case (SpiderLegState.StretchToPoint):
 			if(UpdateFootPosition(this.stretchPoint)) this.legState = SpiderLegState.Default;
