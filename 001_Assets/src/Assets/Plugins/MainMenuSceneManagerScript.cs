@@ -195,50 +195,50 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             resourcePath = "Texture/ForKoreanBuild/";
             koreanLabel = CreateSprite (1, 1, 0.1f, 0.1f, 1, 1, 1, 1, 0, 8, mgId, true, "kor_rat_fiall");
             koreanLabel.transform.position += new Vector3 (0, 0, -1);
-            Sprite2DScript n = null;
-            n = CreateSprite (0.5f, 0.3f, 0.242f, 0.25f, 1, 1, 0.5f, 0, 0, 8, kgId, true, "kor_rat_table");
-            n.transform.position += new Vector3 (0, 0, -1);
+            Sprite2DScript ratingTable = null;
+            ratingTable = CreateSprite (0.5f, 0.3f, 0.242f, 0.25f, 1, 1, 0.5f, 0, 0, 8, kgId, true, "kor_rat_table");
+            ratingTable.transform.position += new Vector3 (0, 0, -1);
             resourcePath = "Texture/MainMenu/";
-            LabelButtonScript o = null;
-            o = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, kgId, "mmi_bback", "back");
-            o.SetTransparent (true);
-            o.SetAnchorPoint (0.6f, 0.5f);
-            o.caption.SetAnchorPoint (0.5f, 0.5f);
+            LabelButtonScript creditsBackButton = null;
+            creditsBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, kgId, "mmi_bback", "back");
+            creditsBackButton.SetTransparent (true);
+            creditsBackButton.SetAnchorPoint (0.6f, 0.5f);
+            creditsBackButton.caption.SetAnchorPoint (0.5f, 0.5f);
             creditsButton = CreateLabelButton (255, 0.5f, 0.35f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1, 8, mgId, "mmi_button", "credits");
-            Label2DScript l1 = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
-            l1.labelScript.SetFont (FontName.SymbolNormal);
-            l1.labelScript.SetAlignment (TextAlignment.Center);
-            l1.labelScript.SetFontSizeFactor (35);
-            l1.SetText ("©");
+            Label2DScript copyrightLabel = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
+            copyrightLabel.labelScript.SetFont (FontName.SymbolNormal);
+            copyrightLabel.labelScript.SetAlignment (TextAlignment.Center);
+            copyrightLabel.labelScript.SetFontSizeFactor (35);
+            copyrightLabel.SetText ("©");
             
-            Label2DScript l2 = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
-            l2.labelScript.SetFont (FontName.FigureNormal);
-            l2.labelScript.SetAlignment (TextAlignment.Center);
-            l2.labelScript.SetFontSizeFactor (25);
-            l2.SetText ("2011");
+            Label2DScript yearLabel = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
+            yearLabel.labelScript.SetFont (FontName.FigureNormal);
+            yearLabel.labelScript.SetAlignment (TextAlignment.Center);
+            yearLabel.labelScript.SetFontSizeFactor (25);
+            yearLabel.SetText ("2011");
             
-            Label2DScript l3 = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
-            l3.labelScript.SetFont (FontName.SymbolNormal);
-            l3.labelScript.SetAlignment (TextAlignment.Center);
-            l3.labelScript.SetFontSizeFactor (35);
-            l3.SetText ("dortador.com");
+            Label2DScript siteLabel = (Label2DScript)CreateGUIObject (typeof(Label2DScript), 0.5f, 0.2f, 1, 1, 0, 0.5f, 0, 8, kgId);
+            siteLabel.labelScript.SetFont (FontName.SymbolNormal);
+            siteLabel.labelScript.SetAlignment (TextAlignment.Center);
+            siteLabel.labelScript.SetFontSizeFactor (35);
+            siteLabel.SetText ("dortador.com");
 
-            float allWidth = (l1.labelScript.GetLeftBottomAndWidthHeight ().z + l2.labelScript.GetLeftBottomAndWidthHeight ().z + l3.labelScript.GetLeftBottomAndWidthHeight ().z) * 0.5f;
+            float allWidth = (copyrightLabel.labelScript.GetLeftBottomAndWidthHeight ().z + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z + siteLabel.labelScript.GetLeftBottomAndWidthHeight ().z) * 0.5f;
 
-            float x1 = l1.thisTransform.localPosition.x - allWidth;
-            Vector3 v1 = l1.thisTransform.localPosition;
-            v1.x = x1;
-            l1.thisTransform.localPosition = v1;
+            float copyrightX = copyrightLabel.thisTransform.localPosition.x - allWidth;
+            Vector3 copyrightPosition = copyrightLabel.thisTransform.localPosition;
+            copyrightPosition.x = copyrightX;
+            copyrightLabel.thisTransform.localPosition = copyrightPosition;
             
-            float x2 = l1.thisTransform.localPosition.x + l1.labelScript.GetLeftBottomAndWidthHeight ().z;
-            Vector3 v2 = l2.thisTransform.localPosition;
-            v2.x = x2;
-            l2.thisTransform.localPosition = v2;
+            float yearX = copyrightLabel.thisTransform.localPosition.x + copyrightLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
+            Vector3 yearPosition = yearLabel.thisTransform.localPosition;
+            yearPosition.x = yearX;
+            yearLabel.thisTransform.localPosition = yearPosition;
 
-            float x3 = l2.thisTransform.localPosition.x + l2.labelScript.GetLeftBottomAndWidthHeight ().z + l2.labelScript.GetLeftBottomAndWidthHeight ().z * 0.1f;
-            Vector3 v3 = l3.thisTransform.localPosition;
-            v3.x = x3;
-            l3.thisTransform.localPosition = v3;
+            float siteX = yearLabel.thisTransform.localPosition.x + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z * 0.1f;
+            Vector3 sitePosition = siteLabel.thisTransform.localPosition;
+            sitePosition.x = siteX;
+            siteLabel.thisTransform.localPosition = sitePosition;
         }
         Sprite2DScript comesoonDoorFront = CreateSprite (3.5f + 0.8f * (roomCount - 5), 0.05f, 0.652f, 0.808f, 1, 1, 0, 0, 0, 7, mgId, true, "door_comesoon");
         comesoonDoorFront.SetTransparent (true);
@@ -260,15 +260,15 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         }
         playButton = CreateLabelButton (1, 0.5f, 0.55f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1, 8, mgId, "mmi_button", "play game");
 
-        object[] array = null;
+        object[] buttonTransforms = null;
         GameObject logo = null;
         GameObject effect = null;
         if (Define.koreanBuild) {
             moreGamesButton = CreateLabelButton (9, 0.5f, 0.25f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1 * 0.9f, 8, mgId, "mmi_button", "more games");
             ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition = ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition + new Vector3 (0.4f, 0, 0);
-            array = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
-            ((array [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
-            ((array [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
+            buttonTransforms = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
+            ((buttonTransforms [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
+            ((buttonTransforms [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             moreGamesButton.gameObject.AddComponent (typeof(MoreGamesButton));
             logo = (GameObject)UnityEngine.Object.Instantiate ((GameObject)Resources.Load ("Prefabs/MaxLogo"));
             
@@ -281,9 +281,9 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         } else {
             moreGamesButton = CreateLabelButton (9, 0.5f, 0.35f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1 * 0.75f, 8, mgId, "mmi_button", "more games");
             ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition = ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition + new Vector3 (0.4f, 0, 0);
-            array = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
-            ((array [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
-            ((array [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
+            buttonTransforms = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
+            ((buttonTransforms [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
+            ((buttonTransforms [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             moreGamesButton.gameObject.AddComponent (typeof(MoreGamesButton));
             logo = (GameObject)UnityEngine.Object.Instantiate ((GameObject)Resources.Load ("Prefabs/MaxLogo"));
             
@@ -320,10 +320,10 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         totalStar.SetNormalizeLocalPosition2D (0.6f, 0);
         totalStar.SetNormalizeContentSizeFromTexture (0.03f);
         totalStar.SetTransparent (true);
-        float posIX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
-        Vector3 v = totalStar.thisTransform.localPosition;
-        v.x = posIX;
-        totalStar.thisTransform.localPosition = v;
+        float totalStarX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
+        Vector3 totalStarPosition = totalStar.thisTransform.localPosition;
+        totalStarPosition.x = totalStarX;
+        totalStar.thisTransform.localPosition = totalStarPosition;
         door1 = CreateDoorway (10, 1, 1, 0, 0.817f, 0.881f, "door_barn");
         door1.SetRelativeWidthFromTexture ();
         door1.setTexture (DoorwaySprite.Door, 0.1f, 0.1f, 0.8f, 0.7f, 0, 0, "barn_openclose");
@@ -394,11 +394,11 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             soundButton.caption.SetLocalizationText ("sound on");
         else
             soundButton.caption.SetLocalizationText ("sound off");
-        LabelButtonScript b = null;
-        b = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, ogId, "mmi_bback", "back");
-        b.SetTransparent (true);
-        b.SetAnchorPoint (0.6f, 0.5f);
-        b.caption.SetAnchorPoint (0.5f, 0.5f);
+        LabelButtonScript optionBackButton = null;
+        optionBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, ogId, "mmi_bback", "back");
+        optionBackButton.SetTransparent (true);
+        optionBackButton.SetAnchorPoint (0.6f, 0.5f);
+        optionBackButton.caption.SetAnchorPoint (0.5f, 0.5f);
         
         levelPanel = (LevelPanelScript)CreateGUIObject (typeof(LevelPanelScript), 0.5f, 0.5f, 4.267f, 2.56f, 0.5f, 0.5f, 0, 0, 2);
         levelPanel.SetBackButtonTex ("mi_bback", "Texture/MainMenu/");
@@ -529,19 +529,19 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         rope.isGUIObject = false;
         rope.SetContentSize2D (10, 10);
         ropePosition = wallTransform.TransformPoint (ropePosition);
-        Vector2 pos = ropePosition;
+        Vector2 spiderPosition = ropePosition;
         switch (state) {
         case 0:
             rope.LocateTwistedRope (ropePosition, 80.0f, new Vector2 (0.5f, -1.0f));
             soundManager.PlaySound ("spider_op", AudioSourceType.Sound, 1f, false);
             break;
         case 1:
-            pos.x = pos.x - Screen2D.OriginScreenToWorld (160);
-            rope.LocateRope (ropePosition, pos);
+            spiderPosition.x = spiderPosition.x - Screen2D.OriginScreenToWorld (160);
+            rope.LocateRope (ropePosition, spiderPosition);
             break;
         case 2:
-            pos.x = pos.x + Screen2D.OriginScreenToWorld (160);
-            rope.LocateRope (ropePosition, pos);
+            spiderPosition.x = spiderPosition.x + Screen2D.OriginScreenToWorld (160);
+            rope.LocateRope (ropePosition, spiderPosition);
             break;
         }
         
@@ -550,7 +550,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         if (spider.rope)
             spider.DestroyRope (0);
         spider.MoveLegsToBasePosition (true);
-        spider.SetWorldPosition2D (pos);
+        spider.SetWorldPosition2D (spiderPosition);
         spider.SetRope (rope, null);
         spider.SetPhysicalActive (true);
         spider.SetLegsKinematic (true);
@@ -742,10 +742,10 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             if (roomCount > 6)
                 door5.SetOpenDoor (statistic.rooms [4].opened);
             totalLabel.SetText (statistic.GetTotalStarCount ().ToString ());
-            float posIX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
-            Vector3 v = totalStar.thisTransform.localPosition;
-            v.x = posIX;
-            totalStar.thisTransform.localPosition = v;
+            float totalStarX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
+            Vector3 totalStarPosition = totalStar.thisTransform.localPosition;
+            totalStarPosition.x = totalStarX;
+            totalStar.thisTransform.localPosition = totalStarPosition;
         }
     }
 
@@ -768,10 +768,10 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
     {
         byte minButtonPriority = byte.MaxValue;
         Button2DScript processedButton = null;
-        foreach (Button2DScript b in clickArgs) {
-            if (minButtonPriority >= b.zOrder) {
-                minButtonPriority = b.zOrder;
-                processedButton = b;
+        foreach (Button2DScript clickedButton in clickArgs) {
+            if (minButtonPriority >= clickedButton.zOrder) {
+                minButtonPriority = clickedButton.zOrder;
+                processedButton = clickedButton;
             }
         }
         if (processedButton)
@@ -1175,31 +1175,31 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         return;
                     }
                 }
-                DoorwayScript currentDoor = null;
+                DoorwayScript roomDoor = null;
                 switch (roomId) {
                 case 1:
                     {
-                        currentDoor = door1;
+                        roomDoor = door1;
                         break;
                     }
                 case 2:
                     {
-                        currentDoor = door2;
+                        roomDoor = door2;
                         break;
                     }
                 case 3:
                     {
-                        currentDoor = door3;
+                        roomDoor = door3;
                         break;
                     }
                 case 4:
                     {
-                        currentDoor = door4;
+                        roomDoor = door4;
                         break;
                     }
                 case 5:
                     {
-                        currentDoor = door5;
+                        roomDoor = door5;
                         break;
                     }
                 default:
@@ -1207,9 +1207,9 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         break;
                     }
                 }
-                if ((currentDoor) && (tryToOpenNextDoor)) {
+                if ((roomDoor) && (tryToOpenNextDoor)) {
                     tryToOpenNextDoor = false;
-                    PullHandleOrEnterInRoom (currentDoor);
+                    PullHandleOrEnterInRoom (roomDoor);
                 }
             }
         }
@@ -1217,20 +1217,20 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void UpdateSlide ()
     {
-        float xPos = slideShift;
-        Vector3 v = wallTransform.localPosition;
-        v.x = xPos;
-        wallTransform.localPosition = v;
+        float wallX = slideShift;
+        Vector3 wallPosition = wallTransform.localPosition;
+        wallPosition.x = wallX;
+        wallTransform.localPosition = wallPosition;
         if (wallTransform.localPosition.x < -worldScreenWidth) {
-            float xPos2 = backButtonOriginX - worldScreenWidth - slideShift;
-            Vector3 v2 = backButton.thisTransform.localPosition;
-            v2.x = xPos2;
-            backButton.thisTransform.localPosition = v2;
+            float backButtonX = backButtonOriginX - worldScreenWidth - slideShift;
+            Vector3 backButtonPosition = backButton.thisTransform.localPosition;
+            backButtonPosition.x = backButtonX;
+            backButton.thisTransform.localPosition = backButtonPosition;
         } else {
-            float xPos2 = backButtonOriginX;
-            Vector3 v2 = backButton.thisTransform.localPosition;
-            v2.x = xPos2;
-            backButton.thisTransform.localPosition = v2;
+            float backButtonX = backButtonOriginX;
+            Vector3 backButtonPosition = backButton.thisTransform.localPosition;
+            backButtonPosition.x = backButtonX;
+            backButton.thisTransform.localPosition = backButtonPosition;
         }
     }
 
@@ -1317,13 +1317,13 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                         lastTouchX = CrossPlatform.GetFirstTouchPosition ().x;
                         
                         Vector2 currWorldPos = wallTransform.localPosition;
-                        float xMove = -worldScreenWidth - Mathf.Max (0, roomCount - 2) * worldSectionWidth;
-                        float xMove2 = 0;
+                        float minWallX = -worldScreenWidth - Mathf.Max (0, roomCount - 2) * worldSectionWidth;
+                        float maxWallX = 0;
                         
-                        if ((currWorldPos.x + moved) < xMove)
-                            moved = xMove - currWorldPos.x;
-                        if ((currWorldPos.x + moved) > xMove2)
-                            moved = xMove2 - currWorldPos.x;
+                        if ((currWorldPos.x + moved) < minWallX)
+                            moved = minWallX - currWorldPos.x;
+                        if ((currWorldPos.x + moved) > maxWallX)
+                            moved = maxWallX - currWorldPos.x;
 
                         touchMoved += moved;
                         slideShift += moved;
@@ -1343,14 +1343,14 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                     }
                     if (moveToTime > 0) {
                         currentMoveToTime += Time.deltaTime;
-                        float dffsf = currentMoveToTime / moveToTime;
+                        float moveProgress = currentMoveToTime / moveToTime;
                         if (currentMoveToTime > moveToTime) {
-                            dffsf = 1f; 
+                            moveProgress = 1f; 
                             moveToTime = 0;                            
                         }
-                        slideShift = GFunc.LerpFloat (fromX, toX, dffsf);
+                        slideShift = GFunc.LerpFloat (fromX, toX, moveProgress);
                         UpdateSlide ();
-                        if (dffsf == 1) {
+                        if (moveProgress == 1) {
                             UpdateCurrentSection ();
                         }
                     }
