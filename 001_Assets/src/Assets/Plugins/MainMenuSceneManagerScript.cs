@@ -195,12 +195,10 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             resourcePath = "Texture/ForKoreanBuild/";
             koreanLabel = CreateSprite (1, 1, 0.1f, 0.1f, 1, 1, 1, 1, 0, 8, mgId, true, "kor_rat_fiall");
             koreanLabel.transform.position += new Vector3 (0, 0, -1);
-            Sprite2DScript ratingTable = null;
-            ratingTable = CreateSprite (0.5f, 0.3f, 0.242f, 0.25f, 1, 1, 0.5f, 0, 0, 8, kgId, true, "kor_rat_table");
+            Sprite2DScript ratingTable = CreateSprite (0.5f, 0.3f, 0.242f, 0.25f, 1, 1, 0.5f, 0, 0, 8, kgId, true, "kor_rat_table");
             ratingTable.transform.position += new Vector3 (0, 0, -1);
             resourcePath = "Texture/MainMenu/";
-            LabelButtonScript creditsBackButton = null;
-            creditsBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, kgId, "mmi_bback", "back");
+            LabelButtonScript creditsBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, kgId, "mmi_bback", "back");
             creditsBackButton.SetTransparent (true);
             creditsBackButton.SetAnchorPoint (0.6f, 0.5f);
             creditsBackButton.caption.SetAnchorPoint (0.5f, 0.5f);
@@ -225,19 +223,16 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
             float allWidth = (copyrightLabel.labelScript.GetLeftBottomAndWidthHeight ().z + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z + siteLabel.labelScript.GetLeftBottomAndWidthHeight ().z) * 0.5f;
 
-            float copyrightX = copyrightLabel.thisTransform.localPosition.x - allWidth;
             Vector3 copyrightPosition = copyrightLabel.thisTransform.localPosition;
-            copyrightPosition.x = copyrightX;
+            copyrightPosition.x = copyrightLabel.thisTransform.localPosition.x - allWidth;
             copyrightLabel.thisTransform.localPosition = copyrightPosition;
             
-            float yearX = copyrightLabel.thisTransform.localPosition.x + copyrightLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
             Vector3 yearPosition = yearLabel.thisTransform.localPosition;
-            yearPosition.x = yearX;
+            yearPosition.x = copyrightLabel.thisTransform.localPosition.x + copyrightLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
             yearLabel.thisTransform.localPosition = yearPosition;
 
-            float siteX = yearLabel.thisTransform.localPosition.x + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z * 0.1f;
             Vector3 sitePosition = siteLabel.thisTransform.localPosition;
-            sitePosition.x = siteX;
+            sitePosition.x = yearLabel.thisTransform.localPosition.x + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z + yearLabel.labelScript.GetLeftBottomAndWidthHeight ().z * 0.1f;
             siteLabel.thisTransform.localPosition = sitePosition;
         }
         Sprite2DScript comesoonDoorFront = CreateSprite (3.5f + 0.8f * (roomCount - 5), 0.05f, 0.652f, 0.808f, 1, 1, 0, 0, 0, 7, mgId, true, "door_comesoon");
@@ -320,9 +315,8 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         totalStar.SetNormalizeLocalPosition2D (0.6f, 0);
         totalStar.SetNormalizeContentSizeFromTexture (0.03f);
         totalStar.SetTransparent (true);
-        float totalStarX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
         Vector3 totalStarPosition = totalStar.thisTransform.localPosition;
-        totalStarPosition.x = totalStarX;
+        totalStarPosition.x = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
         totalStar.thisTransform.localPosition = totalStarPosition;
         door1 = CreateDoorway (10, 1, 1, 0, 0.817f, 0.881f, "door_barn");
         door1.SetRelativeWidthFromTexture ();
@@ -394,8 +388,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             soundButton.caption.SetLocalizationText ("sound on");
         else
             soundButton.caption.SetLocalizationText ("sound off");
-        LabelButtonScript optionBackButton = null;
-        optionBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, ogId, "mmi_bback", "back");
+        LabelButtonScript optionBackButton = CreateLabelButton (4, 0.2f, 0.06f, 0.306f, 0.089f, 0.04f, 0, 30 * starCountFactor2, 6, ogId, "mmi_bback", "back");
         optionBackButton.SetTransparent (true);
         optionBackButton.SetAnchorPoint (0.6f, 0.5f);
         optionBackButton.caption.SetAnchorPoint (0.5f, 0.5f);
@@ -496,8 +489,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                     OnShowMenu ();
                 } else if (SaveProgress.curentProgress.state == SaveProgress.SaveStates.LoadedLevel) {
                     Texture2D loadLogoTexture = TextureFactory.GetInstance ().FindOrCreateTexture ("loading_screen_android", "Texture/");
-                    Sprite2DScript loadLogo = null;
-                    loadLogo = CreateSprite (0.5f, 0.5f, 1f, 1f, 1f, 1f, 0.5f, 0.5f, 0f, 255, lgId, false);
+                    Sprite2DScript loadLogo = CreateSprite (0.5f, 0.5f, 1f, 1f, 1f, 1f, 0.5f, 0.5f, 0f, 255, lgId, false);
                     loadLogo.SetTexture (loadLogoTexture);
                     loadLogo.gameObject.GetComponent<Transform> ().position = loadLogo.gameObject.GetComponent<Transform> ().position + new Vector3 (0f, 0f, -2.4f);
                     loadLogo.SetRelativeWidthFromTexture ();
@@ -742,9 +734,8 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             if (roomCount > 6)
                 door5.SetOpenDoor (statistic.rooms [4].opened);
             totalLabel.SetText (statistic.GetTotalStarCount ().ToString ());
-            float totalStarX = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
             Vector3 totalStarPosition = totalStar.thisTransform.localPosition;
-            totalStarPosition.x = totalStarX;
+            totalStarPosition.x = totalLabel.thisTransform.localPosition.x + totalLabel.labelScript.GetLeftBottomAndWidthHeight ().z;
             totalStar.thisTransform.localPosition = totalStarPosition;
         }
     }
@@ -1217,19 +1208,16 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void UpdateSlide ()
     {
-        float wallX = slideShift;
         Vector3 wallPosition = wallTransform.localPosition;
-        wallPosition.x = wallX;
+        wallPosition.x = slideShift;
         wallTransform.localPosition = wallPosition;
         if (wallTransform.localPosition.x < -worldScreenWidth) {
-            float backButtonX = backButtonOriginX - worldScreenWidth - slideShift;
             Vector3 backButtonPosition = backButton.thisTransform.localPosition;
-            backButtonPosition.x = backButtonX;
+            backButtonPosition.x = backButtonOriginX - worldScreenWidth - slideShift;
             backButton.thisTransform.localPosition = backButtonPosition;
         } else {
-            float backButtonX = backButtonOriginX;
             Vector3 backButtonPosition = backButton.thisTransform.localPosition;
-            backButtonPosition.x = backButtonX;
+            backButtonPosition.x = backButtonOriginX;
             backButton.thisTransform.localPosition = backButtonPosition;
         }
     }
