@@ -261,7 +261,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         if (Define.koreanBuild) {
             moreGamesButton = CreateLabelButton (9, 0.5f, 0.25f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1 * 0.9f, 8, mgId, "mmi_button", "more games");
             ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition = ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition + new Vector3 (0.4f, 0, 0);
-            buttonTransforms = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
+            buttonTransforms = moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
             ((buttonTransforms [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             ((buttonTransforms [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             moreGamesButton.gameObject.AddComponent (typeof(MoreGamesButton));
@@ -276,7 +276,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         } else {
             moreGamesButton = CreateLabelButton (9, 0.5f, 0.35f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize * starCountFactor1 * 0.75f, 8, mgId, "mmi_button", "more games");
             ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition = ((moreGamesButton.gameObject.GetComponentInChildren (typeof(Label2DScript)) as Label2DScript)).gameObject.transform.localPosition + new Vector3 (0.4f, 0, 0);
-            buttonTransforms = (object[])moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
+            buttonTransforms = moreGamesButton.gameObject.GetComponentsInChildren (typeof(Transform));
             ((buttonTransforms [1] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             ((buttonTransforms [2] as Transform)).gameObject.AddComponent (typeof(ShowScript));
             moreGamesButton.gameObject.AddComponent (typeof(MoreGamesButton));
