@@ -393,7 +393,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         optionBackButton.SetAnchorPoint (0.6f, 0.5f);
         optionBackButton.caption.SetAnchorPoint (0.5f, 0.5f);
         
-        levelPanel = (LevelPanelScript)CreateGUIObject (typeof(LevelPanelScript), 0.5f, 0.5f, 4.267f, 2.56f, 0.5f, 0.5f, 0, 0, 2);
+        levelPanel = (LevelPanelScript)CreateGUIObject (typeof(LevelPanelScript), 0.5f, 0.5f, 4.267f, 2.56f, 0.5f, 0.5f, 0, 0, lgId);
         levelPanel.SetBackButtonTex ("mi_bback", "Texture/MainMenu/");
         levelPanel.SetStarItemTex ("open_star", "open_star_fd", "Texture/MainMenu/");
         levelPanel.SetSizeForBackButtonTex (1, 0.2f);
@@ -742,7 +742,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual DoorwayScript CreateDoorway (int buttonId, int roomId, float px, float py, float csx, float csy, string doorwayTex)
     {
-        DoorwayScript door = (DoorwayScript)CreateGUIObject (typeof(DoorwayScript), px, py, csx, csy, 0, 0, 0, 7, 1);
+        DoorwayScript door = (DoorwayScript)CreateGUIObject (typeof(DoorwayScript), px, py, csx, csy, 0, 0, 0, 7, mgId);
         door.SetTexture (doorwayTex, "Texture/MainMenu/");
         door.index = buttonId;
         door.roomId = roomId;
