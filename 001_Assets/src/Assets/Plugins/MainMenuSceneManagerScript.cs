@@ -557,7 +557,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void ShowSplash ()
     {
-        phase = 1;
+        phase = (int)MenuPhase.ShowSplash;
         SetVisibleGroup (sgId, true, false, true);
         dortaDorLogo.SetVisible (false);
         cam.GetComponent<Camera> ().backgroundColor = Color.white;
@@ -565,7 +565,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void ShowCredits ()
     {
-        phase = 3;
+        phase = (int)MenuPhase.ShowCredits;
         SetVisibleGroup (kgId, true, false, false);
         playButton.SetVisible (false);
         optionButton.SetVisible (false);
@@ -580,7 +580,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
         SaveProgress.curentProgress.state = SaveProgress.SaveStates.MainMenu;
         SaveProgress.saveCurentProgress (false);
-        phase = 2;
+        phase = (int)MenuPhase.MainMenu;
         MoreGamesButton.startButtonAnimation ();
         SetVisibleGroup (mgId, true, false, true);
         int lastLoadState = Global.mainMenuSceneLoadState;
@@ -627,7 +627,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void ShowOption ()
     {
-        phase = 5;
+        phase = (int)MenuPhase.Option;
         SetVisibleGroup (ogId, true, false, false);
         playButton.SetVisible (false);
         optionButton.SetVisible (false);
@@ -639,7 +639,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void ShowLevels (int levelsId)
     {
-        phase = 4;
+        phase = (int)MenuPhase.SelectLevel;
         Global.lastLevelsId = levelsId;
         SaveProgress.curentProgress.loadedRoom = Global.lastLevelsId;
         SaveProgress.curentProgress.loadedLevel = Global.lastLevelId;
@@ -844,12 +844,12 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public virtual void ProcessButton (int buttonId)
     {
-        if ((phase == 2) && (buttonId > 3)) {
+        if ((phase == (int)MenuPhase.MainMenu) && (buttonId > 3)) {
         } else {
             soundManager.PlaySound ("menu_item", AudioSourceType.Sound, false);
         }
         switch (phase) {        
-        case 2:
+        case (int)MenuPhase.MainMenu:
             {
                 switch (buttonId) {
                 case 1:
@@ -908,7 +908,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 }
                 break;
             }
-        case 4:
+        case (int)MenuPhase.SelectLevel:
             {
                 if (buttonId == 0) {
                     ShowMainMenu ();
@@ -925,7 +925,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 }
                 break;
             }
-        case 3:
+        case (int)MenuPhase.ShowCredits:
             {
                 if (buttonId == 4) {
                     backFromOption = true;
@@ -933,7 +933,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 }
                 break;
             }
-        case 5:
+        case (int)MenuPhase.Option:
             {
                 switch (buttonId) {
                 case 1:
@@ -987,7 +987,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public override void OnTouchBegan ()
     {
-        if (phase == 2) {
+        if (phase == (int)MenuPhase.MainMenu) {
             touchMoved = 0;
             lastTouchX = CrossPlatform.GetFirstTouchPosition ().x;
         }
@@ -1083,7 +1083,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
 
     public override void OnTouchEnded ()
     {   
-        if (phase == 2) {
+        if (phase == (int)MenuPhase.MainMenu) {
             if (moved != 0) {
                 int sectionId = (int)Mathf.Abs (Mathf.Round ((slideShift - touchMoved) / worldSectionWidth));
                 if (moved >= 0)
@@ -1272,7 +1272,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 if (Input.GetKeyDown (KeyCode.Escape)) {
                     soundManager.PlaySound ("menu_item", AudioSourceType.Sound, false);
                     switch (phase) {
-                    case 2:
+                    case (int)MenuPhase.MainMenu:
                         {
                             if (GetNearSectionId () != 0)
                                 MoveCameraToSection (0);
@@ -1281,12 +1281,12 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                             }
                             break;
                         }
-                    case 4:
+                    case (int)MenuPhase.SelectLevel:
                         {
                             ShowMainMenu ();
                             break;
                         }
-                    case 5:
+                    case (int)MenuPhase.Option:
                         {
                             backFromOption = true;
                             ShowMainMenu ();
@@ -1296,7 +1296,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
                 }
                 
             }
-            if (phase == 2) {
+            if (phase == (int)MenuPhase.MainMenu) {
                 if (CrossPlatform.GetInput ()) {
                     if (!touchOnSplash) {
                         moved = (CrossPlatform.GetFirstTouchPosition ().x - lastTouchX) / Screen.width * worldSectionWidth;
