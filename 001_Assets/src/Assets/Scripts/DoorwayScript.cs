@@ -83,21 +83,21 @@ public class DoorwayScript : Button2DScript
 		if (sprite == DoorwaySprite.Door) UpdateDoor();
 	}
 	
-	public virtual void SetPlateInfo(string text, float fontSize, float r)
+	public virtual void SetPlateInfo(string text, float fontSize, float rotation)
 	{
 		plateLabel.SetLocalPosition2D(0, -sprites[(int)DoorwaySprite.Plate].contentSize.y * 0.72f);
 		plateLabel.labelScript.SetFontSizeFactor(fontSize);
-		plateLabel.SetRotation2D(r);
+		plateLabel.SetRotation2D(rotation);
 		plateLabel.SetLocalizationText(text);
 		
 	}
 	
 	public virtual void SetStartTexture(float lpx, float lpy, float csx, float csy, string texName)
 	{
-		Vector2 v = sprites[(int)DoorwaySprite.Plate].contentSize;
+		Vector2 plateSize = sprites[(int)DoorwaySprite.Plate].contentSize;
 		sprites[(int)DoorwaySprite.Star].SetTexture(textureFactory.FindOrCreateTexture(texName, "Texture/MainMenu/"));
-		sprites[(int)DoorwaySprite.Star].SetContentSize2D(v.x * csx, v.y * csy);
-		sprites[(int)DoorwaySprite.Star].SetLocalPosition2D(v.x * lpx, v.y * lpy);
+		sprites[(int)DoorwaySprite.Star].SetContentSize2D(plateSize.x * csx, plateSize.y * csy);
+		sprites[(int)DoorwaySprite.Star].SetLocalPosition2D(plateSize.x * lpx, plateSize.y * lpy);
 	}
 		
 	public virtual void SetStarCountLabel(string text, float fontSize)
