@@ -336,7 +336,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
         door2.setTexture (DoorwaySprite.Handle, 0.82f, 0.48f, 0.16f, 0.028f, 0.9f, 0.5f, "bath_holder");
         door2.SetPlateInfo ("bathroom", 25 * doorwayNameFactor2, bottomMargin);
         door2.SetStarCountLabel ("50", 20);
-        door2.SetStartTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
+        door2.SetStarTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
         
         if (roomCount > 4) {
             door3 = CreateDoorway (12, 3, 2.65f, 0, 0.727f, 0.867f, "lab_door");
@@ -348,7 +348,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             door3.setTexture (DoorwaySprite.Handle, 0.82f, 0.48f, 0.047f, 0.026f, 0.5f, 0.5f, "lab_doorholder");
             door3.SetPlateInfo ("laboratory", 20 * doorwayNameFactor3, bottomMargin);
             door3.SetStarCountLabel ("100", 20);
-            door3.SetStartTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
+            door3.SetStarTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
         }
 
         if (roomCount > 5) {
@@ -361,7 +361,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             door4.setTexture (DoorwaySprite.Handle, 0.815f, 0.47f, 0.074f, 0.028f, 0.7f, 0.5f, "childroom_doorholder");
             door4.SetPlateInfo ("childsroom", 20 * doorwayNameFactor3, bottomMargin);
             door4.SetStarCountLabel ("150", 20);
-            door4.SetStartTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
+            door4.SetStarTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
         }
 
         if (roomCount > 6) {
@@ -374,7 +374,7 @@ public class MainMenuSceneManagerScript : GameInterfaceScript
             door5.setTexture (DoorwaySprite.Handle, 0.81f, 0.48f, 0.058f, 0.032f, 0.5f, 0.5f, "cabinet_holder");
             door5.SetPlateInfo ("presidentroom", 23 * doorwayNameFactor2, bottomMargin);
             door5.SetStarCountLabel ("200", 20);
-            door5.SetStartTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
+            door5.SetStarTexture (0.4f, -0.85f, 0.13f, 0.15f, "mm_star");
         }
 
         CreateLabelButton (1, 0.5f, 0.55f, 0.538f, 0.07f, 0, 0, mainMenuButtonTextSize, 8, ogId, "mmi_button", "reset game");

@@ -92,7 +92,7 @@ public class DoorwayScript : Button2DScript
 		
 	}
 	
-	public virtual void SetStartTexture(float lpx, float lpy, float csx, float csy, string texName)
+	public virtual void SetStarTexture(float lpx, float lpy, float csx, float csy, string texName)
 	{
 		Vector2 plateSize = sprites[(int)DoorwaySprite.Plate].contentSize;
 		sprites[(int)DoorwaySprite.Star].SetTexture(textureFactory.FindOrCreateTexture(texName, "Texture/MainMenu/"));
