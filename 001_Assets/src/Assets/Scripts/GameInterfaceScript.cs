@@ -57,16 +57,16 @@ public class GameInterfaceScript : InputHandlerScript
 	// Объект интерфейса: размер и положение в долях экрана
 	public Object2DScript CreateGUIObject(Type t, float px, float py, float csx, float csy, float apx, float apy, float rotation, float z, int group)
 	{
-		Object2DScript obj = new GameObject().AddComponent(t) as Object2DScript;
-		obj.thisTransform.parent = controlsTransform;
-		obj.SetNormalizeContentSize2D(csx, csy);
-		obj.SetNormalizePosition2D(px, py);
-		obj.SetAnchorPoint(apx, apy);
-		obj.SetRotation2D(rotation);
-		obj.SetZOrder((byte)z);
-		obj.SetGroup(group);
-		controls.Add(obj);
-		return obj;
+		Object2DScript guiObject = new GameObject().AddComponent(t) as Object2DScript;
+		guiObject.thisTransform.parent = controlsTransform;
+		guiObject.SetNormalizeContentSize2D(csx, csy);
+		guiObject.SetNormalizePosition2D(px, py);
+		guiObject.SetAnchorPoint(apx, apy);
+		guiObject.SetRotation2D(rotation);
+		guiObject.SetZOrder((byte)z);
+		guiObject.SetGroup(group);
+		controls.Add(guiObject);
+		return guiObject;
 	}
 
 	// keepAspect: ширина в долях экрана 320x480, при другом соотношении сторон пропорции сохраняются
@@ -100,12 +100,12 @@ public class GameInterfaceScript : InputHandlerScript
 	// Показать группу; hideOthers скрывает остальные группы (-1 - все); группа 0 управляется вручную
 	public void SetVisibleGroup(int group, bool visible, bool unused, bool hideOthers)
 	{
-		foreach (Object2DScript obj in controls)
+		foreach (Object2DScript control in controls)
 		{
-			if (obj.group == group)
-				obj.SetVisible(visible);
-			else if (hideOthers && obj.group != 0)
-				obj.SetVisible(false);
+			if (control.group == group)
+				control.SetVisible(visible);
+			else if (hideOthers && control.group != 0)
+				control.SetVisible(false);
 		}
 	}
 }
