@@ -32,18 +32,18 @@ public class ResultPanelScript : StarPanelScript
 
 	Sprite2DScript AddPart(byte z)
 	{
-		Sprite2DScript s = AddObjectWithScript(typeof(Sprite2DScript), true) as Sprite2DScript;
-		s.SetZOrder(z);
-		s.SetAnchorPoint(0.5f, 0.5f);
-		s.SetTransparent(true);
-		return s;
+		Sprite2DScript part = AddObjectWithScript(typeof(Sprite2DScript), true) as Sprite2DScript;
+		part.SetZOrder(z);
+		part.SetAnchorPoint(0.5f, 0.5f);
+		part.SetTransparent(true);
+		return part;
 	}
 
 	// Размер и положение части в долях панели
-	void Place(Object2DScript o, float x, float y, float w, float h)
+	void Place(Object2DScript part, float x, float y, float w, float h)
 	{
-		o.SetContentSize2D(contentSize.x * w, contentSize.y * h);
-		o.SetLocalPosition2D(contentSize.x * (x - anchorPoint.x), contentSize.y * (y - anchorPoint.y));
+		part.SetContentSize2D(contentSize.x * w, contentSize.y * h);
+		part.SetLocalPosition2D(contentSize.x * (x - anchorPoint.x), contentSize.y * (y - anchorPoint.y));
 	}
 
 	public virtual void SetPanelTex(string lineTex, string glowTex, string hiscoreTex, string path)
