@@ -97,9 +97,9 @@ public class GameLabelScript : LabelScript
     public void SetAlpha(float value)
     {
         alpha = value;
-        Color c = textColor;
-        c.a *= value;
-        thisMeshRenderer.material.SetColor("_Color", c);
+        Color color = textColor;
+        color.a *= value;
+        thisMeshRenderer.material.SetColor("_Color", color);
     }
 
 	// Левый нижний угол, ширина и высота текста (оценка по числу символов)
