@@ -118,10 +118,10 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		eyes.SetVisible(false);
 		
 		//cloud
-		Vector2 scs = Screen2D.ScreenToWorld(new Vector2(Screen.width, Screen.height));
-		cloud1 = AddSprite("intro_cloud1", thisTransform, scs.x*0.43f, scs.y*0.43f, 0.1f, 0.04f, 0.5f, 0.5f, 190, true);
-		cloud2 = AddSprite("intro_cloud2", thisTransform, scs.x*0.5f, scs.y*0.5f, 0.1f, 0.08f, 0.5f, 0.5f, 190, true);
-		cloud3 = AddSprite("intro_cloud3", thisTransform, scs.x*0.5f, scs.y*0.75f, 0.1f, 0.4f, 0.5f, 0.5f, 190, true);
+		Vector2 worldScreenSize = Screen2D.ScreenToWorld(new Vector2(Screen.width, Screen.height));
+		cloud1 = AddSprite("intro_cloud1", thisTransform, worldScreenSize.x*0.43f, worldScreenSize.y*0.43f, 0.1f, 0.04f, 0.5f, 0.5f, 190, true);
+		cloud2 = AddSprite("intro_cloud2", thisTransform, worldScreenSize.x*0.5f, worldScreenSize.y*0.5f, 0.1f, 0.08f, 0.5f, 0.5f, 190, true);
+		cloud3 = AddSprite("intro_cloud3", thisTransform, worldScreenSize.x*0.5f, worldScreenSize.y*0.75f, 0.1f, 0.4f, 0.5f, 0.5f, 190, true);
 		cloud1.SetVisible(false);
 		cloud2.SetVisible(false);
 		cloud3.SetVisible(false);
@@ -266,8 +266,8 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		bool loop = false;
 		string animName = null;
 		
-		int frameColumns;
-		frameColumns = default(int);
+		int startFrame;
+		startFrame = default(int);
 		
 		int frameCount;
 		frameCount = default(int);
@@ -295,7 +295,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 2;
 			loop = true;
 			animName = "a1";
-			frameColumns = 1;
+			startFrame = 1;
 			frameCount = 14;
 			break;
 			
@@ -303,7 +303,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 1;
 			loop = true;
 			animName = "a2";
-			frameColumns = 15;
+			startFrame = 15;
 			frameCount = 1;
 			break;
 			
@@ -311,7 +311,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 2;
 			loop = true;
 			animName = "a3";
-			frameColumns = 16;
+			startFrame = 16;
 			frameCount = 7;
 			break;
 			
@@ -319,7 +319,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 2;
 			loop = true;
 			animName = "a4";
-			frameColumns = 24;
+			startFrame = 24;
 			frameCount = 4;
 			
 			cloudWeb.SetObjectVisible(false);
@@ -339,7 +339,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 1.5f;
 			loop = true;
 			animName = "a5";
-			frameColumns = 28;
+			startFrame = 28;
 			frameCount = 7;
 			
 			soundManager.PlaySound("intro_jump", AudioSourceType.Sound, 1, false);
@@ -349,7 +349,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 			stateTime = 1.0f;
 			loop = true;
 			animName = "a6";
-			frameColumns = 36;
+			startFrame = 36;
 			frameCount = 7;
 			
 			ropeSprite.SetVisible(true);
@@ -372,7 +372,7 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		{
 			spider.animation[animName].speed = spider.animation[animName].length / stateTime;
 			spider.animation.Play(animName);
-			faceSprite.SetAnimInfo(163,138,frameColumns,frameCount,stateTime/frameCount,0);
+			faceSprite.SetAnimInfo(163,138,startFrame,frameCount,stateTime/frameCount,0);
 			faceSprite.playOnce = true;
 			faceSprite.PlayAnim();
 		}
