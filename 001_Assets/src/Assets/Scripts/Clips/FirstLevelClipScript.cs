@@ -266,11 +266,9 @@ public class FirstLevelClipScript : SceneSprite2DScript  {
 		bool loop = false;
 		string animName = null;
 		
-		int startFrame;
-		startFrame = default(int);
+		int startFrame = 0;
 		
-		int frameCount;
-		frameCount = default(int);
+		int frameCount = 0;
 		
 		switch (newState)
 		{
