@@ -20,9 +20,9 @@ public class ClipSpiderLegScript : SceneObjectScript {
 
 		texturePath = "Texture/Game/Intro/";
 
-		part1Sprite = (Sprite2DScript)AddSprite(typeof(Sprite2DScript), "intro_leg_a", 0.5f, 0, 0);
-		part2Sprite = (Sprite2DScript)AddSprite(typeof(Sprite2DScript), "intro_leg_b", 0.5f, 0, 0);
-		part3Sprite = (Sprite2DScript)AddSprite(typeof(Sprite2DScript), "intro_leg_c", 0.5f, 0, 0);
+		part1Sprite = AddSprite(typeof(Sprite2DScript), "intro_leg_a", 0.5f, 0, 0);
+		part2Sprite = AddSprite(typeof(Sprite2DScript), "intro_leg_b", 0.5f, 0, 0);
+		part3Sprite = AddSprite(typeof(Sprite2DScript), "intro_leg_c", 0.5f, 0, 0);
 		part3Sprite.thisTransform.parent = part2Sprite.thisTransform;
 
 		part1Sprite.SetZOrder(255);
@@ -69,7 +69,7 @@ public class ClipSpiderLegScript : SceneObjectScript {
 	public virtual void MoveToPoint(float localPointX, float localPointY, bool invert)
 	{
 		Vector2 point = new Vector2(localPointX, localPointY);
-		Vector2 footPoint; footPoint = new Vector2();
+		Vector2 footPoint = new Vector2();
 
 		if ( Vector2.Distance(point, thisTransform.localPosition) <= worldLegLength ) footPoint = point;
 			else footPoint = (Vector2)thisTransform.localPosition + ((point- (Vector2)thisTransform.localPosition).normalized * worldLegLength);
