@@ -72,9 +72,9 @@ public class CatchFlyClipScript : SceneObjectScript
 		texturePath = "Texture/Game/Intro/";
 		starTex = textureFactory.FindOrCreateTexture("bonus_star", "Texture/Game/Star/");
 		splashTex = textureFactory.FindOrCreateTexture("star_out", "Texture/Game/Star/");
-		flySprite = AddSprite(typeof(Sprite2DScript), "intro_fly_cook", 0.5f, 0.5f, (byte)12);
-		spiderSprite = AddSprite(typeof(Sprite2DScript), "intro_spider_body", 0.5f, 0.5f, (byte)13);
-		spiderFaceSprite = (AddSprite(typeof(AnimSpriteScript), "ending_face", 0.5f, 0.5f, (byte)13) as AnimSpriteScript);
+		flySprite = AddSprite(typeof(Sprite2DScript), "intro_fly_cook", 0.5f, 0.5f, 12);
+		spiderSprite = AddSprite(typeof(Sprite2DScript), "intro_spider_body", 0.5f, 0.5f, 13);
+		spiderFaceSprite = AddSprite(typeof(AnimSpriteScript), "ending_face", 0.5f, 0.5f, 13) as AnimSpriteScript;
 		spiderFaceSprite.thisTransform.parent = spiderSprite.thisTransform;
 		spiderFaceSprite.SetAnimInfo(95f, 110f, 1, 16, 0.063f, 0f);
 		spiderFaceSprite.SetWorldPosition2D(Vector2.zero);
@@ -83,7 +83,7 @@ public class CatchFlyClipScript : SceneObjectScript
 		spiderLegs = new ClipSpiderLegScript[4];
 		for (int i = 0; i < 4; i++)
 		{
-			spiderLegs[i] = (AddObjectWithScript(typeof(ClipSpiderLegScript), false) as ClipSpiderLegScript);
+			spiderLegs[i] = AddObjectWithScript(typeof(ClipSpiderLegScript), false) as ClipSpiderLegScript;
 			spiderLegs[i].thisTransform.parent = spiderSprite.thisTransform;
 			spiderLegs[i].SetZOrder(255);
 			spiderLegs[i].part3Sprite.SetColor(new Color(1f, 1f, 1f, 0.5f));
@@ -102,13 +102,13 @@ public class CatchFlyClipScript : SceneObjectScript
 		leg4Flatware = AddFlatware(spiderLegs[3], true);
 		leg2Flatware.SetRotation2D(210f);
 		leg4Flatware.SetRotation2D(-210f);
-		bigStar = (AddSprite(typeof(AnimSpriteScript), "ending_bigstar", 0.5f, 0.5f, (byte)15) as AnimSpriteScript);
+		bigStar = AddSprite(typeof(AnimSpriteScript), "ending_bigstar", 0.5f, 0.5f, 15) as AnimSpriteScript;
 		bigStar.SetAnimInfo(156f, 157f, 1, 5, 0.1f, 0f);
 		bigStar.playOnce = true;
 		stars = new AnimSpriteScript[smallStarCount];
 		for (int j = 0; j < smallStarCount; j++)
 		{
-			stars[j] = (AddSprite(typeof(AnimSpriteScript), null, 0.5f, 0.5f, (byte)14) as AnimSpriteScript);
+			stars[j] = AddSprite(typeof(AnimSpriteScript), null, 0.5f, 0.5f, 14) as AnimSpriteScript;
 			stars[j].playOnce = true;
 		}
 		ResetObject();
@@ -146,7 +146,7 @@ public class CatchFlyClipScript : SceneObjectScript
 	public override void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)
 	{
 		base.SetContentSize(contentWidth, contentHeight, screenSize, orthoSize, screenRatio);
-		if ((bool)bigStar)
+		if (bigStar)
 		{
 			bigStar.SetContentSize2D(contentWidth, contentHeight);
 			flySprite.SetContentSize2D(contentWidth * 1.3f, contentHeight * 0.706f);
@@ -161,10 +161,10 @@ public class CatchFlyClipScript : SceneObjectScript
 			{
 				spiderLegs[j].SetContentSize2D(contentWidth * 0.07f, contentHeight * 0.4f);
 			}
-			spiderLegs[0].SetLocalPosition2D((0f - contentWidth) * 0.2f, 0f);
-			spiderLegs[1].SetLocalPosition2D((0f - contentWidth) * 0.2f, (0f - contentHeight) * 0.1f);
+			spiderLegs[0].SetLocalPosition2D(-contentWidth * 0.2f, 0f);
+			spiderLegs[1].SetLocalPosition2D(-contentWidth * 0.2f, -contentHeight * 0.1f);
 			spiderLegs[2].SetLocalPosition2D(contentWidth * 0.2f, 0f);
-			spiderLegs[3].SetLocalPosition2D(contentWidth * 0.2f, (0f - contentHeight) * 0.1f);
+			spiderLegs[3].SetLocalPosition2D(contentWidth * 0.2f, -contentHeight * 0.1f);
 			leg1Flatware.SetContentSize2D(contentWidth * 0.16f, contentHeight * 0.45f);
 			leg2Flatware.SetContentSize2D(contentWidth * 0.16f, contentHeight * 0.45f);
 			leg3Flatware.SetContentSize2D(contentWidth * 0.15f, contentHeight * 0.45f);
@@ -207,7 +207,7 @@ public class CatchFlyClipScript : SceneObjectScript
 		playing = true;
 		pushSmallStar = false;
 		showingSpider = false;
-		bigStar.animSpeed = clipPlayTime / (float)bigStar.frameCount * 0.1f;
+		bigStar.animSpeed = clipPlayTime / bigStar.frameCount * 0.1f;
 		smallStarSplashTime = clipPlayTime * 0.2f;
 		currentSmallStarSplashTime = 0f;
 		bigStar.PlayAnim();
@@ -228,28 +228,28 @@ public class CatchFlyClipScript : SceneObjectScript
 		switch (cadrId)
 		{
 		case 0:
-			vector.y = (0f - worldLegLength) * 0.4f;
-			vector2.y = (0f - worldLegLength) * 0.8f;
-			vector3.y = (0f - worldLegLength) * 0.4f;
-			vector4.y = (0f - worldLegLength) * 0.8f;
+			vector.y = -worldLegLength * 0.4f;
+			vector2.y = -worldLegLength * 0.8f;
+			vector3.y = -worldLegLength * 0.4f;
+			vector4.y = -worldLegLength * 0.8f;
 			break;
 		case 1:
-			vector.y = (0f - worldLegLength) * 0.2f;
-			vector2.y = (0f - worldLegLength) * 0.6f;
-			vector3.y = (0f - worldLegLength) * 0.2f;
-			vector4.y = (0f - worldLegLength) * 0.6f;
+			vector.y = -worldLegLength * 0.2f;
+			vector2.y = -worldLegLength * 0.6f;
+			vector3.y = -worldLegLength * 0.2f;
+			vector4.y = -worldLegLength * 0.6f;
 			break;
 		case 2:
 			vector.y = 0.1f;
-			vector2.y = (0f - worldLegLength) * 0.4f;
+			vector2.y = -worldLegLength * 0.4f;
 			vector3.y = 0.1f;
-			vector4.y = (0f - worldLegLength) * 0.4f;
+			vector4.y = -worldLegLength * 0.4f;
 			break;
 		case 3:
 			vector.y = worldLegLength * 0.2f;
-			vector2.y = (0f - worldLegLength) * 0.2f;
+			vector2.y = -worldLegLength * 0.2f;
 			vector3.y = worldLegLength * 0.2f;
-			vector4.y = (0f - worldLegLength) * 0.2f;
+			vector4.y = -worldLegLength * 0.2f;
 			break;
 		case 4:
 			vector.y = worldLegLength * 0.4f;
