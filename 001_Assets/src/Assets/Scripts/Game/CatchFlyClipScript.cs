@@ -117,30 +117,30 @@ public class CatchFlyClipScript : SceneObjectScript
 	public virtual AnimSpriteScript AddFlatware(ClipSpiderLegScript leg, bool isKnife)
 	{
 		string tName = "ending_fork";
-		Vector2 vector = new Vector2(contentSize.x * 0.24f, contentSize.y * 0.79f);
-		Vector2 vector2 = new Vector2(24f, 79f);
+		Vector2 flatwareSize = new Vector2(contentSize.x * 0.24f, contentSize.y * 0.79f);
+		Vector2 frameSize = new Vector2(24f, 79f);
 		if (isKnife)
 		{
 			tName = "ending_knife1";
-			vector2 = new Vector2(27f, 87f);
-			vector = new Vector2(contentSize.x * 0.27f, contentSize.y * 0.87f);
+			frameSize = new Vector2(27f, 87f);
+			flatwareSize = new Vector2(contentSize.x * 0.27f, contentSize.y * 0.87f);
 		}
-		AnimSpriteScript animSpriteScript = AddSprite(typeof(AnimSpriteScript), tName, 0.5f, 0.3f, byte.MaxValue) as AnimSpriteScript;
-		animSpriteScript.thisTransform.parent = leg.part3Sprite.thisTransform;
-		animSpriteScript.SetLocalPosition2D(Vector2.zero);
-		animSpriteScript.SetZOrder(255);
+		AnimSpriteScript flatware = AddSprite(typeof(AnimSpriteScript), tName, 0.5f, 0.3f, byte.MaxValue) as AnimSpriteScript;
+		flatware.thisTransform.parent = leg.part3Sprite.thisTransform;
+		flatware.SetLocalPosition2D(Vector2.zero);
+		flatware.SetZOrder(255);
 		if (leg.sideType == SpiderLegSideType.Left)
 		{
-			animSpriteScript.SetRotation2D(-30f);
+			flatware.SetRotation2D(-30f);
 		}
 		else
 		{
-			animSpriteScript.SetRotation2D(30f);
+			flatware.SetRotation2D(30f);
 		}
-		animSpriteScript.playOnce = true;
-		animSpriteScript.SetAnimInfo(vector2.x, vector2.y, 1, 5, 0.1f, 0f);
-		animSpriteScript.SetContentSize2D(vector);
-		return animSpriteScript;
+		flatware.playOnce = true;
+		flatware.SetAnimInfo(frameSize.x, frameSize.y, 1, 5, 0.1f, 0f);
+		flatware.SetContentSize2D(flatwareSize);
+		return flatware;
 	}
 
 	public override void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)
@@ -220,62 +220,62 @@ public class CatchFlyClipScript : SceneObjectScript
 
 	public virtual void SetCadr(int cadrId)
 	{
-		Vector2 vector = spiderLegs[0].thisTransform.localPosition;
-		Vector2 vector2 = spiderLegs[1].thisTransform.localPosition;
-		Vector2 vector3 = spiderLegs[2].thisTransform.localPosition;
-		Vector2 vector4 = spiderLegs[3].thisTransform.localPosition;
+		Vector2 leg1Point = spiderLegs[0].thisTransform.localPosition;
+		Vector2 leg2Point = spiderLegs[1].thisTransform.localPosition;
+		Vector2 leg3Point = spiderLegs[2].thisTransform.localPosition;
+		Vector2 leg4Point = spiderLegs[3].thisTransform.localPosition;
 		float worldLegLength = spiderLegs[0].worldLegLength;
 		switch (cadrId)
 		{
 		case 0:
-			vector.y = -worldLegLength * 0.4f;
-			vector2.y = -worldLegLength * 0.8f;
-			vector3.y = -worldLegLength * 0.4f;
-			vector4.y = -worldLegLength * 0.8f;
+			leg1Point.y = -worldLegLength * 0.4f;
+			leg2Point.y = -worldLegLength * 0.8f;
+			leg3Point.y = -worldLegLength * 0.4f;
+			leg4Point.y = -worldLegLength * 0.8f;
 			break;
 		case 1:
-			vector.y = -worldLegLength * 0.2f;
-			vector2.y = -worldLegLength * 0.6f;
-			vector3.y = -worldLegLength * 0.2f;
-			vector4.y = -worldLegLength * 0.6f;
+			leg1Point.y = -worldLegLength * 0.2f;
+			leg2Point.y = -worldLegLength * 0.6f;
+			leg3Point.y = -worldLegLength * 0.2f;
+			leg4Point.y = -worldLegLength * 0.6f;
 			break;
 		case 2:
-			vector.y = 0.1f;
-			vector2.y = -worldLegLength * 0.4f;
-			vector3.y = 0.1f;
-			vector4.y = -worldLegLength * 0.4f;
+			leg1Point.y = 0.1f;
+			leg2Point.y = -worldLegLength * 0.4f;
+			leg3Point.y = 0.1f;
+			leg4Point.y = -worldLegLength * 0.4f;
 			break;
 		case 3:
-			vector.y = worldLegLength * 0.2f;
-			vector2.y = -worldLegLength * 0.2f;
-			vector3.y = worldLegLength * 0.2f;
-			vector4.y = -worldLegLength * 0.2f;
+			leg1Point.y = worldLegLength * 0.2f;
+			leg2Point.y = -worldLegLength * 0.2f;
+			leg3Point.y = worldLegLength * 0.2f;
+			leg4Point.y = -worldLegLength * 0.2f;
 			break;
 		case 4:
-			vector.y = worldLegLength * 0.4f;
-			vector2.y = 0.1f;
-			vector3.y = worldLegLength * 0.4f;
-			vector4.y = 0.1f;
+			leg1Point.y = worldLegLength * 0.4f;
+			leg2Point.y = 0.1f;
+			leg3Point.y = worldLegLength * 0.4f;
+			leg4Point.y = 0.1f;
 			break;
 		case 5:
-			vector.y = worldLegLength * 0.6f;
-			vector2.y = worldLegLength * 0.2f;
-			vector3.y = worldLegLength * 0.6f;
-			vector4.y = worldLegLength * 0.2f;
+			leg1Point.y = worldLegLength * 0.6f;
+			leg2Point.y = worldLegLength * 0.2f;
+			leg3Point.y = worldLegLength * 0.6f;
+			leg4Point.y = worldLegLength * 0.2f;
 			break;
 		case 6:
 			leg1Flatware.PlayAnim();
 			leg2Flatware.PlayAnim();
 			leg3Flatware.PlayAnim();
 			leg4Flatware.PlayAnim();
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.4f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.4f;
-			vector.x -= worldLegLength * 0.1f;
-			vector2.x -= worldLegLength * 0.05f;
-			vector3.x += worldLegLength * 0.1f;
-			vector4.x += worldLegLength * 0.05f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.4f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.4f;
+			leg1Point.x -= worldLegLength * 0.1f;
+			leg2Point.x -= worldLegLength * 0.05f;
+			leg3Point.x += worldLegLength * 0.1f;
+			leg4Point.x += worldLegLength * 0.05f;
 			if (!playKnorks)
 			{
 				playKnorks = true;
@@ -283,82 +283,82 @@ public class CatchFlyClipScript : SceneObjectScript
 			}
 			break;
 		case 7:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.45f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.45f;
-			vector.x += worldLegLength * 0.05f;
-			vector2.x -= worldLegLength * 0.1f;
-			vector3.x -= worldLegLength * 0.05f;
-			vector4.x += worldLegLength * 0.1f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.45f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.45f;
+			leg1Point.x += worldLegLength * 0.05f;
+			leg2Point.x -= worldLegLength * 0.1f;
+			leg3Point.x -= worldLegLength * 0.05f;
+			leg4Point.x += worldLegLength * 0.1f;
 			break;
 		case 8:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.5f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.5f;
-			vector.x += worldLegLength * 0.15f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x -= worldLegLength * 0.15f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.5f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.5f;
+			leg1Point.x += worldLegLength * 0.15f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x -= worldLegLength * 0.15f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		case 9:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.55f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.55f;
-			vector.x += worldLegLength * 0.05f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x -= worldLegLength * 0.05f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.55f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.55f;
+			leg1Point.x += worldLegLength * 0.05f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x -= worldLegLength * 0.05f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		case 10:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.55f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.55f;
-			vector.x -= worldLegLength * 0.1f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x += worldLegLength * 0.1f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.55f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.55f;
+			leg1Point.x -= worldLegLength * 0.1f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x += worldLegLength * 0.1f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		case 11:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.55f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.55f;
-			vector.x += worldLegLength * 0.05f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x -= worldLegLength * 0.05f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.55f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.55f;
+			leg1Point.x += worldLegLength * 0.05f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x -= worldLegLength * 0.05f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		case 12:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.55f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.55f;
-			vector.x += worldLegLength * 0.15f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x -= worldLegLength * 0.15f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.55f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.55f;
+			leg1Point.x += worldLegLength * 0.15f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x -= worldLegLength * 0.15f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		case 13:
-			vector.y = worldLegLength * 0.7f;
-			vector2.y = worldLegLength * 0.55f;
-			vector3.y = worldLegLength * 0.7f;
-			vector4.y = worldLegLength * 0.55f;
-			vector.x += worldLegLength * 0.2f;
-			vector2.x -= worldLegLength * 0.15f;
-			vector3.x -= worldLegLength * 0.2f;
-			vector4.x += worldLegLength * 0.15f;
+			leg1Point.y = worldLegLength * 0.7f;
+			leg2Point.y = worldLegLength * 0.55f;
+			leg3Point.y = worldLegLength * 0.7f;
+			leg4Point.y = worldLegLength * 0.55f;
+			leg1Point.x += worldLegLength * 0.2f;
+			leg2Point.x -= worldLegLength * 0.15f;
+			leg3Point.x -= worldLegLength * 0.2f;
+			leg4Point.x += worldLegLength * 0.15f;
 			break;
 		}
 		if (cadrId >= 0 && cadrId < 14)
 		{
-			spiderLegs[0].MoveToPoint(vector.x, vector.y, vector.y > 0f);
-			spiderLegs[1].MoveToPoint(vector2.x, vector2.y, vector2.y > 0f);
-			spiderLegs[2].MoveToPoint(vector3.x, vector3.y, vector3.y > 0f);
-			spiderLegs[3].MoveToPoint(vector4.x, vector4.y, vector4.y > 0f);
+			spiderLegs[0].MoveToPoint(leg1Point.x, leg1Point.y, leg1Point.y > 0f);
+			spiderLegs[1].MoveToPoint(leg2Point.x, leg2Point.y, leg2Point.y > 0f);
+			spiderLegs[2].MoveToPoint(leg3Point.x, leg3Point.y, leg3Point.y > 0f);
+			spiderLegs[3].MoveToPoint(leg4Point.x, leg4Point.y, leg4Point.y > 0f);
 		}
 	}
 
@@ -384,8 +384,8 @@ public class CatchFlyClipScript : SceneObjectScript
 			}
 			if (currentPlayTime > playTime * legStartTime && currentPlayTime < playTime * (legStartTime + legLengthTime))
 			{
-				float num = (currentPlayTime - playTime * legStartTime) / (playTime * legLengthTime);
-				SetCadr((int)(14f * num));
+				float legProgress = (currentPlayTime - playTime * legStartTime) / (playTime * legLengthTime);
+				SetCadr((int)(14f * legProgress));
 			}
 			if (!bigStar.playing)
 			{
@@ -411,9 +411,9 @@ public class CatchFlyClipScript : SceneObjectScript
 				currentSmallStarSplashTime += Time.deltaTime;
 				for (int j = 0; j < smallStarCount; j++)
 				{
-					float num2 = Screen2D.OriginScreenToWorld(smallStarSpeed);
-					Vector2 vector = GFunc.AngleToVector2(stars[j].rotation2D) * num2;
-					stars[j].SetWorldPosition2D(stars[j].thisTransform.position + (Vector3)(vector * Time.deltaTime));
+					float worldStarSpeed = Screen2D.OriginScreenToWorld(smallStarSpeed);
+					Vector2 starVelocity = GFunc.AngleToVector2(stars[j].rotation2D) * worldStarSpeed;
+					stars[j].SetWorldPosition2D(stars[j].thisTransform.position + (Vector3)(starVelocity * Time.deltaTime));
 					if (currentSmallStarSplashTime >= smallStarSplashTime)
 					{
 						stars[j].SetTexture(splashTex);
