@@ -65,13 +65,13 @@ using UnityEngine;
 		base.Awake();
 		texturePath = "Texture/Game/Gum/";
 		
-		jointSprite = AddSprite(typeof(Sprite2DScript), "gum_stick",1.0f, 2.0f, 250) as Sprite2DScript;
+		jointSprite = AddSprite(typeof(Sprite2DScript), "gum_stick",1.0f, 2.0f, 250);
 		jointTransform = jointSprite.thisTransform;
 		zGumOrder = jointTransform.position.z;
 		HideJoint();
 		jointSprite.SetAnchorPoint(0.5f, 0.5f);
 		
-		gumSprite = AddSprite(typeof(Sprite2DScript),"gum_1", 1.0f, 1.0f, 255) as Sprite2DScript;
+		gumSprite = AddSprite(typeof(Sprite2DScript),"gum_1", 1.0f, 1.0f, 255);
 		thisRigidbody = (Rigidbody)this.gameObject.AddComponent(typeof(Rigidbody));
 		thisRigidbody.constraints = RigidbodyConstraints.FreezePosition;
 		hasCollision = false;
