@@ -70,16 +70,16 @@ public class WeightScript : SceneObjectScript
         base.Awake();
 		texturePath = "Texture/Game/Weight/";
 		
-		ChainTransform = AddSprite(typeof(Sprite2DScript), null, 0.5f, 0.5f, 255) as Sprite2DScript;
+		ChainTransform = AddSprite(typeof(Sprite2DScript), null, 0.5f, 0.5f, 255);
 		
-		weightHolderSprite					= AddSprite(typeof(Sprite2DScript), "weight_holder", 0.5f, 0.5f, 250) as Sprite2DScript;
-		weightRotorSprite 					= AddSprite(typeof(Sprite2DScript), "weight_rotor", 0.5f, 0.5f, 250) as Sprite2DScript;
-		pullerChainSprite					= AddSprite(typeof(Sprite2DScript), "weight_chains", 0.5f, 0.0f, 250) as Sprite2DScript;
-		weightPullerSprite					= AddSprite(typeof(Sprite2DScript), "weight_puller", 0.5f, 1.0f, 250) as Sprite2DScript;
-		weightBodySprite					= AddSprite(typeof(Sprite2DScript), "weight_body"  , 0.5f, 1.3f, 250) as Sprite2DScript;
-		weightTopSprite						= AddSprite(typeof(Sprite2DScript), "weight_top"   , 0.5f, 1.0f, 250) as Sprite2DScript;	
-		weightBottomSprite					= AddSprite(typeof(Sprite2DScript), "weight_bottom", 0.5f, 7.5f, 250) as Sprite2DScript;
-		weightChainSprite					= AddSprite(typeof(Sprite2DScript), "weight_chains", 0.5f, 0.0f, 250) as Sprite2DScript;
+		weightHolderSprite					= AddSprite(typeof(Sprite2DScript), "weight_holder", 0.5f, 0.5f, 250);
+		weightRotorSprite 					= AddSprite(typeof(Sprite2DScript), "weight_rotor", 0.5f, 0.5f, 250);
+		pullerChainSprite					= AddSprite(typeof(Sprite2DScript), "weight_chains", 0.5f, 0.0f, 250);
+		weightPullerSprite					= AddSprite(typeof(Sprite2DScript), "weight_puller", 0.5f, 1.0f, 250);
+		weightBodySprite					= AddSprite(typeof(Sprite2DScript), "weight_body"  , 0.5f, 1.3f, 250);
+		weightTopSprite						= AddSprite(typeof(Sprite2DScript), "weight_top"   , 0.5f, 1.0f, 250);	
+		weightBottomSprite					= AddSprite(typeof(Sprite2DScript), "weight_bottom", 0.5f, 7.5f, 250);
+		weightChainSprite					= AddSprite(typeof(Sprite2DScript), "weight_chains", 0.5f, 0.0f, 250);
 
 		weightBodySprite.thisTransform.parent		= ChainTransform.thisTransform;
 		weightTopSprite.thisTransform.parent		= ChainTransform.thisTransform;
@@ -327,7 +327,7 @@ public class WeightScript : SceneObjectScript
 
     public virtual SpiderScript GetSpiderParams()
     {
-        SpiderScript spider = gameManager.spider as SpiderScript;
+        SpiderScript spider = gameManager.spider;
         spiderRadiusCorrection = (Vector3[])weightBodySprite.thisMeshFilter.mesh.vertices.Clone();
         float sR = spider.worldObjectRadius * 0.7f;
         spiderRadiusCorrection[0] = new Vector3(-sR, -sR, 0);
