@@ -258,7 +258,6 @@ public override void Update()
 
         SceneObjectScript sceneObject = null;
         Component[] rigidbodies = null;
-        Component component = null;
         Rigidbody rigidbody = null;
         i = 0;
         for (; i < gameManager.commonObjects.count; ++i)
@@ -269,8 +268,7 @@ public override void Update()
                 rigidbodies = sceneObject.GetComponentsInChildren(typeof(Rigidbody));
                 foreach (Component r in rigidbodies)
                 {
-                    component = r;
-                    rigidbody = component as Rigidbody;
+                    rigidbody = r as Rigidbody;
                     if (rigidbody.isKinematic) continue; //пропускаем те части объекта, которыми управляет игрок
                     rigidbody.AddForce(velocity); //остальные части не пропускаем от потока и сносим в сторону       
                 }
@@ -284,7 +282,7 @@ public override void Update()
             sceneObject = gameManager.additionalObjects.GetObject(i) as SceneObjectScript;
             if (RectContainWorldPoint(sceneObject.thisTransform.position))
             {
-                rigidbody = (Rigidbody)sceneObject.GetComponent(typeof(Rigidbody)) as Rigidbody;
+                rigidbody = (Rigidbody)sceneObject.GetComponent(typeof(Rigidbody));
                 if (rigidbody) rigidbody.AddForce(velocity);
             }
         }
