@@ -128,30 +128,30 @@ public virtual void UpdateParticlesInitPosition()
         {
             st_time[i] = 1.0f;
             airflowParticles[i].SetLocalPosition2D(new Vector2((0.5f - UnityEngine.Random.Range(0, 1.0f)) * airflowWidth, UnityEngine.Random.Range(0, 1.0f) * airflowLength * 0.9f * flip));
-            float r = (0.4f + 0.6f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
-            airflowParticles[i].thisTransform.localScale = new Vector3(airflowParticles[i].thisTransform.localScale.x, r, airflowParticles[i].thisTransform.localScale.z);
-            float rnd = (0.2f + 0.8f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
-            airflowParticles[i].thisTransform.localScale = new Vector3(rnd, airflowParticles[i].thisTransform.localScale.y, airflowParticles[i].thisTransform.localScale.z);
+            float scaleY = (0.4f + 0.6f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
+            airflowParticles[i].thisTransform.localScale = new Vector3(airflowParticles[i].thisTransform.localScale.x, scaleY, airflowParticles[i].thisTransform.localScale.z);
+            float scaleX = (0.2f + 0.8f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
+            airflowParticles[i].thisTransform.localScale = new Vector3(scaleX, airflowParticles[i].thisTransform.localScale.y, airflowParticles[i].thisTransform.localScale.z);
         }
     }
 }
 
 public virtual void UpdateAirflow()
 {
-    var s = Screen2D.OriginScreenToWorld(new Vector2(airflowWidth * 0.5f, airflowLength));
+    var airflowSize = Screen2D.OriginScreenToWorld(new Vector2(airflowWidth * 0.5f, airflowLength));
     if (flipX)
     {
-        localRectVertex[0] = new Vector2(s.x, 0);
-        localRectVertex[1] = new Vector2(-s.x, 0);
-        localRectVertex[2] = new Vector2(-s.x, -s.y);
-        localRectVertex[3] = new Vector2(s.x, -s.y);
+        localRectVertex[0] = new Vector2(airflowSize.x, 0);
+        localRectVertex[1] = new Vector2(-airflowSize.x, 0);
+        localRectVertex[2] = new Vector2(-airflowSize.x, -airflowSize.y);
+        localRectVertex[3] = new Vector2(airflowSize.x, -airflowSize.y);
     }
     else
     {
-        localRectVertex[0] = new Vector2(-s.x, 0);
-        localRectVertex[1] = new Vector2(s.x, 0);
-        localRectVertex[2] = new Vector2(s.x, s.y);
-        localRectVertex[3] = new Vector2(-s.x, s.y);
+        localRectVertex[0] = new Vector2(-airflowSize.x, 0);
+        localRectVertex[1] = new Vector2(airflowSize.x, 0);
+        localRectVertex[2] = new Vector2(airflowSize.x, airflowSize.y);
+        localRectVertex[3] = new Vector2(-airflowSize.x, airflowSize.y);
     }
 
     UpdateRect();
@@ -237,16 +237,16 @@ public override void Update()
                     st_time[i] = - UnityEngine.Random.Range(0, 1.0f) * 2.0f;
                     airflowParticles[i].SetAlpha(0.0f);
                     airflowParticles[i].SetLocalPosition2D((0.5f - UnityEngine.Random.Range(0, 1.0f)) * airflowWidth, UnityEngine.Random.Range(0, 1.0f) * airflowLength * 0.9f * flip);
-                    float r = (0.4f + 0.6f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
-                    airflowParticles[i].thisTransform.localScale = new Vector3(airflowParticles[i].thisTransform.localScale.x, r, airflowParticles[i].thisTransform.localScale.z);
-                    float rnd = (0.2f + 0.8f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
-                    airflowParticles[i].thisTransform.localScale = new Vector3(rnd, airflowParticles[i].thisTransform.localScale.y, airflowParticles[i].thisTransform.localScale.z);
+                    float scaleY = (0.4f + 0.6f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
+                    airflowParticles[i].thisTransform.localScale = new Vector3(airflowParticles[i].thisTransform.localScale.x, scaleY, airflowParticles[i].thisTransform.localScale.z);
+                    float scaleX = (0.2f + 0.8f * UnityEngine.Random.Range(0, 1.0f)) * 0.5f;
+                    airflowParticles[i].thisTransform.localScale = new Vector3(scaleX, airflowParticles[i].thisTransform.localScale.y, airflowParticles[i].thisTransform.localScale.z);
                 }
                 else
                 {
                     airflowParticles[i].SetAlpha(2.0f * (0.5f - Mathf.Abs(0.5f - st_time[i])));
-                    var p = (Vector2)airflowParticles[i].thisTransform.localPosition;
-                    airflowParticles[i].SetWorldLocalPosition2D(p.x, p.y + 10 * Time.deltaTime * flip);
+                    var particlePosition = (Vector2)airflowParticles[i].thisTransform.localPosition;
+                    airflowParticles[i].SetWorldLocalPosition2D(particlePosition.x, particlePosition.y + 10 * Time.deltaTime * flip);
                 }
             }                
         }
