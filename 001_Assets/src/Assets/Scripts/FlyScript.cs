@@ -208,11 +208,11 @@ using UnityEngine;
 		
 		if(dtm >= a_l0)
 		{
-			int c = (dtm - a_l0) / 8;
+			int step = (dtm - a_l0) / 8;
 			switch (wingc)
 			{
 			case 0:
-				switch (c)
+				switch (step)
 				{
 				case 1:
 					PutWings(1);
@@ -229,7 +229,7 @@ using UnityEngine;
 				}
 				break;
 			case 1:
-				switch (c)
+				switch (step)
 				{
 				case 0:
 					PutWings(3);
@@ -243,7 +243,7 @@ using UnityEngine;
 				}
 				break;
 			default:
-				switch (c)
+				switch (step)
 				{
 				case 1:
 					PutWings(1);
