@@ -294,27 +294,27 @@ public class WeightScript : SceneObjectScript
 		
 				ChainTransform.SetLocalPosition2D(weightDefaultPosition.x, weightDefaultPosition.y);
 		
-				float sA	= (Mathf.Cos(swingCount) * swingAmplitude);
+				float swingAngle	= (Mathf.Cos(swingCount) * swingAmplitude);
 
 				Vector3 eAngles		= ChainTransform.thisTransform.eulerAngles;
-				eAngles.z			= sA;
+				eAngles.z			= swingAngle;
 				ChainTransform.thisTransform.eulerAngles = eAngles;
 				
-				Vector3[] v					= (Vector3[])defaultVertices.Clone();
+				Vector3[] vertices					= (Vector3[])defaultVertices.Clone();
 				
 				for(int i = 1; i < 3; i++){
-					v[i] += Vector3.up * (chainWeightLength + 0.01f) * 1.05f;
+					vertices[i] += Vector3.up * (chainWeightLength + 0.01f) * 1.05f;
 				}
 				
-				weightChainSprite.thisMeshFilter.mesh.vertices = v;
+				weightChainSprite.thisMeshFilter.mesh.vertices = vertices;
 				
-				v					= (Vector3[])defaultVertices.Clone();
+				vertices					= (Vector3[])defaultVertices.Clone();
 				
 				for(int i = 1; i < 3; i++){
-					v[i] += Vector3.up * (chainLength - chainWeightLength + 0.01f) * 1.05f;
+					vertices[i] += Vector3.up * (chainLength - chainWeightLength + 0.01f) * 1.05f;
 				}
 				
-				pullerChainSprite.thisMeshFilter.mesh.vertices = v;
+				pullerChainSprite.thisMeshFilter.mesh.vertices = vertices;
 				
 				weightChainSprite.thisMeshRenderer.material.mainTextureScale = new Vector2(1, (chainWeightLength+0.2f+0.04f)*4.2f);
 				pullerChainSprite.thisMeshRenderer.material.mainTextureScale = new Vector2(1, (chainLength-chainWeightLength+0.2f+0.04f)*4.2f);
