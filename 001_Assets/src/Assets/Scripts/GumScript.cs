@@ -45,9 +45,8 @@ using UnityEngine;
 	private void ShowJoint()			//set gum joint visible
 	{
 		
-		float zOffset = zGumOrder;
 		Vector3 pos = jointTransform.position;
-		pos.z = zOffset;
+		pos.z = zGumOrder;
 		jointTransform.position = pos;
 		
 		int scaleOffset = 0;
@@ -156,9 +155,8 @@ using UnityEngine;
 		
 		pos = (selfPosition + spiderPosition) / 2.0f; //joint sits at the midpoint between gum and spider
 		jointTransform.position = pos;
-		float new_z_pos = zGumOrder;
 		pos = jointTransform.position;
-		pos.z = new_z_pos;
+		pos.z = zGumOrder;
 		jointTransform.position = pos;
 		
 		
