@@ -212,7 +212,7 @@ public class Object2DScript : GameEntityScript
     virtual public void SetContentSize2D(float contentWidth, float contentHeight)
     {
         if (isGUIObject)
-            SetContentSize(contentWidth, contentHeight, new Vector2((float)Screen.width, (float)Screen.height), Screen2D.orthographicSize, Screen2D.GetScreenRatio());
+            SetContentSize(contentWidth, contentHeight, new Vector2(Screen.width, Screen.height), Screen2D.orthographicSize, Screen2D.GetScreenRatio());
         else
             SetContentSize(contentWidth, contentHeight, Screen2D.originScreenSize, Screen2D.originOrthographicSize, Screen2D.GetOriginScreenRatio());
     }
@@ -319,7 +319,7 @@ public class Object2DScript : GameEntityScript
         Component[] itemArray = gameObject.GetComponentsInChildren(typeof(Object2DScript));
         foreach (Component item in itemArray)
         {
-            ((Object2DScript)item).gameObject.layer = value;
+            item.gameObject.layer = value;
         }
     }
 
@@ -359,16 +359,16 @@ public class Object2DScript : GameEntityScript
         GameObject objWithComponent = new GameObject();
         objWithComponent.layer = gameObject.layer;
         objWithComponent.transform.parent = thisTransform;
-        return objWithComponent.AddComponent(componentType) as Component;
+        return objWithComponent.AddComponent(componentType);
     }
 
 	// Создание потомка с заданным скриптом
     virtual public Object2DScript AddObjectWithScript(Type scriptType, bool isGUI)
     {
-        Object2DScript obj = AddObjectWithComponent(scriptType) as Object2DScript;
-        obj.group = group;
-        obj.isGUIObject = isGUI;
-        obj.SetZOrder(254);
-        return obj;
+        Object2DScript childScript = AddObjectWithComponent(scriptType) as Object2DScript;
+        childScript.group = group;
+        childScript.isGUIObject = isGUI;
+        childScript.SetZOrder(254);
+        return childScript;
     }
 }
