@@ -69,7 +69,7 @@ public class AnimSpriteScript : Sprite2DScript
     {
         if(thisMeshRenderer.material && thisMeshRenderer.material.mainTexture)
         {
-            float relativeSize = UnityBuiltins.parseFloat(frameWidth) / frameHeight;
+            float relativeSize = frameWidth / frameHeight;
             if(isGUIObject)
                 SetNormalizeContentSize2D(relativeSize / Screen2D.GetScreenRatio() * screenNormalizeValue, screenNormalizeValue);
             else
