@@ -8,7 +8,7 @@ public class SceneSprite2DScript : SceneObjectScript
     public override void Awake()
     {
         base.Awake();
-		sprite	= AddSprite(typeof(Sprite2DScript), null, 0.0f, 0.0f, 255) as Sprite2DScript;
+		sprite	= AddSprite(typeof(Sprite2DScript), null, 0.0f, 0.0f, 255);
     }
 
     public override void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)

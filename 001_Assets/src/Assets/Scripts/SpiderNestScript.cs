@@ -21,7 +21,7 @@ public class SpiderNestScript : SceneObjectScript
 			
 			texturePath = "Texture/Game/Spider/";
 
-			nestSprite = AddSprite(typeof(Sprite2DScript), "spider_nest", 0.5f, 0.5f, 255) as Sprite2DScript;
+			nestSprite = AddSprite(typeof(Sprite2DScript), "spider_nest", 0.5f, 0.5f, 255);
 		}
 
 		public override void SetContentSize(float contentWidth, float contentHeight, Vector2 screenSize, float orthoSize, float screenRatio)
