@@ -16,7 +16,7 @@ public class ArrowScript : SceneObjectScript
     private AnimSpriteScript pinSprite;
 
     private float angle = 0;
-    private float trench = 0;
+    private float stepAngle = 0;
 
 	private float timer;
 	private float moveTime = 15;
@@ -48,11 +48,11 @@ public class ArrowScript : SceneObjectScript
         partRatio = 0.25f;
         length = 65;
         
-        arrowSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_base", 0.5f, 0.5f, 253) as Sprite2DScript;
+        arrowSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_base", 0.5f, 0.5f, 253);
 
-        lineSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_line", partRatio, 0.5f, 253) as Sprite2DScript;
+        lineSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_line", partRatio, 0.5f, 253);
 
-        hairSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_hair", 13.2f * partRatio, 0.5f, 253) as Sprite2DScript;
+        hairSprite = this.AddSprite(typeof(Sprite2DScript), "arrow_hair", 13.2f * partRatio, 0.5f, 253);
 
         pinSprite = this.AddSprite(typeof(AnimSpriteScript), "arrow_pin", 2.333f * (partRatio - 1), 0.4f, 253) as AnimSpriteScript;
 		pinSprite.playOnce = true;
@@ -101,7 +101,7 @@ public class ArrowScript : SceneObjectScript
 
     public virtual void SetDeg(float deg)
     {
-        trench = 360 / deg;
+        stepAngle = 360 / deg;
         phases = deg;
 
         angle = thisTransform.eulerAngles.z;
@@ -166,7 +166,7 @@ public class ArrowScript : SceneObjectScript
             timer = 0;
             arrowVibration = 5;
 
-            thisTransform.eulerAngles = new Vector3(thisTransform.eulerAngles.x, thisTransform.eulerAngles.y, thisTransform.eulerAngles.z - trench);
+            thisTransform.eulerAngles = new Vector3(thisTransform.eulerAngles.x, thisTransform.eulerAngles.y, thisTransform.eulerAngles.z - stepAngle);
         }
 
         if (arrowVibration > 0)
@@ -215,8 +215,7 @@ public class ArrowScript : SceneObjectScript
             }
         }
 
-        int z = 0;
-        arrowSprite.thisTransform.eulerAngles = new Vector3(arrowSprite.thisTransform.eulerAngles.x, arrowSprite.thisTransform.eulerAngles.y, z);
+        arrowSprite.thisTransform.eulerAngles = new Vector3(arrowSprite.thisTransform.eulerAngles.x, arrowSprite.thisTransform.eulerAngles.y, 0);
     }
     #endregion
 
