@@ -39,8 +39,7 @@ public class BubbleScript : PhysicalObject2DScript
         bubbleSprite.SetAnimInfo(175, 176, 1, 5, 0.1f);
         bubbleSprite.playOnce = true;
        	
-		Object2DScript script = bubbleSprite as Object2DScript;
-        script.SetZOrder(255);
+        bubbleSprite.SetZOrder(255);
 
         thisRigidbody.useGravity = false;
 		thisRigidbody.mass = 0.0005f;
@@ -252,8 +251,8 @@ public class BubbleScript : PhysicalObject2DScript
                 if (!spider)
                 {
                     if (Vector2.Distance(
-                        (Vector2)gameManager.spider.thisTransform.position,
-                        (Vector2)thisTransform.position) < worldContentSize.y * 0.5f)
+                        gameManager.spider.thisTransform.position,
+                        thisTransform.position) < worldContentSize.y * 0.5f)
                     {
                         if (gameManager.spider.inBubble)
                             Burst(true);
