@@ -44,9 +44,7 @@ public class BubbleGenScript : SceneObjectScript
             {
                 currentGenTime -= genDelay;
 
-                BubbleScript bubble = null;
-
-                bubble = gameManager.AddSceneObject(typeof(BubbleScript), position2D.x, position2D.y, 
+                BubbleScript bubble = gameManager.AddSceneObject(typeof(BubbleScript), position2D.x, position2D.y, 
                     60, 60, 0.5f, 0.5f,	0, 255 - 7) as BubbleScript;
                 
                 bubble.OnGameStart();
