@@ -93,12 +93,12 @@ public class StarRainScript : Object2DScript
 		star.transparency = 0.5f + Random.Range(0.0f, 1.0f) * 0.5f;
 		star.SetAlpha(1);
 		star.hideTime = 0.2f + Random.Range(0.0f, 1.0f) * 0.45f;
-		var s = 0.5f + Random.Range(0.0f, 1.0f) * 0.5f;
+		var randomScale = 0.5f + Random.Range(0.0f, 1.0f) * 0.5f;
 		Vector3 scale = star.thisTransform.localScale;
-		scale.x = s;
+		scale.x = randomScale;
 		star.thisTransform.localScale = scale;
 		scale = star.thisTransform.localScale;
-		scale.y = s;
+		scale.y = randomScale;
 		star.thisTransform.localScale = scale;
 	}
 	
