@@ -108,11 +108,11 @@ public class TeleportScript : SceneObjectScript
 		{
 			for (int i = 0; i < gameManager.commonObjects.count; i++)
 			{
-				var obj = gameManager.commonObjects.GetObject(i) as SceneObjectScript;
+				var sceneObject = gameManager.commonObjects.GetObject(i) as SceneObjectScript;
 				
-				if (obj != this  &&  obj.GetType() == typeof(TeleportScript))
+				if (sceneObject != this  &&  sceneObject.GetType() == typeof(TeleportScript))
 				{
-					var teleport = obj as TeleportScript;
+					var teleport = sceneObject as TeleportScript;
 
 					if (teleport.mirror == null  &&  teleport.index == index)
 					{
