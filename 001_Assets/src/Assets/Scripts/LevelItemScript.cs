@@ -7,7 +7,7 @@ public class LevelItemScript : GameButtonScript
 	public int id;
 	
 	Sprite2DScript[] stars;
-	Sprite2DScript lock1;
+	Sprite2DScript lockSprite;
 	
 	Label2DScript caption;
 	
@@ -31,9 +31,9 @@ public class LevelItemScript : GameButtonScript
 		stars = new Sprite2DScript[maxStarsCount];
 		SetAnchorPoint(0.5f, 0.5f);
 		
-		lock1 = AddObjectWithScript(typeof(Sprite2DScript), true) as Sprite2DScript;
-		lock1.SetZOrder(254);
-		lock1.SetTransparent(true);
+		lockSprite = AddObjectWithScript(typeof(Sprite2DScript), true) as Sprite2DScript;
+		lockSprite.SetZOrder(254);
+		lockSprite.SetTransparent(true);
 		
 		caption = AddObjectWithScript(typeof(Label2DScript), true) as Label2DScript;
 		caption.SetZOrder(253);
@@ -77,10 +77,10 @@ public class LevelItemScript : GameButtonScript
 		}
 		UpdateStarsTex();
 		
-		if (lock1)
+		if (lockSprite)
 		{
-			lock1.SetLocalPosition2D(selfPos.x + contentSize.x * lockShift.x, selfPos.y + contentSize.y * lockShift.y);
-			lock1.SetContentSize2D(contentSize.x * 0.408f, contentSize.y * 0.477f);
+			lockSprite.SetLocalPosition2D(selfPos.x + contentSize.x * lockShift.x, selfPos.y + contentSize.y * lockShift.y);
+			lockSprite.SetContentSize2D(contentSize.x * 0.408f, contentSize.y * 0.477f);
 			caption.SetLocalPosition2D(selfPos.x + contentSize.x * 0.5f, selfPos.y + contentSize.y * 0.40f);
 		}
 	}
@@ -113,7 +113,7 @@ public class LevelItemScript : GameButtonScript
 	public virtual void ShowLock(bool value)
 	{
 		showLock = value;
-		lock1.SetVisible(value);
+		lockSprite.SetVisible(value);
 	}
 	
 	// Установка количества активных звезд на пункте меню.
@@ -151,7 +151,7 @@ public class LevelItemScript : GameButtonScript
 	// Установка текстуры замка.
 	public virtual void SetLockTex(string lockName, string resourcePath)
 	{
-		if (!string.IsNullOrEmpty(lockName)) lock1.SetTexture(textureFactory.FindOrCreateTexture(lockName, resourcePath));
+		if (!string.IsNullOrEmpty(lockName)) lockSprite.SetTexture(textureFactory.FindOrCreateTexture(lockName, resourcePath));
 	}
 	
 	// Установка положения замка.
@@ -159,7 +159,7 @@ public class LevelItemScript : GameButtonScript
 	{
 		Vector2 selfPos = new Vector2(contentSize.x * -anchorPoint.x, contentSize.y * -anchorPoint.y);
 		lockShift = position;
-		lock1.SetLocalPosition2D(selfPos.x + contentSize.x * lockShift.x, selfPos.y + contentSize.y * lockShift.y);
+		lockSprite.SetLocalPosition2D(selfPos.x + contentSize.x * lockShift.x, selfPos.y + contentSize.y * lockShift.y);
 	}
 	
 	// Установка количества звезд. 
@@ -187,7 +187,7 @@ public class LevelItemScript : GameButtonScript
 	{
 		base.SetVisible(value);
 		if (value)	
-			lock1.SetVisible(showLock);
+			lockSprite.SetVisible(showLock);
 	}
 	
 	// Установка размера.
